@@ -1,0 +1,14 @@
+using System.Globalization;
+
+namespace caltaVo.DependencyServices
+{
+    /// <summary>
+    /// Platform service to read and set the current culture.
+    /// </summary>
+    public interface ILocalize
+    {
+        CultureInfo GetCurrentCultureInfo();
+
+        void SetLocale(CultureInfo ci);
+    }
+}

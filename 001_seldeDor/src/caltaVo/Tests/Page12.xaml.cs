@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace caltaVo.Tests
+{
+    /// <summary>
+    /// Placeholder page whose only content is a label naming its number.
+    /// </summary>
+    public class Page12 : ContentPage
+    {
+        public Page12()
+        {
+            var layout = new StackLayout();
+            layout.Children.Add(new Label { Text = "Page 12" });
+            Content = layout;
+        }
+    }
+}

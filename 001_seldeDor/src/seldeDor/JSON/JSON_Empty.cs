@@ -1,0 +1,9 @@
+namespace seldeDor.JSON
+{
+    /// <summary>
+    /// Has no members; serves as the payload type where nothing is carried.
+    /// </summary>
+    public class JSON_Empty : AbstractJSONSerializable<JSON_Empty>
+    {
+    }
+}

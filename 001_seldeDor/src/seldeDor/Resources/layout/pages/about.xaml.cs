@@ -1,0 +1,21 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using seldeDor.Resources.layout.translation.LocalisationKeys;
+using seldeDor.Resources.layout.OtherInstances;
+using seldeDor.Resources.classes.appManagement;
+
+namespace seldeDor.Resources.layout.pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+
+    public partial class Impressum : ContentPage
+    {
+        public Impressum()
+        {
+            InitializeComponent();
+            // Each page instance gets its own view model, set after the XAML tree exists so its
+            // bindings resolve against it.
+            BindingContext = new Impressum.ImpressumViewModel();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using seldeDor.ErrorManagment;
+using Xamarin.Forms;
+
+namespace seldeDor.Resources.layout.util
+{
+}

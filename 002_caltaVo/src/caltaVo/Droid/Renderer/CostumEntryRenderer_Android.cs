@@ -1,0 +1,78 @@
+using Android.Content;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Widget;
+using caltaVo.Resources.layout.views.custom;
+using seldeDor.Droid;
+using Java.Lang.Reflect;
+using System.ComponentModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using AContent = Android.Content;
+using UnderlineColor = Android.Graphics.Color;
+using static Android.Graphics.ColorFilter;
+using Android.App.Usage;
+
+namespace caltaVo.Droid.Renderer
+{
+    public class CostumEntryRenderer_Android : EntryRenderer
+    {
+        public CostumEntryRenderer_Android(AContent.Context context) : base(context) { }
+
+        /// <summary>
+        /// Load when the editing element is created
+        /// </summary>
+        /// <param name="e"></param>
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+        }
+
+        //******************************************************************************
+        /// <summary>
+        /// Check for changes in the element
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            Entry element = (Entry)sender;
+            // The cast throws unless the element is a CostumeEntry, so the renderer must be
+            // registered for that type only.
+            CostumeEntry renderer = (CostumeEntry)this.Element;
+
+            // Only the text highlight colour follows UnderlineColor here. The underline tint
+            // changes only on focus.
+            if (e != null && e.PropertyName == "UnderlineColor")
+            {
+                this.Control.SetHighlightColor(renderer.UnderlineColor.ToAndroid());
+            }
+
+            if (e != null && e.PropertyName == "IsFocused")
+            {
+                if (element != null && element.IsFocused)
+                {
+
+                    CostumeEntry test = (CostumeEntry)this.Element;
+                    UnderlineColor primaryColor = CaltaVo_Android.ToAndroidColor(test.UnderlineColor);
+                    // API 21 and above take a tint list. Older versions get a SrcAtop colour
+                    // filter on the background drawable.
+                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                        Control.BackgroundTintList = ColorStateList.ValueOf(primaryColor);
+                    else
+                        Control.Background.SetColorFilter(primaryColor, PorterDuff.Mode.SrcAtop);
+                }
+                else
+                {
+                    // When unfocused, the tint falls back to the foreground tint list. Below API
+                    // 21 the underline colour is still applied.
+                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                        Control.BackgroundTintList = Control.ForegroundTintList;
+                    else
+                        Control.Background.SetColorFilter(new PorterDuffColorFilter(renderer.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop));
+                }
+            }
+        }
+    }
+}

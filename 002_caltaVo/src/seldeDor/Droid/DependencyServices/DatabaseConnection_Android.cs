@@ -1,0 +1,34 @@
+using seldeDor.DependencyServices;
+using SQLite;
+
+namespace seldeDor.Droid.DependencyServices
+{
+  public sealed class DatabaseConnection_Android : IDatabaseConnection
+  {
+   
+    public string DbName { get; set; } = "_database";
+    public string DbExtensionName { get; } = "db3";
+    /// <summary>
+    /// With the default name this is "_database.db3" in the MyDocuments folder. Changing DbName
+    /// changes which file later connections open.
+    /// </summary>
+    public string DbPath
+    {
+      get
+      {
+        var DbFileName = DbName + "."+ DbExtensionName;
+        var path = System.IO.Path.Combine(
+                      System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments),
+                      DbFileName);
+        return path;
+      }
+    }
+
+    SQLiteConnection IDatabaseConnection.DBConnection()
+    {
+      // A new connection is made on every call, so the caller owns it. The flag stores DateTime
+      // values as ticks.
+      return new SQLiteConnection(DbPath,true);
+    }
+  }
+}
