@@ -1,5 +1,4 @@
 using seldeDor.ErrorManagment;
-using seldeDor.Helper.MultilanguageHelper;
 using seldeDor.JSON;
 using seldeDor.Resources.layout.views.custom;
 using System;

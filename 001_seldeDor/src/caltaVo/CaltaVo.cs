@@ -16,7 +16,6 @@ using seldeDor.ErrorManagment;
 using seldeDor.Resources.layout.pages;
 using seldeDor.utils;
 using Plugin.FirebasePushNotification;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

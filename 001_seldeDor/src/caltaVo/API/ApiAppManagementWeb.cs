@@ -90,7 +90,7 @@ namespace caltaVo.API
             {
 
                 // Any platform other than Android is treated as iOS for the availability filter.
-                var currentOS = DeviceInfo.Platform == DevicePlatform.Android ? ZalnolixOS.Android : ZalnolixOS.IOS;
+                var currentOS = DeviceInfo.Platform == DevicePlatform.Android ? ZalnolixOS.Android : ZalnolixOS.iOS;
 
                 if (SavedStruct != null)
                 {
@@ -152,7 +152,7 @@ namespace caltaVo.API
                             {
                                 // Entries are shown only when marked for both platforms or for the
                                 // current one.
-                                if (jitem.OSAvailability == ZalnolixOS.AndroidAndIOS || jitem.OSAvailability == currentOS)
+                                if (jitem.OSAvailability == ZalnolixOS.Any || jitem.OSAvailability == currentOS)
                                 {
                                     // Default Item ohne Items
                                     if (jitem.Items == null || jitem.Items.Count == 0)
@@ -181,7 +181,7 @@ namespace caltaVo.API
 
                                         foreach (var childjitem in jitem.Items)
                                         {
-                                            if (childjitem.OSAvailability == ZalnolixOS.AndroidAndIOS || childjitem.OSAvailability == currentOS)
+                                            if (childjitem.OSAvailability == ZalnolixOS.Any || childjitem.OSAvailability == currentOS)
                                             {
                                                 var childMenuItem = ApiAppLayout.CreateSideMenuItem(childjitem);
 

@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Security.Claims;
 using caltaVo.Connection.Cloud;
 using caltaVo.ErrorManagement.Exceptions;
+using caltaVo.API;
 using seldeDor;
 using seldeDor.ErrorManagment;
 using seldeDor.JSON;

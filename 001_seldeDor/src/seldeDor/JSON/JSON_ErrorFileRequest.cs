@@ -2,6 +2,7 @@ using seldeDor.utils;
 
 namespace seldeDor.JSON
 {
+    [System.Runtime.Serialization.DataContract]
     public class JSON_ErrorFileRequest : AbstractJSONSerializable<JSON_ErrorFileRequest>
     {
 

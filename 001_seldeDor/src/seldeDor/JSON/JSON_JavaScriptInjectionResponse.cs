@@ -36,7 +36,7 @@ namespace seldeDor.JSON
             Version = Xamarin.Essentials.AppInfo.VersionString;
             Build = Xamarin.Essentials.AppInfo.BuildString;
             // Any platform other than Android is reported as Ios.
-            DeviceSystem = Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android ? ZalnolixOS.Android : ZalnolixOS.Ios;
+            DeviceSystem = Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android ? ZalnolixOS.Android : ZalnolixOS.iOS;
             OSVersion = Xamarin.Essentials.DeviceInfo.VersionString;
         }
 

@@ -110,7 +110,7 @@ namespace caltaVo.Connection.Cloud
                 }
                 else if (errorString == null)
                 {
-                    if (expectedResult.ResultCode != seldeDor.JSON.ResponseCodes.Ok)
+                    if (expectedResult.ResultCode != RestServiceResultCode.OK)
                     {
                         error.Message = expectedResult.Message;
                         // The server result code is cast straight to ErrorCode, so the two enums
@@ -287,7 +287,7 @@ namespace caltaVo.Connection.Cloud
                 {
                     error = new ZalnolixTemplate_Error { ErrorCode = ErrorCode.Undefined, Message = errorString };
                 }
-                else if (expectedResult.ResultCode != seldeDor.JSON.ResponseCodes.Ok)
+                else if (expectedResult.ResultCode != RestServiceResultCode.OK)
                 {
                     error = new ZalnolixTemplate_Error { ErrorCode = ErrorCode.Undefined, Message = expectedResult.Message };
                 }

@@ -39,6 +39,19 @@ namespace caltaVo.Connection.LocalSQLDatabase
             }
         }
 
+        /// <summary>
+        /// Size of the database file in MB; 0 while there is no file.
+        /// </summary>
+        public double DbMbSize
+        {
+            get
+            {
+                if (database == null || !System.IO.File.Exists(database.DatabasePath))
+                    return 0;
+                return new System.IO.FileInfo(database.DatabasePath).Length / (1024.0 * 1024.0);
+            }
+        }
+
         public AbstractDatabase(string databaseName)
         {
             // Virtual members are called from here, so subclass overrides run before the subclass

@@ -1,6 +1,5 @@
 using seldeDor.ErrorManagment;
 using seldeDor.FileSystemManagement;
-using seldeDor.KeyValueStore;
 using System;
 using Xamarin.Essentials;
 

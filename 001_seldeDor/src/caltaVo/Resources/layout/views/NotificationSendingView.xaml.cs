@@ -213,7 +213,7 @@ namespace caltaVo.Resources.layout.views
                 // otherwise the result code decides the message.
                 if (error == null)
                 {
-                    if (response.ResultCode == RestServiceResultCode.Ok)
+                    if (response.ResultCode == RestServiceResultCode.OK)
                     {
                         ResultMessage = AppResources.Notification_Result;
                         // Only a successful send resets the form; on failure the entered text and

@@ -1,7 +1,5 @@
-using seldeDor.Firebase.View;
 using seldeDor.Resources.layout.views;
 using seldeDor.JSON;
-using seldeDor.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -74,10 +74,11 @@ namespace seldeDor.Resources.layout.pages
             InitializeComponent();
             // The XAML bar colour binding to StatusBarColor resolves against this page.
             BindingContext = this;
-            Master = new SideMenuRootPage()
+            SideMenu = new SideMenuRootPage()
             {
                 IconImageSource = toolbarSymbol,
             };
+            Master = SideMenu;
             SideMenu.ItemSelected += ListView_ItemSelectedAsync;
             NavigationPage = new NavigationPage(new LoadingPage());
             // languageItem must exist before LanguageFlag changes, because the LanguageFlag change

@@ -1,8 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using seldeDor.Resources.layout.translation.LocalisationKeys;
-using seldeDor.Resources.layout.OtherInstances;
-using seldeDor.Resources.classes.appManagement;
 
 namespace seldeDor.Resources.layout.pages
 {

@@ -19,7 +19,6 @@ using Xamarin.Forms.Internals;
 using ZXing;
 using ZXing.Mobile;
 using static caltaVo.CaltaVo;
-using static caltaVo.Resources.layout.cells.custom.MultiListCircleRectangleCell;
 
 namespace seldeDor.Resources.layout.util
 {
@@ -259,7 +258,7 @@ namespace seldeDor.Resources.layout.util
                     MobileBarcodeScanner scanner = null;
                     MobileBarcodeScanningOptions opt = null;
 
-                    if (DevicePlatform.iOS == DeviceInfo.Platform)
+                    if (DevicePlatform.iOS == Xamarin.Essentials.DeviceInfo.Platform)
                     {
                         var semaphore = new SemaphoreSlim(0, 1);
 

@@ -68,7 +68,7 @@ namespace seldeDor.Resources.layout.views
                                           typeof(bool),
                                           typeof(AccordionSectionView),
                                           true,
-                                          bindingMode: BindingMode.TwoWay,
+                                          defaultBindingMode: BindingMode.TwoWay,
                                           propertyChanged: new BindableProperty.BindingPropertyChangedDelegate((bindable, oldVal, newVal) =>
                                           {
                                               (bindable as AccordionSectionView).UpdateBodyVisibility((bool)newVal);

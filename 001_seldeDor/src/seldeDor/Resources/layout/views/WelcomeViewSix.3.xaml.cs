@@ -1,8 +1,6 @@
 using CarouselView.FormsPlugin.Abstractions;
 using caltaVo.Resources.layout.views.custom;
-using ixtaVia;
 using seldeDor.Resources.layout.converter;
-using seldeDor.Views;
 using FFImageLoading.Forms;
 using Plugin.FirebasePushNotification;
 using System;

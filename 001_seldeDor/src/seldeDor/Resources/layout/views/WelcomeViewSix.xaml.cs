@@ -90,22 +90,22 @@ namespace seldeDor.Resources.layout.views
         public static BindableProperty FooterImageProperty = BindableProperty.Create(nameof(FooterImage), typeof(string), typeof(WelcomeViewSix), "", BindingMode.TwoWay);
 
         /// <summary>
-        /// Unlike the properties above, this and the next three register with owner type
-        /// WelcomeView rather than WelcomeViewSix.
+        /// Like the properties above, this and the next three register with owner type
+        /// WelcomeViewSix.
         /// </summary>
-        public static BindableProperty ButtonPaddingProperty = BindableProperty.Create(nameof(ButtonPaddingProperty), typeof(Thickness), typeof(WelcomeView), new Thickness(0, 0, 0, 0), BindingMode.TwoWay);
+        public static BindableProperty ButtonPaddingProperty = BindableProperty.Create(nameof(ButtonPaddingProperty), typeof(Thickness), typeof(WelcomeViewSix), new Thickness(0, 0, 0, 0), BindingMode.TwoWay);
         /// <summary>
         /// The default 35 is half of the default BorderLength of 70. The constructor keeps that
         /// half-length rule whenever it changes the length.
         /// </summary>
-        public static BindableProperty BorderRadiusProperty = BindableProperty.Create(nameof(BorderRadius), typeof(int), typeof(WelcomeView), 35);
-        public static BindableProperty BorderLengthProperty = BindableProperty.Create(nameof(BorderLength), typeof(int), typeof(WelcomeView), 70);
+        public static BindableProperty BorderRadiusProperty = BindableProperty.Create(nameof(BorderRadius), typeof(int), typeof(WelcomeViewSix), 35);
+        public static BindableProperty BorderLengthProperty = BindableProperty.Create(nameof(BorderLength), typeof(int), typeof(WelcomeViewSix), 70);
         /// <summary>
         /// This default collection instance is created once and shared as the default value by
         /// every view that never sets its own list. Assign a new collection per view before adding
         /// items.
         /// </summary>
-        public static BindableProperty HeaderImageListProperty = BindableProperty.Create(nameof(HeaderImageList), typeof(ObservableCollection<ZalnolixImage>), typeof(WelcomeView), new ObservableCollection<ZalnolixImage>(), BindingMode.TwoWay);
+        public static BindableProperty HeaderImageListProperty = BindableProperty.Create(nameof(HeaderImageList), typeof(ObservableCollection<ZalnolixImage>), typeof(WelcomeViewSix), new ObservableCollection<ZalnolixImage>(), BindingMode.TwoWay);
         /// <summary>
         /// These slider fields have no reader or writer among the members shown.
         /// </summary>

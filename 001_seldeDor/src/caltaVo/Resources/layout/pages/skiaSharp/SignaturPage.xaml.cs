@@ -1,4 +1,3 @@
-using seldeDor.Resources.layout.buttons;
 using seldeDor.Resources.layout.views;
 using seldeDor.utils;
 using FFImageLoading.Forms;

@@ -1,7 +1,6 @@
 using caltaVo;
 using caltaVo.JSON;
 using caltaVo.Resources.layout.pages.skiaSharp;
-using seldeDor.Customer;
 using seldeDor.ErrorManagment;
 using seldeDor.FileSystemManagement;
 using seldeDor.JSON;
@@ -222,7 +221,7 @@ namespace seldeDor.Resources.layout.views.custom
             MainThread.BeginInvokeOnMainThread(async () =>
             {
                 await caltaVo.CaltaVo.RootPage.NavigationPage.PopToRootAsync();
-                await caltaVo.CaltaVo.RootPage.navPage.Navigation.PopAsync();
+                await caltaVo.CaltaVo.RootPage.NavigationPage.Navigation.PopAsync();
             });
 
         }
