@@ -14,16 +14,6 @@ namespace seldeDor.Resources.layout.pages
     {
 
       /// <summary>
-      /// Page builds its whole layout in code; label texts bind to properties of the inherited
-      /// BindingContext.
-      /// </summary>
-      public Impressum()
-        {
-
-         InitializeComponent();
-        }
-
-      /// <summary>
       /// Labels with neither text nor path stay empty and act as blank spacer lines.
       /// </summary>
       private void InitializeComponent()

@@ -3,8 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace seldeDor.Resources.layout.pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-
     public partial class Impressum : ContentPage
     {
         public Impressum()

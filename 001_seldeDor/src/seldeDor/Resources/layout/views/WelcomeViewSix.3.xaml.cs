@@ -10,17 +10,24 @@ using Xamarin.Forms.Xaml;
 
 namespace seldeDor.Resources.layout.views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WelcomeViewSix : ContentView
     {
         /// <summary>
-        /// Builds the welcome layout in code; handlers and fields referenced here must exist in
-        /// another part of this partial class.
+        /// The elements InitializeComponent builds in code; the handlers it wires are in the other
+        /// parts of this partial class.
         /// </summary>
-        public WelcomeViewSix()
-        {
-            InitializeComponent();
-        }
+        private Grid OuterGrid, StartRow, KachelGrid, ButtonGrid, EndeRow;
+        private CachedImage BackgroundBild;
+        private CarouselViewControl StartBild;
+        private ColumnDefinition XAML_SocialMedia, XAML_KachelColumn1, XAML_KachelColumn2, XAML_KachelColumn3;
+        private ColumnDefinition XAML_ButtonRow0Column1, XAML_ButtonRow0Column2, XAML_ButtonRow0Column3;
+        private ColumnDefinition XAML_ButtonRow1Column1, XAML_ButtonRow1Column2, XAML_ButtonRow1Column3;
+        private StackLayout SocialMediaGrid, SocialMedia1, SocialMedia2, SocialMedia3;
+        private StackLayout SocialMediaQuerGrid, SocialMediaQuer1, SocialMediaQuer2, SocialMediaQuer3;
+        private Button XAML_Button_Social1, XAML_Button_Social2, XAML_Button_Social3;
+        private Button XAML_Button_Social_Quer1, XAML_Button_Social_Quer2, XAML_Button_Social_Quer3;
+        private Button XAML_Kachel1, XAML_Kachel2, XAML_Kachel4, XAML_Kachel5;
+        private CustomCircleImageButton XAML_Button1, XAML_Button2, XAML_Button3, XAML_Button4, XAML_Button5, XAML_Button6;
 
         /// <summary>
         /// Rows: background spans all three, carousel first, tiles and buttons share the second,
@@ -75,7 +82,7 @@ namespace seldeDor.Resources.layout.views
             Grid.SetColumnSpan(StartBild, 2);
             StartBild.PositionSelected += StartBild_PositionSelected;
             StartBild.SetBinding(VisualElement.IsVisibleProperty, "IsMediaEnded");
-            StartBild.SetValue(CarouselViewControl.ItemTemplateProperty, new DataTemplate(CreateStartBildItemTemplate));
+            StartBild.SetValue(CarouselViewControl.ItemTemplateProperty, new DataTemplate(LoadDataTemplate));
             StartRow.Children.Add(StartBild);
 
             SocialMediaGrid = new StackLayout
