@@ -5,7 +5,7 @@ namespace seldeDor.JSON
     public interface IJSONSerializable
     {
         /// <summary>
-        /// Holds serialized text alongside the object, separate from what ToJSON returns.
+        /// The JSON of the object as it is now (what ToJSON returns); setting it fills the object.
         /// </summary>
         string JSONContent { get; set; }
         /// <summary>
