@@ -1,13 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using seldeDor.Resources.layout.translation.LocalisationKeys;
-using seldeDor.Resources.layout.OtherInstances;
-using seldeDor.Resources.classes.appManagement;
 
 namespace seldeDor.Resources.layout.pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-
     public partial class Impressum : ContentPage
     {
         public Impressum()
