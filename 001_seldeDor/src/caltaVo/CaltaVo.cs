@@ -101,6 +101,7 @@ namespace caltaVo
                         AppSecret = appSecret,
                         IsUsingAuthService = useAuthService,
                         OAuthLoginServerUserBase = authServerBase,
+                        OAuthLoginServerDeviceBase = authServerBase,
                         OAuthLoginServerUserPassword = authServerPath,
                         IsLive = isLive
                     };

@@ -345,9 +345,7 @@ namespace caltaVo
 
         internal string OAuthPasswordChangeLogin
         {
-            // No slash is added here, so with the default base the folder ends up directly after
-            // "zalnolixAppUser"; check this if the base or folder changes.
-            get { return OAuthLoginServerUserBase + "zalnolixAppUser/public/passwordChange.php/changePassword"; }
+            get { return OAuthLoginServerUserBase + "/public/passwordChange.php/changePassword"; }
         }
 
 

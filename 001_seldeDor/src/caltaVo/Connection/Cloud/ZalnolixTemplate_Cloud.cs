@@ -258,7 +258,18 @@ namespace caltaVo.Connection.Cloud
                 return retVal;
             }
 
-            throw new Exception("Server ersetzen");
+            string resp = ZalnolixTemplate_WebMethods.PostRequest(CaltaVo.Settings.OAuthServerResourcesUser + "SendNotification", token, request, out error);
+            // Auch eine Ablehnung kommt als JSON_BaseResponse; ihr ResultCode wird vom Aufrufer ausgewertet.
+            retVal = AbstractJSONSerializable<JSON_BaseResponse<JSON_Empty>>.DeSerializeJson(resp, out string errorString);
+            if (retVal != null)
+            {
+                error = null;
+            }
+            else if (error == null)
+            {
+                error = new ZalnolixTemplate_Error { ErrorCode = ErrorCode.Undefined, Message = errorString };
+            }
+            return retVal;
         }
 
         /// <summary>
