@@ -17,6 +17,9 @@ namespace seldeDor.Resources.layout.pages
         public string TitleImage { get { return XAML_LoginView.TitleImage; } set { XAML_LoginView.TitleImage = value; } }
         #endregion
 
+        // The user before the sign-in started, compared when it ends.
+        ZalnolixUser oldUser;
+
         public LoginPage()
         {
             // Set before InitializeComponent so the bindings it creates already use this page as
@@ -49,8 +52,8 @@ namespace seldeDor.Resources.layout.pages
         private void LoadingView_Loading(object sender, bool e){
             bool isVisible = !e;
             NavigationPage.SetHasNavigationBar(this,isVisible);
-            var oldUser = CaltaVo.CurrentUser;
             if (e) { // loading starting -> show WaitingView and remove LoginView
+                oldUser = CaltaVo.CurrentUser;
                 XAML_LoginView.IsVisible = false;
                 XAML_WaitingView.IsVisible = true;
             }

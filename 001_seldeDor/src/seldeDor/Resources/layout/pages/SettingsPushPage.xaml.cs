@@ -42,7 +42,7 @@ namespace seldeDor.Resources.layout.pages
 
     #endregion
 
-    private ZalnolixPushItem generalPushItem = new ZalnolixPushItem("AlleBenutzer");
+    private ZalnolixPushItem generalPushItem = new ZalnolixPushItem("alleBenutzer");
 
     private bool dontToogleAllNext;
 
