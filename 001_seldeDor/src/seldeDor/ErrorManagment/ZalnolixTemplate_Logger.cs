@@ -101,9 +101,9 @@ namespace seldeDor.ErrorManagment
         }
         public static string CreateFileName(DateTime time)
         {
-            // Strips date dots and time colons so the name has no ':' characters; the result
-            // depends on the current culture's date and time formats.
-            return time.ToShortDateString().Replace(".", "") + time.ToLongTimeString().Replace(":", "") + ".txt";
+            // "ddMMyyyyHHmmss" in every culture, the pattern Logger.SendAndDeleteingLogFiles parses
+            // back; a culture's own date format (e.g. "12/13/2026") would not even be a file name.
+            return time.ToString("ddMMyyyyHHmmss", System.Globalization.CultureInfo.InvariantCulture) + ".txt";
         }
 
         /// <summary>
@@ -111,6 +111,11 @@ namespace seldeDor.ErrorManagment
         /// </summary>
         internal static void SendAllLogFiles(bool onlyEroor = false)
         {
+            // The "ErrorReport" switch in the settings turns the upload off.
+            if (!caltaVo.CaltaVo.Settings.IsErrorSendingON)
+            {
+                return;
+            }
             if (onlyEroor)
             {
                 errorLogger.SendAndDeleteingLogFiles();
