@@ -3,8 +3,9 @@ namespace seldeDor.utils
     public enum SpecialFolder
     {
         /// <summary>
-        /// CrossMediaPlugin is the only member, and therefore also the default value.
+        /// CrossMediaPlugin is the first member, and therefore also the default value.
         /// </summary>
-        CrossMediaPlugin
+        CrossMediaPlugin,
+        DCIM
     }
 }

@@ -120,7 +120,7 @@ namespace seldeDor.Droid
             catch (Exception e)
             {
                 //Exception Wird geloggt
-                ZalnolixTemplate_Logger.Log(LogLevel.Error, e);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
                 throw new Exception(nameof(CaltaVo_Android), e);
             }
             
@@ -146,10 +146,10 @@ namespace seldeDor.Droid
         {
             if (args.ExceptionObject is Exception e)
             {
-                ZalnolixTemplate_Logger.Log(LogLevel.Error, e);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
             }
             else {
-                ZalnolixTemplate_Logger.Log(LogLevel.Error, args.ExceptionObject.GetType().ToString()+" IsTerminating"+ args.IsTerminating.ToString());
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, args.ExceptionObject.GetType().ToString()+" IsTerminating"+ args.IsTerminating.ToString());
             }
         }
 
@@ -158,15 +158,15 @@ namespace seldeDor.Droid
         {
             var newExc = new Exception(nameof(TaskSchedulerOnUnobservedTaskException), unobservedTaskExceptionEventArgs.Exception);
 
-            ZalnolixTemplate_Logger.Log(LogLevel.Error, unobservedTaskExceptionEventArgs.Exception);
-            ZalnolixTemplate_Logger.Log(LogLevel.Error, newExc);
+            ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, unobservedTaskExceptionEventArgs.Exception);
+            ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, newExc);
         }
 
         /// <summary>Handle exceptions thrown on native code</summary>
         static void HandleAndroidException(object sender, Android.Runtime.RaiseThrowableEventArgs raiseThrowableEventArgs)
         {
             raiseThrowableEventArgs.Handled = true;
-            ZalnolixTemplate_Logger.Log(LogLevel.Error, raiseThrowableEventArgs.Exception.Message + " " + raiseThrowableEventArgs.Exception.StackTrace);
+            ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, raiseThrowableEventArgs.Exception.Message + " " + raiseThrowableEventArgs.Exception.StackTrace);
         }
 
         public static global::Android.Graphics.Color ToAndroidColor(Xamarin.Forms.Color xColor)

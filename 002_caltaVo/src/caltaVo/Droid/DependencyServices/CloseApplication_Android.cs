@@ -2,6 +2,8 @@ using Android.App;
 using caltaVo.DependencyServices;
 using seldeDor.Droid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(caltaVo.Droid.DependencyServices.CloseApplication_Android))]
+
 namespace caltaVo.Droid.DependencyServices
 {
     public class CloseApplication_Android : ICloseApplication

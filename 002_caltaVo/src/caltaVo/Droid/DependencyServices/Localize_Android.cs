@@ -5,6 +5,8 @@ using System;
 using System.Globalization;
 using System.Threading;
 
+[assembly: Xamarin.Forms.Dependency(typeof(caltaVo.Droid.DependencyServices.Localize_Android))]
+
 namespace caltaVo.Droid.DependencyServices
 {
     public class Localize_Android : ILocalize

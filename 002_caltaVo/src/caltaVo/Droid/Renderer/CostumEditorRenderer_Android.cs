@@ -12,6 +12,8 @@ using AContent = Android.Content;
 using UnderlineColor = Android.Graphics.Color;
 
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CostumeEditor), typeof(caltaVo.Droid.Renderer.CostumEditorRenderer_Android))]
+
 namespace caltaVo.Droid.Renderer
 {
     public class CostumEditorRenderer_Android : EditorRenderer

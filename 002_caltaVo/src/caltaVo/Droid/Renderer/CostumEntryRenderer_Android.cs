@@ -13,6 +13,8 @@ using UnderlineColor = Android.Graphics.Color;
 using static Android.Graphics.ColorFilter;
 using Android.App.Usage;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CostumeEntry), typeof(caltaVo.Droid.Renderer.CostumEntryRenderer_Android))]
+
 namespace caltaVo.Droid.Renderer
 {
     public class CostumEntryRenderer_Android : EntryRenderer

@@ -13,6 +13,8 @@ using Color = Xamarin.Forms.Color;
 using Rectangle = Xamarin.Forms.Rectangle;
 using static Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CustomButtonFrame), typeof(caltaVo.Droid.Renderer.CustomButtonFrame_Android))]
+
 namespace caltaVo.Droid.Renderer
 {
     /// <summary>

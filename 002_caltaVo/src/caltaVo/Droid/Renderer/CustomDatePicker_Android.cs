@@ -4,6 +4,8 @@ using Android.Graphics.Drawables;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CustomDatePicker), typeof(caltaVo.Droid.Renderer.CustomDatePicker_Android))]
+
 namespace caltaVo.Droid.Renderer
 {
     public class CustomDatePicker_Android : DatePickerRenderer

@@ -9,6 +9,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AContent = Android.Content;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CustomSwitch), typeof(caltaVo.Droid.Renderer.CustomSwitchRenderer_Android))]
+
 namespace caltaVo.Droid.Renderer
 {
     public class CustomSwitchRenderer_Android : SwitchRenderer

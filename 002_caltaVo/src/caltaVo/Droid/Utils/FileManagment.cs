@@ -63,7 +63,7 @@ namespace caltaVo.Droid.Utils
                 }
                 catch (Exception ex)
                 {
-                    ZalnolixTemplate_Logger.Log(LogLevel.ERROR, "FileManagment WriteAPI28AndBelow" + ex.Message, ex);
+                    ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, "FileManagment WriteAPI28AndBelow" + ex.Message, ex);
                     // If the old file cannot be deleted, nothing is written and the caller gets
                     // false.
                     return false;
@@ -81,7 +81,7 @@ namespace caltaVo.Droid.Utils
             }
             catch (Exception ex)
             {
-                ZalnolixTemplate_Logger.Log(LogLevel.ERROR, "FileManagment WriteAPI28AndBelow" + ex.Message, ex);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, "FileManagment WriteAPI28AndBelow" + ex.Message, ex);
                 return false;
             }
 
@@ -115,7 +115,7 @@ namespace caltaVo.Droid.Utils
             }
             catch (Exception ex)
             {
-                ZalnolixTemplate_Logger.Log(LogLevel.ERROR, "FileManagment WriteAPI29AndAbove" + ex.Message, ex);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, "FileManagment WriteAPI29AndAbove" + ex.Message, ex);
                 return false;
             }
 
@@ -128,7 +128,7 @@ namespace caltaVo.Droid.Utils
             }
             catch (Exception ex)
             {
-                ZalnolixTemplate_Logger.Log(LogLevel.ERROR, "FileManagment WriteAPI29AndAbove" + ex.Message, ex);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, "FileManagment WriteAPI29AndAbove" + ex.Message, ex);
                 return false;
             }
 

@@ -1,6 +1,8 @@
 using seldeDor.DependencyServices;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(seldeDor.Droid.DependencyServices.AudioManager_Android))]
+
 namespace seldeDor.Droid.DependencyServices
 {
   public class AudioManager_Android : IAudioManager
@@ -29,7 +31,7 @@ namespace seldeDor.Droid.DependencyServices
       }
       catch (Exception e)
       {
-        seldeDor.ErrorManagment.ZalnolixTemplate_Logger.Log(seldeDor.ErrorManagment.LogLevel.LOG_ERROR, this + " " + e);
+        seldeDor.ErrorManagment.ZalnolixTemplate_Logger.Log(seldeDor.ErrorManagment.LogLevel.ErrorLog, this + " " + e);
       }
 
       // If the asset cannot be opened, the error is logged and the previous clip stays stopped.

@@ -1,6 +1,8 @@
 using seldeDor.DependencyServices;
 using SQLite;
 
+[assembly: Xamarin.Forms.Dependency(typeof(seldeDor.Droid.DependencyServices.DatabaseConnection_Android))]
+
 namespace seldeDor.Droid.DependencyServices
 {
   public sealed class DatabaseConnection_Android : IDatabaseConnection

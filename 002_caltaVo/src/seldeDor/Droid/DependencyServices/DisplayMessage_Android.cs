@@ -4,6 +4,8 @@ using Android.App;
 
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(seldeDor.Droid.DependencyServices.DisplayMessage_Android))]
+
 namespace seldeDor.Droid.DependencyServices
 {
   /// <summary>

@@ -6,6 +6,8 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(seldeDor.Droid.DependencyServices.FileManagment_Android))]
+
 namespace seldeDor.Droid.DependencyServices
 {
   public class FileManagment_Android : seldeDor.DependencyServices.IZalnolix_FileManagment
@@ -33,7 +35,7 @@ namespace seldeDor.Droid.DependencyServices
       }
       catch (Exception e)
       {
-        ZalnolixTemplate_Logger.Log(LogLevel.LOG_ERROR, e);
+        ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
       }
     }
 
@@ -63,7 +65,7 @@ namespace seldeDor.Droid.DependencyServices
       }
       catch(Exception e)
       {
-        ZalnolixTemplate_Logger.Log(LogLevel.LOG_ERROR, e);
+        ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
         return false;
       }
       finally
@@ -104,7 +106,7 @@ namespace seldeDor.Droid.DependencyServices
       }
       catch (Exception e)
       {
-        ZalnolixTemplate_Logger.Log(LogLevel.LOG_WARNING, e.Message);
+        ZalnolixTemplate_Logger.Log(LogLevel.ActionLog, e.Message);
         return false;
       }
 

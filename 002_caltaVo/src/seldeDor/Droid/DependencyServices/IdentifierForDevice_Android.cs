@@ -1,6 +1,8 @@
 using seldeDor.DependencyServices;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(seldeDor.Droid.DependencyServices.IdentifierForDevice_Android))]
+
 namespace seldeDor.Droid.DependencyServices
 {
   public class IdentifierForDevice_Android : IIdentifierForDevice

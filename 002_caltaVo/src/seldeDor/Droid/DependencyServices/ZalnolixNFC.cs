@@ -11,6 +11,8 @@ using System;
 using System.Text;
 using System.Threading.Tasks;
 
+[assembly: Xamarin.Forms.Dependency(typeof(seldeDor.Droid.DependencyServices.ZalnolixNFC))]
+
 namespace seldeDor.Droid.DependencyServices
 {
   /// <summary>
@@ -95,7 +97,7 @@ namespace seldeDor.Droid.DependencyServices
       {
         error = new ErrorManagment.ZalnolixTemplate_Error()
         {
-          ErrorCode = ErrorManagment.ErrorCode.InCorrectInputdata,
+          ErrorCode = ErrorManagment.ErrorCode.InvalidRequest,
           Message = e.Message,
         };
         result = new NFCResult
@@ -124,7 +126,7 @@ namespace seldeDor.Droid.DependencyServices
       {
         error = new ErrorManagment.ZalnolixTemplate_Error()
         {
-          ErrorCode = ErrorManagment.ErrorCode.InCorrectInputdata,
+          ErrorCode = ErrorManagment.ErrorCode.InvalidRequest,
           Message = "NFC not available",
         }; ;
         return;
@@ -134,7 +136,7 @@ namespace seldeDor.Droid.DependencyServices
       {
         error = new ErrorManagment.ZalnolixTemplate_Error()
         {
-          ErrorCode = ErrorManagment.ErrorCode.InCorrectInputdata,
+          ErrorCode = ErrorManagment.ErrorCode.InvalidRequest,
           Message = "NFC is not enabled",
         }; ;
         return;
@@ -163,7 +165,7 @@ namespace seldeDor.Droid.DependencyServices
       {
         error = new ErrorManagment.ZalnolixTemplate_Error()
         {
-          ErrorCode = ErrorManagment.ErrorCode.InCorrectInputdata,
+          ErrorCode = ErrorManagment.ErrorCode.InvalidRequest,
           Message = e.Message,
         }; ;
       }

@@ -7,6 +7,8 @@ using Android.Views;
 using Android.Widget;
 using seldeDor.utils;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(seldeDor.Resources.layout.views.custom.CostumePicker), typeof(seldeDor.Droid.Renderer.CostumePickerRenderer_Android))]
+
 namespace seldeDor.Droid.Renderer {
     public class CostumePickerRenderer_Android : PickerRenderer
     {

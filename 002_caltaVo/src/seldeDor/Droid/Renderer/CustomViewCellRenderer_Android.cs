@@ -11,6 +11,8 @@ using Xamarin.Forms.Platform.Android;
 using DX = seldeDor.ErrorManagment;
 using EXP = System.Exception;
 
+[assembly: Xamarin.Forms.ExportCell(typeof(seldeDor.Resources.layout.views.custom.CustomViewCell), typeof(seldeDor.Droid.Renderer.CustomViewCellRenderer_Android))]
+
 namespace seldeDor.Droid.Renderer {
     /// <summary>
     /// It changes the visual on android to get a specific highlight when element is selected

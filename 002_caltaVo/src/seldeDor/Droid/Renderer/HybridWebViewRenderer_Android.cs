@@ -29,6 +29,8 @@ using FFImageLoading.Forms;
 using FFImageLoading.Forms.Platform;
 using WebViewClient = Android.Webkit.WebViewClient;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(seldeDor.Resources.layout.views.custom.HybridWebView), typeof(seldeDor.Droid.Renderer.HybridWebViewRenderer_Android))]
+
 namespace seldeDor.Droid.Renderer
 {
     public class HybridWebViewRenderer_Android : ViewRenderer<HybridWebView, global::Android.Webkit.WebView>
@@ -134,7 +136,7 @@ namespace seldeDor.Droid.Renderer
             }
             catch (Exception exception)
             {
-                ZalnolixTemplate_Logger.Log(LogLevel.Error, exception);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, exception);
             }
         }
 
@@ -198,7 +200,7 @@ namespace seldeDor.Droid.Renderer
                 }
                 catch (Exception e)
                 {
-                    ZalnolixTemplate_Logger.Log(LogLevel.Warning, "Fehler Bei einer Java Script Aktion. Kann z.B. Auftreten wenn die Seite verlassen wird bevor die Aktion abgeschlossen wurde. " + e.Message);
+                    ZalnolixTemplate_Logger.Log(LogLevel.ActionLog, "Fehler Bei einer Java Script Aktion. Kann z.B. Auftreten wenn die Seite verlassen wird bevor die Aktion abgeschlossen wurde. " + e.Message);
 
                 }
             });
@@ -270,7 +272,7 @@ namespace seldeDor.Droid.Renderer
             }
             catch (Exception e)
             {
-                ZalnolixTemplate_Logger.Log(LogLevel.Error, e);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
             }
             return cookiesList;
         }
@@ -318,9 +320,9 @@ namespace seldeDor.Droid.Renderer
             if (Element != null)
             {
                 if (args.ErrorCode == ClientError.HostLookup)
-                    Element.ThrowError(WebError.NoInternet);
+                    Element.ThrowError(WebError.NoConnection);
                 else
-                    Element.ThrowError(WebError.General);
+                    Element.ThrowError(WebError.Unknown);
             }
         }
 
@@ -371,7 +373,7 @@ namespace seldeDor.Droid.Renderer
                                     }
                                     catch (Exception e)
                                     {
-                                        ZalnolixTemplate_Logger.Log(LogLevel.Warning, "Fehler Bei einer Java Script Aktion. Kann z.B. Auftreten wenn die Seite verlassen wird bevor die Aktion abgeschlossen wurde. " + e.Message);
+                                        ZalnolixTemplate_Logger.Log(LogLevel.ActionLog, "Fehler Bei einer Java Script Aktion. Kann z.B. Auftreten wenn die Seite verlassen wird bevor die Aktion abgeschlossen wurde. " + e.Message);
 
                                     }
                                 }));
@@ -385,7 +387,7 @@ namespace seldeDor.Droid.Renderer
                     }
                     catch (Exception e)
                     {
-                        ZalnolixTemplate_Logger.Log(LogLevel.Warning, "Fehler Bei einer Java Script Aktion. Kann z.B. Auftreten wenn die Seite verlassen wird bevor die Aktion abgeschlossen wurde. " + e.Message);
+                        ZalnolixTemplate_Logger.Log(LogLevel.ActionLog, "Fehler Bei einer Java Script Aktion. Kann z.B. Auftreten wenn die Seite verlassen wird bevor die Aktion abgeschlossen wurde. " + e.Message);
 
                     }
 
@@ -434,7 +436,7 @@ namespace seldeDor.Droid.Renderer
                 }
                 catch (global::System.ObjectDisposedException e)
                 {
-                    ZalnolixTemplate_Logger.Log(LogLevel.Error, e);
+                    ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
                 }
             }
         }
