@@ -49,10 +49,46 @@ namespace Android.Content
     {
         public virtual Context ApplicationContext => Android.App.Application.Context;
 
-        /// <summary>Granted when the manifest declares the permission and the user allowed it.</summary>
+        public virtual string PackageName => StandIn.Phone.PackageName;
+
+        /// <summary>The phone's one content resolver (MediaStore, settings).</summary>
+        public virtual ContentResolver ContentResolver => ContentResolver.Instance;
+
+        /// <summary>The installed app's assets (StandIn.Phone.AssetsFolder).</summary>
+        public virtual Android.Content.Res.AssetManager Assets => Android.Content.Res.AssetManager.Instance;
+
+        /// <summary>The app's private files folder (/data/user/0/PACKAGE/files).</summary>
+        public virtual Java.IO.File FilesDir => new Java.IO.File(StandIn.Phone.AppDataFolder("files"));
+
+        /// <summary>The app's private folder "app_NAME", created on first use.</summary>
+        public virtual Java.IO.File GetDir(string name, FileCreationMode mode) => new Java.IO.File(StandIn.Phone.AppDataFolder("app_" + name));
+
+        /// <summary>The app's folder on the external storage (Android/data/PACKAGE/files[/TYPE]), created on first use.</summary>
+        public virtual Java.IO.File GetExternalFilesDir(string type)
+        {
+            string path = StandIn.Phone.ExternalFolder("Android", "data", StandIn.Phone.PackageFolderName, "files");
+            if (!string.IsNullOrEmpty(type))
+            {
+                path = System.IO.Path.Combine(path, type);
+                System.IO.Directory.CreateDirectory(path);
+            }
+            return new Java.IO.File(path);
+        }
+
+        /// <summary>Hands the intent to the system: another app opens it (recorded in StandIn.Phone.Opened).</summary>
+        public virtual void StartActivity(Intent intent)
+        {
+            StandIn.Phone.Opened.Add(intent.DataString ?? intent.Action ?? intent.Component?.FullName);
+        }
+
+        /// <summary>
+        /// Granted when the manifest declares the permission and, for a runtime (dangerous)
+        /// permission, the user allowed it; Android grants declared normal permissions at install.
+        /// </summary>
         public virtual Android.Content.PM.Permission CheckSelfPermission(string permission)
         {
-            return StandIn.Phone.DeclaredPermissions.Contains(permission) && StandIn.Phone.GrantedPermissions.Contains(permission)
+            return StandIn.Phone.DeclaredPermissions.Contains(permission)
+                && (StandIn.Phone.GrantedPermissions.Contains(permission) || StandIn.Phone.IsNormalPermission(permission))
                 ? Android.Content.PM.Permission.Granted
                 : Android.Content.PM.Permission.Denied;
         }
@@ -66,6 +102,9 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
+        public const string ActionMain = "android.intent.action.MAIN";
+        public const string ActionView = "android.intent.action.VIEW";
+
         Android.OS.Bundle extras;
 
         public Intent()
@@ -75,6 +114,12 @@ namespace Android.Content
         public Intent(string action)
         {
             Action = action;
+        }
+
+        public Intent(string action, Android.Net.Uri uri)
+        {
+            Action = action;
+            Data = uri;
         }
 
         public Intent(Context packageContext, Type type)
@@ -87,6 +132,15 @@ namespace Android.Content
         /// <summary>The activity class the intent is addressed to, when built with (Context, Type).</summary>
         public Type Component { get; }
 
+        public Android.Net.Uri Data { get; set; }
+
+        public string DataString => Data?.ToString();
+
+        /// <summary>The MIME type of the data.</summary>
+        public string Type { get; set; }
+
+        public ActivityFlags Flags { get; set; }
+
         public Android.OS.Bundle Extras => extras;
 
         public Intent SetAction(string action)
@@ -95,13 +149,51 @@ namespace Android.Content
             return this;
         }
 
+        public Intent SetType(string type)
+        {
+            Type = type;
+            return this;
+        }
+
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
+
+        Android.OS.Bundle Bundle => extras ?? (extras = new Android.OS.Bundle());
+
         public Intent PutExtra(string name, string value)
         {
-            (extras ?? (extras = new Android.OS.Bundle())).PutString(name, value);
+            Bundle.PutString(name, value);
+            return this;
+        }
+
+        public Intent PutExtra(string name, Android.OS.IParcelable value)
+        {
+            Bundle.PutObject(name, value);
+            return this;
+        }
+
+        public Intent PutExtra(string name, Android.OS.IParcelable[] value)
+        {
+            Bundle.PutObject(name, value);
+            return this;
+        }
+
+        public Intent PutExtra(string name, byte[] value)
+        {
+            Bundle.PutObject(name, value);
             return this;
         }
 
         public string GetStringExtra(string name) => extras?.GetString(name);
+
+        public byte[] GetByteArrayExtra(string name) => extras?.GetObject(name) as byte[];
+
+        public Java.Lang.Object GetParcelableExtra(string name) => extras?.GetObject(name) as Java.Lang.Object;
+
+        public Android.OS.IParcelable[] GetParcelableArrayExtra(string name) => extras?.GetObject(name) as Android.OS.IParcelable[];
 
         public bool HasExtra(string name) => extras != null && extras.ContainsKey(name);
     }
@@ -119,11 +211,30 @@ namespace Android.App
 
     public class Activity : Android.Content.ContextWrapper
     {
+        Android.Views.Window window;
+
         public Android.Content.Intent Intent { get; set; }
 
         public Application Application => (Application)Android.App.Application.Context;
 
+        /// <summary>The activity's window: its content view tree and status bar.</summary>
+        public Android.Views.Window Window => window ?? (window = new Android.Views.Window(this));
+
+        /// <summary>True once Finish or FinishAffinity was called.</summary>
+        public bool IsFinishing { get; private set; }
+
+        /// <summary>True once FinishAffinity was called (the activity and those below it in its task close).</summary>
+        public bool FinishedAffinity { get; private set; }
+
         protected virtual void OnCreate(Android.OS.Bundle savedInstanceState)
+        {
+        }
+
+        protected virtual void OnStart()
+        {
+        }
+
+        protected virtual void OnResume()
         {
         }
 
@@ -131,8 +242,35 @@ namespace Android.App
         {
         }
 
+        /// <summary>The back key: the activity finishes.</summary>
+        public virtual void OnBackPressed()
+        {
+            Finish();
+        }
+
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
+        }
+
+        public void Finish()
+        {
+            IsFinishing = true;
+        }
+
+        public void FinishAffinity()
+        {
+            FinishedAffinity = true;
+            Finish();
+        }
+
+        /// <summary>The phone runs the app on one thread: the action runs at once.</summary>
+        public void RunOnUiThread(Action action) => action();
+
+        public void SetContentView(Android.Views.View view)
+        {
+            Android.Views.ViewGroup decor = (Android.Views.ViewGroup)Window.DecorView;
+            decor.RemoveAllViews();
+            decor.AddView(view);
         }
 
         /// <summary>
@@ -153,6 +291,16 @@ namespace Android.App
             }
             OnRequestPermissionsResult(requestCode, permissions, results);
         }
+
+        // The system's calls into the activity (StandIn.Phone.Launch, SendIntent).
+        internal void PerformCreate(Android.OS.Bundle savedInstanceState)
+        {
+            OnCreate(savedInstanceState);
+            OnStart();
+            OnResume();
+        }
+
+        internal void PerformNewIntent(Android.Content.Intent intent) => OnNewIntent(intent);
     }
 }
 
