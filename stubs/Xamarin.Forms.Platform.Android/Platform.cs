@@ -76,9 +76,12 @@ namespace Xamarin.Forms.Platform.Android
         readonly AContext context;
         readonly Application application;
 
+        // MessagingCenter holds its subscribers weakly: this one lives as long as the platform.
+        static readonly object dialogSubscriber = new object();
+
         static Platform()
         {
-            var subscriber = new object();
+            object subscriber = dialogSubscriber;
             MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (sender, args) => AddDialog(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(subscriber, Page.ActionSheetSignalName, (sender, args) => AddDialog(args));
             MessagingCenter.Subscribe<Page, PromptArguments>(subscriber, Page.PromptSignalName, (sender, args) => AddDialog(args));

@@ -334,3 +334,49 @@ namespace Android.Graphics
         public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
     }
 }
+
+namespace Android.Content.PM
+{
+    public enum LaunchMode
+    {
+        Multiple = 0,
+        SingleTop = 1,
+        SingleTask = 2,
+        SingleInstance = 3
+    }
+
+    [Flags]
+    public enum ConfigChanges
+    {
+        Locale = 0x4,
+        KeyboardHidden = 0x20,
+        Orientation = 0x80,
+        ScreenLayout = 0x100,
+        UiMode = 0x200,
+        ScreenSize = 0x400,
+        SmallestScreenSize = 0x800
+    }
+
+    public enum ScreenOrientation
+    {
+        Unspecified = -1,
+        Landscape = 0,
+        Portrait = 1
+    }
+}
+
+namespace Android.App
+{
+    /// <summary>Declares an activity in the app's manifest; the launcher starts the one with MainLauncher.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool MainLauncher { get; set; }
+        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
+        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
+        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
+    }
+}
