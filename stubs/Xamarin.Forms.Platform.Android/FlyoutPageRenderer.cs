@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android's flyout (master-detail) page renderer: it gives
-// Forms the bounds of the drawer and of the detail, as the drawer layout measures them.
+// Forms the bounds of the drawer and of the detail, as the drawer layout measures them, and
+// shows the drawer (the flyout page's view) only while it is open.
 using System;
 using System.ComponentModel;
 using AContext = Android.Content.Context;
@@ -18,6 +19,7 @@ namespace Xamarin.Forms.Platform.Android
             if (e.NewElement != null)
             {
                 UpdateBounds();
+                UpdateDrawer();
             }
         }
 
@@ -27,6 +29,19 @@ namespace Xamarin.Forms.Platform.Android
             if (e.PropertyName == VisualElement.WidthProperty.PropertyName || e.PropertyName == VisualElement.HeightProperty.PropertyName)
             {
                 UpdateBounds();
+            }
+            else if (e.PropertyName == FlyoutPage.IsPresentedProperty.PropertyName || e.PropertyName == "Flyout" || e.PropertyName == "Master")
+            {
+                UpdateDrawer();
+            }
+        }
+
+        void UpdateDrawer()
+        {
+            IVisualElementRenderer drawer = Element.Flyout == null ? null : Platform.GetRenderer(Element.Flyout);
+            if (drawer != null)
+            {
+                drawer.View.Visibility = Element.IsPresented ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
             }
         }
 

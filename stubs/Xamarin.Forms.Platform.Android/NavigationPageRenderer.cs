@@ -98,6 +98,15 @@ namespace Xamarin.Forms.Platform.Android
                     }
                 }
 
+                // Only the current page shows; the pages below it keep their views, hidden.
+                foreach (Page page in navigation.Navigation.NavigationStack)
+                {
+                    IVisualElementRenderer renderer = Platform.GetRenderer(page);
+                    if (renderer != null)
+                    {
+                        renderer.View.Visibility = page == current && page.IsVisible ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
+                    }
+                }
                 Toolbar.Visibility = NavigationPage.GetHasNavigationBar(current) ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
                 Toolbar.Title = current.Title;
                 FlyoutPage flyout = chain.OfType<FlyoutPage>().LastOrDefault();

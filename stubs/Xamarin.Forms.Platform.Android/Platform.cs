@@ -341,6 +341,12 @@ namespace Xamarin.Forms.Platform.Android
 
         void UpdateShown()
         {
+            // A modal page covers what is below it.
+            for (int i = 0; i < RootView.ChildCount; i++)
+            {
+                AView view = RootView.GetChildAt(i);
+                view.Visibility = i == RootView.ChildCount - 1 ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
+            }
             var now = new List<Page>();
             for (Page page = TopPage; page != null;)
             {

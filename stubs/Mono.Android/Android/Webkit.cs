@@ -271,11 +271,13 @@ namespace Android.Webkit
             Load(url, headers);
         }
 
+        /// <summary>Loads the page shown again (from the URL asked for, with its headers).</summary>
         public void Reload()
         {
-            if (Url != null)
+            string url = OriginalUrl;
+            if (url != null)
             {
-                Load(Url, LastHeaders(Url));
+                Load(url, LastHeaders(url));
             }
         }
 
