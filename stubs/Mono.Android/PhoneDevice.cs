@@ -17,6 +17,7 @@ namespace StandIn
     {
         static string assetsFolder;
         static string androidId;
+        static string androidIdRoot;
 
         /// <summary>The texts of the toasts shown, in order.</summary>
         public static List<string> Toasts { get; } = new List<string>();
@@ -48,8 +49,9 @@ namespace StandIn
         {
             get
             {
-                if (androidId == null)
+                if (androidId == null || androidIdRoot != DataRoot)
                 {
+                    androidIdRoot = DataRoot;
                     string file = Path.Combine(Folder("system"), "android_id");
                     if (!File.Exists(file))
                     {
@@ -59,7 +61,11 @@ namespace StandIn
                 }
                 return androidId;
             }
-            set { androidId = value; }
+            set
+            {
+                androidId = value;
+                androidIdRoot = DataRoot;
+            }
         }
 
         static readonly HashSet<string> normalPermissions = new HashSet<string>
