@@ -10,9 +10,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        SingleTop = 0x20000000,
-        NewTask = 0x10000000,
-        ClearTop = 0x04000000
+        SingleTop = 0x20000000
     }
 
     public enum FileCreationMode
@@ -198,12 +196,6 @@ namespace Android.Content.Res
         {
             string path = PathOf(fileName);
             return new AssetFileDescriptor(new Java.IO.FileDescriptor(path), 0, new FileInfo(path).Length);
-        }
-
-        public string[] List(string path)
-        {
-            string folder = Path.Combine(StandIn.Phone.AssetsFolder, path ?? string.Empty);
-            return Directory.Exists(folder) ? Array.ConvertAll(Directory.GetFileSystemEntries(folder), Path.GetFileName) : new string[0];
         }
     }
 

@@ -189,8 +189,6 @@ namespace Android.Content
 
         public string GetStringExtra(string name) => extras?.GetString(name);
 
-        public byte[] GetByteArrayExtra(string name) => extras?.GetObject(name) as byte[];
-
         public Java.Lang.Object GetParcelableExtra(string name) => extras?.GetObject(name) as Java.Lang.Object;
 
         public Android.OS.IParcelable[] GetParcelableArrayExtra(string name) => extras?.GetObject(name) as Android.OS.IParcelable[];

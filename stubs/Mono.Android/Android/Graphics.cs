@@ -37,7 +37,6 @@ namespace Android.Graphics
 
             public static Mode SrcAtop { get; } = new Mode("SRC_ATOP");
             public static Mode Multiply { get; } = new Mode("MULTIPLY");
-            public static Mode SrcIn { get; } = new Mode("SRC_IN");
 
             public override string ToString() => Name;
         }

@@ -73,8 +73,6 @@ namespace Android.Media
             DataSource = null;
         }
 
-        public void Release() => Reset();
-
         void Halt()
         {
             IsPlaying = false;

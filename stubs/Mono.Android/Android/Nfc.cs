@@ -71,14 +71,12 @@ namespace Android.Nfc
         public const short TnfUnknown = 5;
 
         readonly byte[] type;
-        readonly byte[] id;
         readonly byte[] payload;
 
         public NdefRecord(short tnf, byte[] type, byte[] id, byte[] payload)
         {
             Tnf = tnf;
             this.type = type ?? new byte[0];
-            this.id = id ?? new byte[0];
             this.payload = payload ?? new byte[0];
         }
 
@@ -88,8 +86,6 @@ namespace Android.Nfc
             => new NdefRecord(TnfMimeMedia, System.Text.Encoding.ASCII.GetBytes(mimeType.ToLowerInvariant()), null, mimeData);
 
         public byte[] GetPayload() => (byte[])payload.Clone();
-
-        public byte[] GetId() => (byte[])id.Clone();
 
         /// <summary>The MIME type the record maps to (a MIME record's own, "text/plain" for a text record), or null.</summary>
         public string ToMimeType()

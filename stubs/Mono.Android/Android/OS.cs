@@ -40,8 +40,6 @@ namespace Android.OS
     public static class Environment
     {
         public const string DirectoryDownloads = "Download";
-        public const string DirectoryDcim = "DCIM";
-        public const string DirectoryPictures = "Pictures";
 
         /// <summary>The shared storage (/storage/emulated/0).</summary>
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(StandIn.Phone.ExternalFolder());

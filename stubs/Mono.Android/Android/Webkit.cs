@@ -616,14 +616,6 @@ namespace Android.Webkit
         /// <summary>https, or a loopback host (which Chromium counts as secure).</summary>
         static bool IsSecureOrigin(System.Uri uri) => uri.Scheme == "https" || uri.IsLoopback;
 
-        public bool HasCookies()
-        {
-            lock (jar)
-            {
-                return jar.Count > 0;
-            }
-        }
-
         public void RemoveAllCookies(IValueCallback callback)
         {
             lock (jar)
@@ -631,10 +623,6 @@ namespace Android.Webkit
                 jar.Clear();
             }
             callback?.OnReceiveValue(null);
-        }
-
-        public void Flush()
-        {
         }
     }
 }

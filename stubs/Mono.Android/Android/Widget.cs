@@ -208,13 +208,6 @@ namespace Android.Widget
         }
     }
 
-    public class ProgressBar : View
-    {
-        public ProgressBar(Android.Content.Context context) : base(context)
-        {
-        }
-    }
-
     public class FrameLayout : ViewGroup
     {
         public FrameLayout(Android.Content.Context context) : base(context)

@@ -35,11 +35,7 @@ namespace Java.IO
 
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
 
-        public string Name => System.IO.Path.GetFileName(Path);
-
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
-
-        public bool IsDirectory => Directory.Exists(Path);
 
         /// <summary>Creates the folder and its parents; false when it exists already or cannot be made.</summary>
         public bool Mkdirs()
@@ -128,10 +124,6 @@ namespace Java.IO
             return Task.CompletedTask;
         }
 
-        public virtual void Flush()
-        {
-        }
-
         public virtual void Close()
         {
         }
@@ -167,8 +159,6 @@ namespace Java.IO
         }
 
         public override void Write(byte[] buffer) => stream.Write(buffer, 0, buffer.Length);
-
-        public override void Flush() => stream?.Flush();
 
         public override void Close()
         {
