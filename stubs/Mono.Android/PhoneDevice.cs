@@ -91,6 +91,12 @@ namespace StandIn
         /// <summary>Starts the activity as the launcher does: creates it with the intent, then OnCreate, OnStart, OnResume.</summary>
         public static Activity Launch(Type activityType, Intent intent = null)
         {
+            // The app's process runs with HOME at its files folder, as Xamarin.Android sets it, so
+            // .NET's special folders (LocalApplicationData, MyDocuments) lie in its private storage.
+            string home = AppDataFolder("files");
+            Directory.CreateDirectory(Path.Combine(home, ".local", "share"));
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            System.Environment.SetEnvironmentVariable("HOME", home);
             var activity = (Activity)Activator.CreateInstance(activityType);
             activity.Intent = intent ?? new Intent(Intent.ActionMain);
             ForegroundActivity = activity;
