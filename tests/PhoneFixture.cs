@@ -28,7 +28,7 @@ namespace caltaVo.Tests
             Server = global::Server.ContentServer.Start("http://127.0.0.1:0", data, serverFolder);
             ServerUrl = Server.Urls.First();
             Phone.Install(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"), Path.Combine(AppContext.BaseDirectory, "Assets"));
-            Activity = (MainActivity)Phone.Launch(typeof(MainActivity), new Intent(Intent.ActionMain).PutExtra(App.AuthServerBaseExtra, AuthServerBase));
+            Activity = (MainActivity)Phone.Launch(typeof(MainActivity), new Intent(Intent.ActionMain).PutExtra(App.ServerExtra, ServerUrl));
         }
 
         public string Root { get; }

@@ -8,14 +8,15 @@ namespace valreTo.Droid
     public class App : Application
     {
         /// <summary>
-        /// Intent extra naming the sign-in and content server; a start from the home screen has
-        /// none, so the server set in CaltaVoSettings is used.
+        /// Intent extra naming the sign-in and content server (e.g. "http://127.0.0.1:5080"); a
+        /// start from the home screen has none, so the server set in CaltaVoSettings is used.
         /// </summary>
-        public const string AuthServerBaseExtra = "authServerBase";
+        public const string ServerExtra = "server";
 
-        public App(string authServerBase)
+        public App(string server)
         {
-            CaltaVo.Initialize("valreTo", "valreTo-secret", CaltaVoSettings.IsLiveStatic, useAuthService: true, authServerBase: authServerBase ?? string.Empty);
+            string authServerBase = string.IsNullOrEmpty(server) ? string.Empty : server.TrimEnd('/') + "/zalnolixAppUser";
+            CaltaVo.Initialize("valreTo", "valreTo-secret", CaltaVoSettings.IsLiveStatic, useAuthService: true, authServerBase: authServerBase);
             MainPage = CaltaVo.RootPage;
             CaltaVo.AddLanguage(ZalnolixLanguage.German);
             CaltaVo.AddLanguage(ZalnolixLanguage.English);

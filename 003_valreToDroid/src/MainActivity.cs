@@ -15,7 +15,7 @@ namespace valreTo.Droid
             base.OnCreate(bundle);
             CaltaVo_Android.Initilize_BeforeApp();
             global::Xamarin.Forms.Forms.Init(this, bundle);
-            LoadApplication(new App(Intent?.GetStringExtra(App.AuthServerBaseExtra)));
+            LoadApplication(new App(Intent?.GetStringExtra(App.ServerExtra)));
             CaltaVo_Android.Initilize(this, Intent, bundle);
         }
 
