@@ -93,15 +93,13 @@ namespace caltaVo.API
                 //Add Send Message Page
                 if (user.IsAdmin)
                 {
-                    // The page is static, so it is created once and reused by later logins.
-                    if (NotificationSendingPage == null)
+                    // Each admin login builds the page anew from the groups there are now; a page
+                    // kept from an earlier login would list every group once more.
+                    NotificationSendingPage = new NotificationSendingPage
                     {
-                        NotificationSendingPage = new NotificationSendingPage
-                        {
-                            IsPushTerminationAllowed = settings.IsNotification_PushTerminationAllowed,
-                            MainColor = settings.Colors.MainColor
-                        };
-                    }
+                        IsPushTerminationAllowed = settings.IsNotification_PushTerminationAllowed,
+                        MainColor = settings.Colors.MainColor
+                    };
 
                     foreach (ZalnolixPushItem item in settings.PushItems)
                     {

@@ -1,0 +1,405 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Threading;
+using caltaVo.API;
+using caltaVo.Connection.Cloud;
+using Newtonsoft.Json.Linq;
+using seldeDor.JSON;
+using Preferences = Xamarin.Essentials.Preferences;
+using Android.Views;
+using Android.Widget;
+using caltaVo.Resources.layout.pages;
+using Plugin.FirebasePushNotification;
+using seldeDor.ErrorManagment;
+using seldeDor.Resources.layout.pages;
+using StandIn;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+using Page = Xamarin.Forms.Page;
+
+namespace caltaVo.Tests
+{
+    /// <summary>
+    /// The client's own calls against the server stand-in the phone's app was started with:
+    /// tokens, structure, sign-in, password change, log upload, notifications and their history.
+    /// </summary>
+    [Collection("Phone")]
+    public class ServerTests
+    {
+        readonly PhoneFixture phone;
+
+        public ServerTests(PhoneFixture phone)
+        {
+            this.phone = phone;
+        }
+
+        [Fact]
+        public void PasswordLogin_ReadsRoleAndPushGroupsFromTheToken()
+        {
+            Screen.LogInThroughLoginPage("admin", "admin123");
+            try
+            {
+                Assert.Equal("admin", CaltaVo.CurrentUser.UserName);
+                Assert.True(CaltaVo.CurrentUser.IsAdmin);
+                Assert.False(CaltaVo.CurrentUser.IsSuperAdmin);
+                Assert.Equal(new[] { "verwaltung" }, CaltaVo.CurrentUser.PushGroups.Select(x => x.PushTopicName));
+                Assert.Contains("verwaltung", CrossFirebasePushNotification.Current.SubscribedTopics);
+                Assert.Equal("admin", CaltaVo.RootPage.SideMenu.LoginItem.Title);
+            }
+            finally
+            {
+                Screen.Home();
+                Screen.LogOutThroughMenu("admin");
+            }
+            Assert.Null(CaltaVo.CurrentUser);
+            Assert.DoesNotContain("verwaltung", CrossFirebasePushNotification.Current.SubscribedTopics);
+        }
+        [Fact]
+        public void DeviceToken_LoadsTheAppStructureOfTheServer()
+        {
+            // At start the app signed the device in and saved the structure the server has for it.
+            JSON_AppStructure saved = ApiAppManagementWeb.SavedStruct;
+            Assert.Equal(phone.AuthServerBase + "/pages/datenschutz", saved.InfoPrivacyURI);
+            JSON_ResponseOAuth2Token device = JSON_ResponseOAuth2Token.DeSerializeJson(Preferences.Get("ZalnolixDevice", ""), out _);
+            ZalnolixTemplate_Error error = null;
+            Assert.Equal("Bearer " + device.Access_token, CaltaVo.CurrentDevice.GetAuthToken(ref error));
+            JSON_AppStructure loaded = CaltaVo.Cloud.GetAppConstruction(CaltaVo.CurrentDevice, out error);
+            Assert.Null(error);
+            Assert.Equal(saved.JSONContent, loaded.JSONContent);
+        }
+
+        [Fact]
+        public void WrongPassword_IsReportedWithTheServersCode()
+        {
+            ZalnolixTemplate_Error error = null;
+            CaltaVo.Login("admin", "falsch", ref error);
+            Assert.Equal(ErrorCode.Unauthorized, error.ErrorCode);
+            Assert.Equal("Benutzername oder Passwort falsch", error.Message);
+            Assert.Null(CaltaVo.CurrentUser);
+            Assert.Equal("", Preferences.Get(UserKey + "UserName", ""));
+            try
+            {
+                Screen.LogInThroughLoginPage("admin", "falsch");
+                Assert.True(Screen.Shows("Benutzername oder Passwort ist falsch."));
+                Assert.Null(CaltaVo.CurrentUser);
+                Assert.Equal("Anmelden", CaltaVo.RootPage.SideMenu.LoginItem.Title);
+            }
+            finally
+            {
+                Screen.Home();
+            }
+        }
+
+        [Fact]
+        public void DuePasswordChange_IsReportedWithTheServersCode_AndMadeInTheLoginPagesDialog()
+        {
+            ZalnolixTemplate_Error error = null;
+            CaltaVo.Login("neuling", "neuling123", ref error);
+            Assert.Equal(ErrorCode.PasswordChangeRequired, error.ErrorCode);
+            Assert.Equal("Das Passwort muss geändert werden", error.Message);
+            Assert.Null(CaltaVo.CurrentUser);
+            try
+            {
+                Screen.LogInThroughLoginPage("neuling", "neuling123");
+                Assert.True(Screen.Shows("Sie müssen ihr Passwort ändern. Bitte geben sie ein neues Passwort ein"));
+                Screen.Type(2, "neuling456");
+                Screen.Type(3, "neuling456");
+                Screen.Tap<Button>("Bestätige");
+                Screen.WaitFor(() => Screen.Find<Button>("Anmelden") != null, "Ende der Anmeldung");
+                Assert.Equal("neuling", CaltaVo.CurrentUser?.UserName);
+                Assert.False(Screen.Shows("Sie müssen ihr Passwort ändern. Bitte geben sie ein neues Passwort ein"));
+            }
+            finally
+            {
+                Screen.Home();
+                if (CaltaVo.CurrentUser != null)
+                {
+                    Screen.LogOutThroughMenu("neuling");
+                }
+            }
+            CaltaVo.Login("neuling", "neuling123", ref error);
+            Assert.Equal(ErrorCode.Unauthorized, error.ErrorCode);
+        }
+
+        [Fact]
+        public void ExpiredStoredToken_IsRefreshedAtAutoLogin()
+        {
+            ZalnolixTemplate_Error error = null;
+            CaltaVo.Login("admin", "admin123", ref error);
+            string userName = Preferences.Get(UserKey + "UserName", "");
+            JSON_ResponseOAuth2Token stored = JSON_ResponseOAuth2Token.DeSerializeJson(Preferences.Get(UserKey + "Token", ""), out _);
+            Screen.LogOutThroughMenu("admin");
+
+            // A later start with "stay logged in": the stored token's time has run out.
+            stored.ExpireDate = DateTime.Now.AddMinutes(-1);
+            Preferences.Set(UserKey + "UserName", userName);
+            Preferences.Set(UserKey + "Token", stored.JSONContent);
+            bool loggedIn = false;
+            EventHandler handler = (sender, args) => loggedIn = true;
+            CaltaVo.UserLoggedInEvent += handler;
+            try
+            {
+                CaltaVo.AutoLogin(ref error);
+            }
+            finally
+            {
+                CaltaVo.UserLoggedInEvent -= handler;
+            }
+            try
+            {
+                Assert.Null(error);
+                Assert.True(loggedIn);
+                Assert.Equal("admin", CaltaVo.CurrentUser.UserName);
+                Assert.Equal("admin", CaltaVo.RootPage.SideMenu.LoginItem.Title);
+                JSON_ResponseOAuth2Token renewed = JSON_ResponseOAuth2Token.DeSerializeJson(Preferences.Get(UserKey + "Token", ""), out _);
+                Assert.NotEqual(stored.Refresh_token, renewed.Refresh_token);
+                Assert.True(renewed.ExpireDate > DateTime.Now.AddMinutes(30));
+                // The server took the old refresh token back.
+                ZalnolixTemplate_Cloud.Login_GrantTypeRefreshToken(stored.Refresh_token, ref error);
+                Assert.Equal(ErrorCode.Unauthorized, error.ErrorCode);
+            }
+            finally
+            {
+                Screen.LogOutThroughMenu("admin");
+            }
+        }
+
+        [Fact]
+        public void LogUpload_SendsRecentFilesButNotTheCurrentOne_AndDeletesThem()
+        {
+            ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, "aktuelle Datei");
+            string current = ZalnolixTemplate_Logger.errorLogger.AbsoluteFilePath;
+            string recent = WriteLog(ZalnolixTemplate_Logger.errorLogger, TimeSpan.FromDays(2), "Fehler von vorgestern");
+            string web = WriteLog(ZalnolixTemplate_Logger.webLogger, TimeSpan.FromDays(6), "Weblog");
+            string old = WriteLog(ZalnolixTemplate_Logger.errorLogger, TimeSpan.FromDays(8), "Fehler von letzter Woche");
+
+            ZalnolixTemplate_Logger.SendAllLogFiles();
+
+            Assert.True(File.Exists(current));
+            Assert.False(File.Exists(recent));
+            Assert.False(File.Exists(web));
+            Assert.False(File.Exists(old));
+            JArray index = JArray.Parse(File.ReadAllText(Path.Combine(phone.Root, "server", "uploads", "index.json")));
+            JToken sent = index.Single(x => (string)x["OriginalFileName"] == recent);
+            Assert.Equal(("valreTo", Phone.VersionName, "Android", "0"), ((string)sent["AppName"], (string)sent["AppVersion"], (string)sent["OS"], (string)sent["ErrorFileType"]));
+            Assert.Equal("Fehler von vorgestern", File.ReadAllText(Path.Combine(phone.Root, "server", "uploads", (string)sent["File"])));
+            Assert.Equal("2", (string)index.Single(x => (string)x["OriginalFileName"] == web)["ErrorFileType"]);
+            Assert.DoesNotContain(index, x => (string)x["OriginalFileName"] == old || (string)x["OriginalFileName"] == current);
+        }
+
+        [Fact]
+        public void PlainUser_GetsNoSendingPage_AndIsRefusedSending()
+        {
+            ZalnolixTemplate_Error error = null;
+            CaltaVo.Login("benutzer", "benutzer123", ref error);
+            try
+            {
+                Screen.TapMenu("benutzer");
+                Assert.True(Screen.Shows("Abmelden"));
+                Assert.False(Screen.Shows("Verwaltung"));
+                int stored = SentNotifications().Count;
+
+                JSON_BaseResponse<JSON_Empty> response = CaltaVo.Cloud.SendNotification(CaltaVo.CurrentUser, new caltaVo.JSON.JSON_NotificationRequest
+                {
+                    Title = "Hallo",
+                    Message = "an alle",
+                    Groups = new List<string> { "alleBenutzer" }
+                }, out error);
+
+                Assert.Null(response);
+                Assert.Equal("Der Benutzer ist nicht berechtigt", error.Message);
+                Assert.Equal(stored, SentNotifications().Count);
+            }
+            finally
+            {
+                Screen.LogOutThroughMenu("benutzer");
+            }
+        }
+
+        JArray SentNotifications() => (JArray)JObject.Parse(File.ReadAllText(Path.Combine(phone.Root, "server", "state.json")))["Notifications"];
+
+        const string UserKey = "ApiAppAuthZalnolixUser";
+
+        /// <summary>A log file the logger wrote the given time ago.</summary>
+        internal static string WriteLog(caltaVo.ErrorManagement.Logger logger, TimeSpan age, string text)
+        {
+            string file = Path.Combine(Path.GetDirectoryName(logger.AbsoluteFilePath), ZalnolixTemplate_Logger.CreateFileName(DateTime.Now - age));
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, text);
+            return file;
+        }
+
+        [Fact]
+        public void AdminSendsNotificationThroughTheForm_GroupHistoryPageListsIt()
+        {
+            string title = "Sommerfest " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            ZalnolixTemplate_Error error = null;
+            CaltaVo.Login("admin", "admin123", ref error);
+            Assert.Null(error);
+            try
+            {
+                Screen.TapMenu("admin");
+                Screen.Tap("Verwaltung");
+                Screen.WaitFor(() => Platform.ShownPage is NotificationSendingPage, "Sendeseite");
+                Button send = Screen.Find<Button>("Senden");
+                // Offered: the visible groups and "alle Benutzer", each once.
+                Assert.All(new[] { "Neuigkeiten", "Veranstaltungen", "Verwaltung", "Alle Benutzer" }, name => Assert.Single(Screen.Shown<TextView>(), x => x.Text == name));
+                Screen.Type(0, title);
+                Screen.Type(1, "Am Samstag ab 15 Uhr");
+                Assert.False(send.Enabled);
+                Screen.Tap("Neuigkeiten");
+                Assert.True(send.Enabled);
+                // "Gültig bis": the date picker's dialog sets the picked date.
+                Screen.Shown<DatePickerRenderer>().Single().Element.Date = DateTime.Today.AddDays(2);
+                Assert.True(Phone.Tap(send));
+                Screen.WaitFor(() => Screen.Shows("Die Benachrichtigung wurde gesendet."), "Ergebnis");
+                Screen.Tap<Button>("OK");
+                Assert.False(Screen.Shows(title));
+                Screen.Back();
+
+                Screen.TapMenu("Einstellungen");
+                Screen.Tap("Benachrichtigungen");
+                Screen.WaitFor(() => Platform.ShownPage is SettingsPushPage, "Push Seite");
+                Screen.Tap("Neuigkeiten");
+                Screen.WaitFor(() => Platform.ShownPage is HypridWebViewPage, "Verlauf");
+                Android.Webkit.WebView web = Screen.WebView;
+                Screen.WaitFor(() => web.PageText != null, "Seite geladen");
+                Assert.Equal(phone.AuthServerBase + "/REST/NotificationMessages.aspx?GroupName=neuigkeiten", web.LoadedUrls.Last().Url);
+                Assert.Equal(CaltaVo.CurrentDevice.GetAuthToken(ref error), web.LoadedUrls.Last().Headers["Authorization"]);
+                Assert.Contains(title, web.PageText);
+                Assert.Contains("Am Samstag ab 15 Uhr", web.PageText);
+                Screen.Back();
+                Screen.Back();
+                Screen.Back();
+            }
+            finally
+            {
+                Screen.Home();
+                Screen.LogOutThroughMenu("admin");
+            }
+        }
+    }
+
+    /// <summary>What the user sees and touches on the phone (stand-in screen of the shared app).</summary>
+    static class Screen
+    {
+        public static void WaitFor(Func<bool> condition, string what, int milliseconds = 10000)
+        {
+            for (int waited = 0; !condition(); waited += 20)
+            {
+                Assert.True(waited < milliseconds, "Gewartet auf: " + what);
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>The drawer while it is open, else the whole window.</summary>
+        static View Root => Platform.ShownMenu != null ? Platform.GetRenderer(Platform.ShownMenu).View : Phone.ForegroundActivity.Window.DecorView;
+
+        public static IEnumerable<T> Shown<T>() => Shown(Root).OfType<T>();
+
+        static IEnumerable<View> Shown(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                yield break;
+            }
+            yield return view;
+            if (view is ViewGroup group)
+            {
+                for (int i = 0; i < group.ChildCount; i++)
+                {
+                    foreach (View child in Shown(group.GetChildAt(i)))
+                    {
+                        yield return child;
+                    }
+                }
+            }
+        }
+
+        public static T Find<T>(string text) where T : TextView => Shown(Root).OfType<T>().LastOrDefault(x => x.Text == text);
+
+        public static bool Shows(string text) => Find<TextView>(text) != null;
+
+        public static void Tap<T>(string text) where T : TextView
+        {
+            T view = Find<T>(text);
+            Assert.True(view != null, "Nicht zu sehen: " + text);
+            Assert.True(Phone.Tap(view), "Nicht antippbar: " + text);
+        }
+
+        public static void Tap(string text) => Tap<TextView>(text);
+
+        /// <summary>Types into the nth text field shown (0-based): taps it, then the keys.</summary>
+        public static void Type(int index, string text)
+        {
+            EditText field = Shown(Root).OfType<EditText>().ElementAt(index);
+            Assert.True(Phone.Tap(field));
+            field.Text = text;
+        }
+
+        /// <summary>The web view of the page shown.</summary>
+        public static Android.Webkit.WebView WebView => Shown(Root).OfType<Android.Webkit.WebView>().Last();
+
+        public static void OpenMenu()
+        {
+            if (Platform.ShownMenu == null)
+            {
+                Assert.True(Phone.Tap(Platform.ShownToolbar.NavigationButton));
+            }
+            Assert.NotNull(Platform.ShownMenu);
+        }
+
+        /// <summary>The drawer's entry: a group header or a row.</summary>
+        public static void TapMenu(string title)
+        {
+            OpenMenu();
+            Tap(title);
+        }
+
+        /// <summary>Back until the start page shows again (after a test, also when it failed midway).</summary>
+        public static void Home()
+        {
+            if (Platform.ShownMenu != null)
+            {
+                Phone.Back();
+            }
+            while (CaltaVo.RootPage.NavigationPage.Navigation.NavigationStack.Count > 1)
+            {
+                Back();
+            }
+        }
+
+        public static void Back()
+        {
+            Page before = Platform.ShownPage;
+            Assert.True(Phone.Back());
+            WaitFor(() => Platform.ShownPage != before, "Zurück von " + before?.Title);
+        }
+
+        /// <summary>Side menu "Anmelden", user name and password typed in, the button tapped; stays on the login page.</summary>
+        public static void LogInThroughLoginPage(string user, string password)
+        {
+            TapMenu("Anmelden");
+            WaitFor(() => Platform.ShownPage is LoginPage, "Anmeldeseite");
+            Type(0, user);
+            Type(1, password);
+            Tap<Button>("Anmelden");
+            WaitFor(() => Find<Button>("Anmelden") != null, "Ende der Anmeldung");
+        }
+
+        /// <summary>Side menu: the login group (titled with the user name) opened, then "Abmelden".</summary>
+        public static void LogOutThroughMenu(string user)
+        {
+            OpenMenu();
+            if (!Shows("Abmelden"))
+            {
+                Tap(user);
+            }
+            Tap("Abmelden");
+            WaitFor(() => CaltaVo.CurrentUser == null, "Abmeldung");
+            Assert.Null(Platform.ShownMenu);
+        }
+    }
+}
