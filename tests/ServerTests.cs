@@ -1,23 +1,23 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.IO;
+using System.Linq;
 using System.Threading;
-using caltaVo.API;
-using caltaVo.Connection.Cloud;
-using Newtonsoft.Json.Linq;
-using seldeDor.JSON;
-using Preferences = Xamarin.Essentials.Preferences;
 using Android.Views;
 using Android.Widget;
+using caltaVo.API;
+using caltaVo.Connection.Cloud;
 using caltaVo.Resources.layout.pages;
+using Newtonsoft.Json.Linq;
 using Plugin.FirebasePushNotification;
 using seldeDor.ErrorManagment;
+using seldeDor.JSON;
 using seldeDor.Resources.layout.pages;
 using StandIn;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using Page = Xamarin.Forms.Page;
+using Preferences = Xamarin.Essentials.Preferences;
 
 namespace caltaVo.Tests
 {
@@ -56,6 +56,7 @@ namespace caltaVo.Tests
             Assert.Null(CaltaVo.CurrentUser);
             Assert.DoesNotContain("verwaltung", CrossFirebasePushNotification.Current.SubscribedTopics);
         }
+
         [Fact]
         public void DeviceToken_LoadsTheAppStructureOfTheServer()
         {
@@ -218,19 +219,6 @@ namespace caltaVo.Tests
             }
         }
 
-        JArray SentNotifications() => (JArray)JObject.Parse(File.ReadAllText(Path.Combine(phone.Root, "server", "state.json")))["Notifications"];
-
-        const string UserKey = "ApiAppAuthZalnolixUser";
-
-        /// <summary>A log file the logger wrote the given time ago.</summary>
-        internal static string WriteLog(caltaVo.ErrorManagement.Logger logger, TimeSpan age, string text)
-        {
-            string file = Path.Combine(Path.GetDirectoryName(logger.AbsoluteFilePath), ZalnolixTemplate_Logger.CreateFileName(DateTime.Now - age));
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, text);
-            return file;
-        }
-
         [Fact]
         public void AdminSendsNotificationThroughTheForm_GroupHistoryPageListsIt()
         {
@@ -256,7 +244,9 @@ namespace caltaVo.Tests
                 Assert.True(Phone.Tap(send));
                 Screen.WaitFor(() => Screen.Shows("Die Benachrichtigung wurde gesendet."), "Ergebnis");
                 Screen.Tap<Button>("OK");
-                Assert.False(Screen.Shows(title));
+                // Only a successful send clears the form.
+                Screen.WaitFor(() => Screen.Find<Button>("Senden") != null, "Formular");
+                Assert.Equal("", Screen.Shown<EditText>().First().Text);
                 Screen.Back();
 
                 Screen.TapMenu("Einstellungen");
@@ -270,15 +260,25 @@ namespace caltaVo.Tests
                 Assert.Equal(CaltaVo.CurrentDevice.GetAuthToken(ref error), web.LoadedUrls.Last().Headers["Authorization"]);
                 Assert.Contains(title, web.PageText);
                 Assert.Contains("Am Samstag ab 15 Uhr", web.PageText);
-                Screen.Back();
-                Screen.Back();
-                Screen.Back();
             }
             finally
             {
                 Screen.Home();
                 Screen.LogOutThroughMenu("admin");
             }
+        }
+
+        JArray SentNotifications() => (JArray)JObject.Parse(File.ReadAllText(Path.Combine(phone.Root, "server", "state.json")))["Notifications"];
+
+        const string UserKey = "ApiAppAuthZalnolixUser";
+
+        /// <summary>A log file the logger wrote the given time ago.</summary>
+        internal static string WriteLog(caltaVo.ErrorManagement.Logger logger, TimeSpan age, string text)
+        {
+            string file = Path.Combine(Path.GetDirectoryName(logger.AbsoluteFilePath), ZalnolixTemplate_Logger.CreateFileName(DateTime.Now - age));
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, text);
+            return file;
         }
     }
 
