@@ -134,7 +134,14 @@ namespace Xamarin.Forms.Platform.Android
             public CellRenderer Renderer;
         }
 
+        /// <summary>
+        /// Set on the cell of the selected row (and cleared on the one before), as Forms' list
+        /// adapter does, so a cell renderer sees "IsSelected" change.
+        /// </summary>
+        static readonly BindableProperty IsSelectedProperty = BindableProperty.CreateAttached("IsSelected", typeof(bool), typeof(Cell), false);
+
         readonly List<Row> rows = new List<Row>();
+        Cell selected;
 
         public ListViewRenderer(AContext context) : base(context)
         {
@@ -171,6 +178,17 @@ namespace Xamarin.Forms.Platform.Android
             {
                 UpdateRows();
             }
+            else if (e.PropertyName == ListView.SelectedItemProperty.PropertyName && Element.SelectedItem == null)
+            {
+                Select(null);
+            }
+        }
+
+        void Select(Cell cell)
+        {
+            selected?.SetValue(IsSelectedProperty, false);
+            selected = cell;
+            cell?.SetValue(IsSelectedProperty, true);
         }
 
         void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => UpdateRows();
@@ -282,6 +300,10 @@ namespace Xamarin.Forms.Platform.Android
             if (row.IsHeader || !row.Cell.IsEnabled)
             {
                 return;
+            }
+            if (Element.SelectionMode != ListViewSelectionMode.None)
+            {
+                Select(row.Cell);
             }
             if (Element.IsGroupingEnabled)
             {

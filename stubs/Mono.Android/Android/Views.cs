@@ -32,7 +32,9 @@ namespace Android.Views
         Up = 1,
         Move = 2,
         Cancel = 3,
-        Outside = 4
+        Outside = 4,
+        PointerDown = 5,
+        PointerUp = 6
     }
 
     [Flags]
@@ -64,6 +66,21 @@ namespace Android.Views
             => new MotionEvent(downTime, eventTime, action, x, y);
 
         public MotionEventActions Action { get; }
+
+        /// <summary>The action without the pointer index bits.</summary>
+        public MotionEventActions ActionMasked => (MotionEventActions)((int)Action & 0xff);
+
+        /// <summary>The index of the pointer a PointerDown or PointerUp is about.</summary>
+        public int ActionIndex => ((int)Action & 0xff00) >> 8;
+
+        /// <summary>An event made by Obtain(..., x, y, ...) has one pointer, with id 0.</summary>
+        public int PointerCount => 1;
+
+        public int GetPointerId(int pointerIndex) => pointerIndex == 0 ? 0 : throw new ArgumentOutOfRangeException(nameof(pointerIndex));
+
+        public float GetX(int pointerIndex) => pointerIndex == 0 ? x : throw new ArgumentOutOfRangeException(nameof(pointerIndex));
+
+        public float GetY(int pointerIndex) => pointerIndex == 0 ? y : throw new ArgumentOutOfRangeException(nameof(pointerIndex));
 
         public long DownTime { get; }
 
