@@ -47,9 +47,8 @@ namespace seldeDor.Droid.DependencyServices
     }
 
     /// <summary>
-    /// Returns null after a successful scan, because the tag details reach only Scanned
-    /// subscribers. A non-null result always carries an error. There is no timeout, and the wait
-    /// lasts until some tag raises Scanned.
+    /// Returns the first tag scanned (the same result Scanned subscribers get), or a result that
+    /// carries the error. There is no timeout, and the wait lasts until some tag raises Scanned.
     /// </summary>
     public async Task<NFCResult> ScanAsync()
     {
@@ -73,6 +72,7 @@ namespace seldeDor.Droid.DependencyServices
 
           EventHandler<NFCResult> eventHandler = (sender, args) =>
           {
+            result = args;
             semaphore.Release();
           };
 
@@ -155,7 +155,9 @@ namespace seldeDor.Droid.DependencyServices
         // SingleTop delivers the tag intent to the running activity. It reaches NewIntent through
         // the subscription made in the constructor.
         var intent = new Intent(activity, activity.GetType()).AddFlags(ActivityFlags.SingleTop);
-        var pendingIntent = PendingIntent.GetActivity(activity, 0, intent, 0);
+        // Android 12 and later refuse a pending intent without a mutability flag; it is mutable
+        // because the system adds the tag to it.
+        var pendingIntent = PendingIntent.GetActivity(activity, 0, intent, PendingIntentFlags.Mutable);
 
         nfcAdapter.EnableForegroundDispatch(activity, pendingIntent, tagFilters, new string[][] { new string[] { Java.Lang.Class.FromType(typeof(Ndef)).Name } });
 

@@ -547,6 +547,7 @@ namespace seldeDor.Droid.Renderer
         public override void OnReceivedError(global::Android.Webkit.WebView view, IWebResourceRequest request, WebResourceError error)
         {
             errors.Add(new WebViewErrors() { WebView = view, Request = request, Error = error });
+            WebResourceError?.Invoke(view, error);
             base.OnReceivedError(view, request, error);
         }
 

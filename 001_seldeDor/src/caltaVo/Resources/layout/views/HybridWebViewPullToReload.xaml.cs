@@ -223,6 +223,12 @@ namespace caltaVo.Resources.layout.views
     }
     public void WebError(object sender, WebError args)
     {
+      // Without a connection the page is loaded again once the network is back.
+      if (args == seldeDor.utils.WebError.NoConnection)
+      {
+        Connectivity.ConnectivityChanged -= ConnectivityChanged;
+        Connectivity.ConnectivityChanged += ConnectivityChanged;
+      }
     }
     public void PageFinished(object sender, string args)
     {
