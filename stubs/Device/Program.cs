@@ -27,10 +27,11 @@ namespace Device
 {
     public static class Program
     {
-        const string Usage = "commands: tap TEXT | type N TEXT | back | menu | wait MS | push TOPIC[,TOPIC] | nfc HEXID [TEXT] | js FUNCTION JSON | draw X1 Y1 X2 Y2 | gps LAT LON | net on|off | qr TEXT | quit";
+        const string Usage = "commands: tap TEXT | tap switch LABEL | type N TEXT | back | menu | wait MS | push TOPIC[,TOPIC] | nfc HEXID [TEXT] | js FUNCTION JSON | draw X1 Y1 X2 Y2 | gps LAT LON | net on|off | qr TEXT | quit";
 
         static int toastsPrinted;
         static int openedPrinted;
+        static readonly Dictionary<WebView, int> scriptsPrinted = new Dictionary<WebView, int>();
 
         public static int Main(string[] args)
         {
@@ -231,21 +232,15 @@ namespace Device
                 Console.WriteLine("js: no web view shown");
                 return;
             }
+            scriptsPrinted.TryAdd(web, 0);
             int before = web.EvaluatedScripts.Count;
             // The page's calls reach the bridge on the web view's own thread, not the main thread.
             Task.Run(() => web.CallJavascriptInterface("jsBridge", "invokeAction", function, json)).Wait();
+            // The bridge answers on a background task; the answer is printed with the screen.
             DateTime end = DateTime.UtcNow.AddSeconds(10);
             while (web.EvaluatedScripts.Count == before && DateTime.UtcNow < end)
             {
                 Thread.Sleep(20);
-            }
-            Thread.Sleep(100);
-            lock (web.EvaluatedScripts)
-            {
-                foreach (string script in web.EvaluatedScripts.Skip(before).ToArray())
-                {
-                    Console.WriteLine("script: " + script);
-                }
             }
         }
 
@@ -293,6 +288,22 @@ namespace Device
                 }
             }
             Console.WriteLine(now);
+            foreach (WebView web in Screen.Read().WebViews)
+            {
+                scriptsPrinted.TryAdd(web, 0);
+            }
+            foreach (WebView web in scriptsPrinted.Keys.ToArray())
+            {
+                lock (web.EvaluatedScripts)
+                {
+                    // The scripts the app ran in the page, but the stubs of the bridge's functions it puts in each page.
+                    foreach (string script in web.EvaluatedScripts.Skip(scriptsPrinted[web]).Where(js => !js.StartsWith("function ", StringComparison.Ordinal)))
+                    {
+                        Console.WriteLine("script: " + script);
+                    }
+                    scriptsPrinted[web] = web.EvaluatedScripts.Count;
+                }
+            }
             lock (Phone.Toasts)
             {
                 foreach (string toast in Phone.Toasts.Skip(toastsPrinted))
@@ -336,6 +347,7 @@ namespace Device
         public List<AView> Canvases { get; } = new List<AView>();
 
         AView menuView;
+        int images;
 
         public static Screen Read()
         {
@@ -432,7 +444,8 @@ namespace Device
                     return;
                 case Switch aswitch:
                     string label = Label(aswitch);
-                    Add(indent, "switch: " + (aswitch.Checked ? "[on] " : "[off] ") + label, label, aswitch);
+                    // "tap switch LABEL" reaches the switch itself, "tap LABEL" its text (in a list, the row).
+                    Add(indent, "switch: " + (aswitch.Checked ? "[on] " : "[off] ") + label, "switch " + label, aswitch);
                     return;
                 case EditText field when field.Focusable:
                     Entries.Add(field);
@@ -443,7 +456,7 @@ namespace Device
                     return;
                 case Button button:
                     // A button with only an image shows the image's name.
-                    string caption = !string.IsNullOrEmpty(button.Text) ? button.Text : ImageName((button.Parent as IVisualElementRenderer)?.Element as Forms.View);
+                    string caption = !string.IsNullOrEmpty(button.Text) ? button.Text : ImageName((button.Parent as IVisualElementRenderer)?.Element as Forms.View) ?? "image " + ++images;
                     Add(indent, "button: [" + caption + "]", caption, button);
                     return;
                 case TextView text:
@@ -461,8 +474,9 @@ namespace Device
                         Canvases.Add(view);
                         Lines.Add(indent + "canvas: " + Math.Round(canvas.Width) + "x" + Math.Round(canvas.Height));
                         break;
-                    case Forms.View image when (view.Clickable || (view.Parent as AView)?.Clickable == true) && ImageName(image) != null:
-                        string name = ImageName(image);
+                    case Forms.View image when (view.Clickable || (view.Parent as AView)?.Clickable == true) && (image is Forms.Image || image is Forms.ImageButton || image is FFImageLoading.Forms.CachedImage):
+                        // An image without a file name (from a stream) is numbered.
+                        string name = ImageName(image) ?? "image " + ++images;
                         Add(indent, "image: " + name, name, view);
                         break;
                 }
@@ -483,8 +497,9 @@ namespace Device
             {
                 return;
             }
-            var rowScreen = new Screen { menuView = menuView };
+            var rowScreen = new Screen { menuView = menuView, images = images };
             rowScreen.Walk(row, string.Empty);
+            images = rowScreen.images;
             var parts = new List<string>();
             foreach (string line in rowScreen.Lines)
             {
@@ -596,10 +611,9 @@ namespace Device
             };
             return source switch
             {
-                null => null,
                 Forms.FileImageSource file => file.File,
                 Forms.UriImageSource uri when uri.Uri != null => UriName(uri.Uri),
-                _ => "image"
+                _ => null
             };
         }
     }

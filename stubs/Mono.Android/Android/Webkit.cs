@@ -1,7 +1,7 @@
 // Stand-in for Mono.Android's Android.Webkit and Android.Net.Http: a web view with no browser
 // engine. It records the URLs it loads (with their headers) and the scripts it is given, keeps
-// the objects added as JavaScript interfaces, and fetches an http(s) page (or an asset) so its
-// title and text can be read. Cookies live in the in-memory CookieManager.
+// the objects added as JavaScript interfaces, and fetches an http(s) page of this machine (or an
+// asset) so its title and text can be read. Cookies live in the in-memory CookieManager.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -389,6 +389,11 @@ namespace Android.Webkit
             if (!StandIn.Phone.Online)
             {
                 throw new FetchError(ClientError.HostLookup, "net::ERR_INTERNET_DISCONNECTED");
+            }
+            // The phone's network reaches this machine only: another host's name is not found.
+            if (!new Uri(url).IsLoopback)
+            {
+                throw new FetchError(ClientError.HostLookup, "net::ERR_NAME_NOT_RESOLVED");
             }
             var message = new HttpRequestMessage(HttpMethod.Get, url);
             message.Headers.TryAddWithoutValidation("User-Agent", settings.UserAgentString);

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using caltaVo.Resources;
+using seldeDor.Resources.layout.menu;
+using seldeDor.Resources.layout.pages;
+using StandIn;
+using valreTo.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace caltaVo.Tests
+{
+    /// <summary>The app's start on the phone: the launcher's MainActivity, and a second start of the app process.</summary>
+    [Collection("Phone")]
+    public class DeviceTests
+    {
+        readonly PhoneFixture phone;
+
+        public DeviceTests(PhoneFixture phone)
+        {
+            this.phone = phone;
+        }
+
+        [Fact]
+        public void Start_ShowsRootPageWithItsSideMenu()
+        {
+            Assert.IsType<MainActivity>(Phone.ForegroundActivity);
+            RootPage root = Assert.IsType<RootPage>(Application.Current.MainPage);
+            Assert.Same(root, CaltaVo.RootPage);
+            Assert.IsType<NavigationPage>(root.Detail);
+
+            // The drawer button of the toolbar opens the side menu.
+            Assert.True(Phone.Tap(Platform.ShownToolbar.NavigationButton));
+            try
+            {
+                SideMenuRootPage menu = Assert.IsType<SideMenuRootPage>(Platform.ShownMenu);
+                string[] rows = ShellUi.Texts(Platform.GetRenderer(menu).View);
+                Assert.Contains("Home", rows);
+                Assert.Contains(Translator.Instance["Login"], rows);
+                Assert.Equal(Translator.Instance["Settings"], rows.Last());
+            }
+            finally
+            {
+                root.IsPresented = false;
+            }
+        }
+
+        [Fact]
+        public void SecondStart_ReadsWhatTheFirstStored()
+        {
+            string data = Path.Combine(phone.Root, "device-" + Guid.NewGuid().ToString("N"));
+
+            // First start: the user chooses English with the toolbar's flag and leaves.
+            string first = ShellUi.RunDevice(data, phone.ServerUrl, "tap icon 1", "tap Englisch");
+            Assert.Contains("row: English", first);
+
+            // Second start of the app process: the language (and the side menu it titles) is read back.
+            string second = ShellUi.RunDevice(data, phone.ServerUrl, "menu");
+            string start = second.Substring(0, second.IndexOf("\n--", StringComparison.Ordinal));
+            Assert.DoesNotContain("menu:", start);
+            string menu = second.Substring(second.IndexOf("menu:", StringComparison.Ordinal));
+            Assert.Contains("group: Login", menu);
+            Assert.Contains("group: Settings", menu);
+            Assert.DoesNotContain("Einstellungen", menu);
+        }
+    }
+}
