@@ -281,13 +281,13 @@ namespace Device
                 {
                     now = string.Join("\n", Screen.Read().Lines);
                 }
-                catch (InvalidOperationException)
+                catch (Exception)
                 {
                     // The app changed the views while they were read; read again.
                     now = null;
                 }
             }
-            Console.WriteLine(now);
+            Console.WriteLine(now ?? "(the screen keeps changing)");
             foreach (WebView web in Screen.Read().WebViews)
             {
                 scriptsPrinted.TryAdd(web, 0);
