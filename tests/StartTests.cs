@@ -1,32 +1,41 @@
-using System;
+using System.Collections.ObjectModel;
 using System.Linq;
+using caltaVo.Resources.layout.pages;
+using caltaVo.Resources.layout.util;
+using CarouselView.FormsPlugin.Abstractions;
+using seldeDor.Resources.layout.views;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace caltaVo.Tests
 {
     [Collection("Phone")]
     public class StartTests
     {
-        readonly PhoneFixture phone;
-        readonly ITestOutputHelper output;
-
-        public StartTests(PhoneFixture phone, ITestOutputHelper output)
+        public StartTests(PhoneFixture phone)
         {
-            this.phone = phone;
-            this.output = output;
         }
 
+        /// <summary>
+        /// The welcome page's auto slider moves the header carousel to the structure's next image
+        /// (every 8 s while the page shows; the step itself is called here).
+        /// </summary>
         [Fact]
-        public void Smoke()
+        public void HeaderCarouselStepsThroughTheStructureImages()
         {
-            output.WriteLine(Application.Current?.MainPage?.GetType().FullName);
-            output.WriteLine(Platform.ShownPage?.GetType().FullName + " " + Platform.ShownPage?.Title);
-            output.WriteLine(string.Join("\n", StandIn.Phone.LogLines));
-            output.WriteLine(string.Join(",", Plugin.FirebasePushNotification.CrossFirebasePushNotification.Current.SubscribedTopics));
-            Assert.True(CaltaVo.IsInitialized);
+            var welcome = (WelcomePage)CaltaVo.RootPage.NavigationPage.RootPage;
+            var view = (WelcomeViewSix)((Grid)welcome.Content).Children[0];
+            CarouselViewControl carousel = Descendants(view).OfType<CarouselViewControl>().Single();
+            ObservableCollection<ZalnolixImage> images = view.HeaderImageList;
+            Assert.True(images.Count > 1);
+            int shown = images.IndexOf(((ObservableCollection<ZalnolixImage>)carousel.ItemsSource).Single());
+
+            view.SliderMoveNext();
+
+            Assert.Same(images[(shown + 1) % images.Count], ((ObservableCollection<ZalnolixImage>)carousel.ItemsSource).Single());
         }
+
+        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
     }
 }

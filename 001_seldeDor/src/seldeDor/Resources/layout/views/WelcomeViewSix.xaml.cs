@@ -105,7 +105,17 @@ namespace seldeDor.Resources.layout.views
         /// every view that never sets its own list. Assign a new collection per view before adding
         /// items.
         /// </summary>
-        public static BindableProperty HeaderImageListProperty = BindableProperty.Create(nameof(HeaderImageList), typeof(ObservableCollection<ZalnolixImage>), typeof(WelcomeViewSix), new ObservableCollection<ZalnolixImage>(), BindingMode.TwoWay);
+        public static BindableProperty HeaderImageListProperty = BindableProperty.Create(nameof(HeaderImageList), typeof(ObservableCollection<ZalnolixImage>), typeof(WelcomeViewSix), new ObservableCollection<ZalnolixImage>(), BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
+        {
+            var currentObject = (WelcomeViewSix)bindable;
+
+            // As in WelcomeRectangleView: the carousel gets a one-item collection, whose item
+            // SliderMoveNext swaps.
+            if (currentObject.HeaderImageList.Count > 0)
+            {
+                currentObject.StartBild.ItemsSource = new ObservableCollection<ZalnolixImage>() { currentObject.HeaderImageList[0] };
+            }
+        });
         /// <summary>
         /// These slider fields have no reader or writer among the members shown.
         /// </summary>
