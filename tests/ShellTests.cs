@@ -303,9 +303,18 @@ namespace caltaVo.Tests
                 Phone.Tap(all);
                 Assert.True(CaltaVo.Settings.IsPushServiceOn);
                 Assert.All(defaults, t => Assert.Contains(t, topics()));
+
+                // Push turned back on still delivers a tapped message once.
+                int opened = 0;
+                EventHandler<seldeDor.Connection.utils.FireBaseDataObject> count = (sender, args) => opened++;
+                ApiAppPush.PushNotificationOpened += count;
+                Phone.SendIntent(new Android.Content.Intent().PutExtra("click_action", "0").PutExtra("groups", "[\"x\"]"));
+                ApiAppPush.PushNotificationOpened -= count;
+                Assert.Equal(1, opened);
             }
             finally
             {
+                ApiAppPush.RegisterdPushMessageList.Clear();
                 CaltaVo.Settings.IsPushServiceOn = true;
                 ShellUi.Back(p => p is WelcomePage);
             }

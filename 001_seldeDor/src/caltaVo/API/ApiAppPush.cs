@@ -30,13 +30,19 @@ namespace caltaVo.API
         {
             CrossFirebasePushNotification.Current.RegisterForPushNotifications();
 
-            // Each call to Start adds another handler, so calling it twice delivers each message
-            // twice.
-            CrossFirebasePushNotification.Current.OnNotificationOpened += (s, ae) =>
+            // The handler is added by the first call only; Start runs again whenever push is
+            // turned back on, and a second handler would deliver each message twice.
+            if (!isOpenedHandlerAdded)
             {
-                ApiAppPush.OnNotificationOpened(ae);
-            };
+                isOpenedHandlerAdded = true;
+                CrossFirebasePushNotification.Current.OnNotificationOpened += (s, ae) =>
+                {
+                    ApiAppPush.OnNotificationOpened(ae);
+                };
+            }
         }
+
+        static bool isOpenedHandlerAdded;
 
         /// <summary>
         /// Subscribe failures are returned through error instead of thrown.
