@@ -179,7 +179,7 @@ namespace seldeDor.Resources.layout.util
                     {
                         GPS = new JSON_JavaScriptInjectionGPS()
                         {
-                            Date = location.TimeStamp.DateTime,
+                            Date = location.TimeStamp.UtcDateTime,
                             Latitude = location.Latitude,
                             Longitude = location.Longitude
                         }
@@ -615,7 +615,7 @@ namespace seldeDor.Resources.layout.util
         /// Removes this connectivity Callback
         /// </summary>
         /// <param name="value"></param>
-        /// <returns>The Result as json, null if right</returns>
+        /// <returns>The Result as json</returns>
         private JSON_JavaScriptInjectionResponse RemoveConnectivityCallback(string value)
         {
             AbstractJSONSerializable<JSON_JavaScriptInjectionRequest>.DeSerializeJson(value, out var error);
@@ -628,7 +628,7 @@ namespace seldeDor.Resources.layout.util
             Connectivity.ConnectivityChanged -= HandleConnectivityChanged;
             ConnectivityCallback = null;
 
-            return null;
+            return new JSON_JavaScriptInjectionResponse();
         }
 
         /// <summary>
