@@ -351,6 +351,17 @@ namespace Xamarin.Essentials
         /// </summary>
         public static async Task<Location> GetLocationAsync(GeolocationRequest request)
         {
+            // As on Android, the location permission is asked for first and its refusal throws.
+            const string fine = "android.permission.ACCESS_FINE_LOCATION";
+            Android.Content.Context context = Android.App.Application.Context;
+            if (context.CheckSelfPermission(fine) != Android.Content.PM.Permission.Granted)
+            {
+                Platform.CurrentActivity?.RequestPermissions(new[] { fine }, 0);
+                if (context.CheckSelfPermission(fine) != Android.Content.PM.Permission.Granted)
+                {
+                    throw new PermissionException("LocationWhenInUse permission was not granted: Denied");
+                }
+            }
             TimeSpan timeout = request.Timeout > TimeSpan.Zero ? request.Timeout : TimeSpan.FromSeconds(30);
             DateTime end = DateTime.UtcNow + timeout;
             while (true)
