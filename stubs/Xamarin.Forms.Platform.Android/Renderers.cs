@@ -285,116 +285,87 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
+    /// <summary>What Entry and Editor share: an EditText whose text follows the element's and back.</summary>
+    public abstract class InputViewRenderer<TView> : ViewRenderer<TView, FormsEditText> where TView : InputView
+    {
+        protected InputViewRenderer(AContext context) : base(context)
+        {
+        }
+
+        protected virtual FormsEditText CreateNativeControl() => new FormsEditText(Context);
+
+        /// <summary>Hooks what completes the input on the new native control.</summary>
+        protected abstract void HookCompletion(FormsEditText text);
+
+        protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
+        {
+            base.OnElementChanged(e);
+            if (e.NewElement == null)
+            {
+                return;
+            }
+            if (Control == null)
+            {
+                FormsEditText text = CreateNativeControl();
+                SetNativeControl(text);
+                text.TextChanged += OnNativeTextChanged;
+                HookCompletion(text);
+            }
+            Control.Text = Element.Text;
+            Control.Hint = Element.Placeholder;
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == InputView.TextProperty.PropertyName && Control.Text != (Element.Text ?? string.Empty))
+            {
+                Control.Text = Element.Text;
+            }
+            else if (e.PropertyName == InputView.PlaceholderProperty.PropertyName)
+            {
+                Control.Hint = Element.Placeholder;
+            }
+        }
+
+        void OnNativeTextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
+        {
+            if (Element != null && (Element.Text ?? string.Empty) != Control.Text)
+            {
+                Element.SetValueFromRenderer(InputView.TextProperty, Control.Text);
+            }
+        }
+    }
+
+    public class EntryRenderer : InputViewRenderer<Entry>
     {
         public EntryRenderer(AContext context) : base(context)
         {
         }
 
-        protected virtual FormsEditText CreateNativeControl() => new FormsEditText(Context);
-
-        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
-        {
-            base.OnElementChanged(e);
-            if (e.NewElement == null)
-            {
-                return;
-            }
-            if (Control == null)
-            {
-                FormsEditText text = CreateNativeControl();
-                SetNativeControl(text);
-                text.TextChanged += OnNativeTextChanged;
-                text.EditorAction += OnEditorAction;
-            }
-            Control.Text = Element.Text;
-            Control.Hint = Element.Placeholder;
-        }
-
-        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Entry.TextProperty.PropertyName && Control.Text != (Element.Text ?? string.Empty))
-            {
-                Control.Text = Element.Text;
-            }
-            else if (e.PropertyName == Entry.PlaceholderProperty.PropertyName)
-            {
-                Control.Hint = Element.Placeholder;
-            }
-        }
-
-        void OnNativeTextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
-        {
-            if (Element != null && (Element.Text ?? string.Empty) != Control.Text)
-            {
-                Element.SetValueFromRenderer(Entry.TextProperty, Control.Text);
-            }
-        }
-
-        void OnEditorAction(object sender, ATextView.EditorActionEventArgs e)
+        /// <summary>An entry is completed by the keyboard's action key.</summary>
+        protected override void HookCompletion(FormsEditText text) => text.EditorAction += (sender, e) =>
         {
             e.Handled = true;
             Control.ClearFocus();
             Element?.SendCompleted();
-        }
+        };
     }
 
-    public class EditorRenderer : ViewRenderer<Editor, FormsEditText>
+    public class EditorRenderer : InputViewRenderer<Editor>
     {
         public EditorRenderer(AContext context) : base(context)
         {
         }
 
-        protected virtual FormsEditText CreateNativeControl() => new FormsEditText(Context);
-
-        protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
-        {
-            base.OnElementChanged(e);
-            if (e.NewElement == null)
-            {
-                return;
-            }
-            if (Control == null)
-            {
-                FormsEditText text = CreateNativeControl();
-                SetNativeControl(text);
-                text.TextChanged += OnNativeTextChanged;
-                text.FocusChange += OnNativeFocusLost;
-            }
-            Control.Text = Element.Text;
-            Control.Hint = Element.Placeholder;
-        }
-
-        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Editor.TextProperty.PropertyName && Control.Text != (Element.Text ?? string.Empty))
-            {
-                Control.Text = Element.Text;
-            }
-            else if (e.PropertyName == Editor.PlaceholderProperty.PropertyName)
-            {
-                Control.Hint = Element.Placeholder;
-            }
-        }
-
-        void OnNativeTextChanged(object sender, global::Android.Text.TextChangedEventArgs e)
-        {
-            if (Element != null && (Element.Text ?? string.Empty) != Control.Text)
-            {
-                Element.SetValueFromRenderer(Editor.TextProperty, Control.Text);
-            }
-        }
-
         /// <summary>An editor is completed when it loses the focus.</summary>
-        void OnNativeFocusLost(object sender, AView.FocusChangeEventArgs e)
+        protected override void HookCompletion(FormsEditText text) => text.FocusChange += (sender, e) =>
         {
             if (!e.HasFocus)
             {
                 Element?.SendCompleted();
             }
-        }
+        };
     }
 
     public class SwitchRenderer : ViewRenderer<Switch, ASwitch>
