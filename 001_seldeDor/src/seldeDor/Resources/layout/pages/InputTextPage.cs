@@ -14,7 +14,7 @@ namespace seldeDor.Resources.layout.pages {
         public string ZALNOLIX_Text { get => zalnolix_text; set { zalnolix_text = value; editor.Text = zalnolix_text; } }
         public string ZALNOLIX_Name { get => zalnolix_name; set { zalnolix_name = value; } }
         
-        public List<string> ZALNOLIX_IrregularSaveNames { get; internal set; }
+        public List<string> ZALNOLIX_IrregularSaveNames { get; internal set; } = new List<string>();
         public InputTextPage () {
             InitializeComponent();
             this.BindingContext = this;
@@ -30,6 +30,7 @@ namespace seldeDor.Resources.layout.pages {
             this.ToolbarItems.Add(item3);
 
             popupLoginView.Clicked_Chancel += Break_Clicked;
+            popupLoginView.Clicked_OK += Save_Clicked;
         }
 
         protected override void OnAppearing () {

@@ -11,7 +11,7 @@ namespace seldeDor.Resources.layout.views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PopUpSkiaSharpSettings : ContentView
     {
-        List<String> colorItems = new List<string>();
+        List<String> colorItems = new List<string>(ColorPickerUtils.GetColorDictionary.Keys);
         string selectedcolorItem = String.Empty;
         string selectedLineStorke = String.Empty;
         List<String> linestrokeItems = new List<string>();

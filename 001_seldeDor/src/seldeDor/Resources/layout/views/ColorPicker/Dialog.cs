@@ -73,6 +73,9 @@ namespace seldeDor.Resources.layout.views.ColorPicker
                 AbsoluteLayout.SetLayoutBounds(this, new Rectangle(0, 0, 1, 1));
                 AbsoluteLayout.SetLayoutFlags(this, AbsoluteLayoutFlags.All);
             }
+            // The caller may have set Parent already (ColorPickerDialog.Show does); Forms refuses
+            // to add a view whose Parent is the layout it is added to.
+            Parent = null;
             parent.Children.Add(this);
             bool ok = await result.Task;
             parent.Children.Remove(this);
