@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using caltaVo.Resources.layout.views.custom;
+using MachineTemplates;
 using seldeDor.FileSystemManagement;
 using seldeDor.Resources.layout.pages;
+using seldeDor.Resources.layout.util.SkiaSharp;
 using seldeDor.Resources.layout.views;
 using seldeDor.utils;
 using SkiaSharp;
@@ -13,12 +17,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
 using AView = Android.Views.View;
-using EditText = Android.Widget.EditText;
-using caltaVo.Resources.layout.views.custom;
-using MachineTemplates;
-using seldeDor.Resources.layout.util.SkiaSharp;
-using Platform = Xamarin.Forms.Platform.Android.Platform;
 using ColorPickerButton = caltaVo.Resources.layout.views.ColorPicker.ColorPickerButton;
+using EditText = Android.Widget.EditText;
+using Platform = Xamarin.Forms.Platform.Android.Platform;
 
 namespace caltaVo.Tests
 {
@@ -68,13 +69,13 @@ namespace caltaVo.Tests
                 Tap(page, "ColorSetting");
                 var palette = page.FindByName<ColorPickerButton>("XAML_ColorPickerButton");
                 Assert.True(palette.IsVisible);
-                Phone.Tap(Platform.GetNativeView(palette.FindByName<Button>("XAML_ButtonTwo")));
+                Assert.True(Phone.Tap(Platform.GetNativeView(palette.FindByName<Button>("XAML_ButtonTwo"))));
                 Assert.Equal(Color.Red.ToHex(), Preferences.Get(LineColorKey, null));
                 middle = CanvasPoint(Ui.Find<SKCanvasView>(paint), 180, 90, 90, 45);
                 Ui.Stroke(paintView, (middle.X - 200, middle.Y), (middle.X + 200, middle.Y), (middle.X + 200, middle.Y));
 
                 // Without a name the save asks for one; an empty or listed name is refused.
-                Phone.Tap(Platform.GetNativeView(page.ToolbarItems[0]));
+                Assert.True(Phone.Tap(Platform.GetNativeView(page.ToolbarItems[0])));
                 foreach (string refused in new[] { "", "Zaun alt" })
                 {
                     Screen.Type(0, refused);
@@ -212,7 +213,7 @@ namespace caltaVo.Tests
                 AView save = Platform.GetNativeView(page.ToolbarItems[0]);
 
                 // Cancel closes the name popup; it opens again with an empty field.
-                Phone.Tap(save);
+                Assert.True(Phone.Tap(save));
                 Screen.Type(1, "Notiz");
                 Screen.Tap("Abbrechen");
                 Assert.Single(Screen.Shown<EditText>());
@@ -297,7 +298,7 @@ namespace caltaVo.Tests
         {
             var circle = new CustomCircleImageButton { Text = "Kreis", Tag = 4 };
             var card = new CustomCardView { Text = "Karte", Tag = 7 };
-            var tags = new System.Collections.Generic.List<int>();
+            var tags = new List<int>();
             circle.Clicked += (sender, e) => tags.Add(((CustomCircleImageButton)sender).Tag);
             card.Clicked += (sender, e) => tags.Add(((CustomCardView)sender).Tag);
             var page = Ui.Show(new ContentPage { Content = new StackLayout { Children = { circle, card } } });
