@@ -285,14 +285,7 @@ namespace caltaVo.Tests
     /// <summary>What the user sees and touches on the phone (stand-in screen of the shared app).</summary>
     static class Screen
     {
-        public static void WaitFor(Func<bool> condition, string what, int milliseconds = 10000)
-        {
-            for (int waited = 0; !condition(); waited += 20)
-            {
-                Assert.True(waited < milliseconds, "Gewartet auf: " + what);
-                Thread.Sleep(20);
-            }
-        }
+        public static void WaitFor(Func<bool> condition, string what, int milliseconds = 10000) => Assert.True(Ui.WaitFor(condition, milliseconds), "Gewartet auf: " + what);
 
         /// <summary>The drawer while it is open, else the whole window.</summary>
         static View Root => Platform.ShownMenu != null ? Platform.GetRenderer(Platform.ShownMenu).View : Phone.ForegroundActivity.Window.DecorView;

@@ -87,29 +87,29 @@ namespace caltaVo.Tests
                 Assert.Contains("Extra", errors.ToString());
 
                 // Login on top, a new group before info and settings at the bottom.
-                ShellUi.OpenMenu();
+                Screen.OpenMenu();
                 string[] rows = ShellUi.Texts(ShellUi.MenuView);
                 Assert.Equal(root.SideMenu.LoginItem.Title, rows[0]);
                 Assert.Equal(new[] { "Extra", root.SideMenu.InfoItem.Title, root.SideMenu.SettingsItem.Title }, rows.Skip(rows.Length - 3));
 
                 // A single-item group's header opens its page.
                 ShellUi.Tap(ShellUi.MenuView, "Extra");
-                Assert.True(ShellUi.WaitFor(() => Platform.ShownPage == extra));
+                Assert.True(Ui.WaitFor(() => Platform.ShownPage == extra));
                 Assert.False(root.IsPresented);
                 ShellUi.Back(p => p is WelcomePage);
 
                 // A group's header opens it; its row opens the row's page (here a start tile's).
-                ShellUi.OpenMenu();
+                Screen.OpenMenu();
                 ShellUi.Tap(ShellUi.MenuView, "Service");
                 ShellUi.Tap(ShellUi.MenuView, "Kontakt");
-                Assert.True(ShellUi.WaitFor(() => Platform.ShownPage.Title == "Kontakt"));
+                Assert.True(Ui.WaitFor(() => Platform.ShownPage.Title == "Kontakt"));
                 Assert.Contains(ShellUi.WebViews(ShellUi.PageView), w => w.Url.Contains("/pages/kontakt"));
             }
             finally
             {
                 root.IsPresented = false;
                 ShellUi.Back(p => p is WelcomePage && ShellUi.WebViews(ShellUi.PageView).Length == 0);
-                ShellUi.OpenMenu();
+                Screen.OpenMenu();
                 ShellUi.Tap(ShellUi.MenuView, "Service");
                 root.IsPresented = false;
                 root.SideMenu.RemoveItem(group);
@@ -126,14 +126,14 @@ namespace caltaVo.Tests
                 ColorTemplate colors = CaltaVo.Settings.Colors;
                 colors.ChangeColorAutoCalculate(Color.FromHex("#2E7D32"));
 
-                Assert.True(ShellUi.WaitFor(() => phone.Activity.Window.StatusBarColor.Equals(CaltaVo_Android.ToAndroidColor(colors.AndroidStatusBarColor))));
-                ShellUi.OpenMenu();
+                Assert.True(Ui.WaitFor(() => phone.Activity.Window.StatusBarColor.Equals(CaltaVo_Android.ToAndroidColor(colors.AndroidStatusBarColor))));
+                Screen.OpenMenu();
                 SideMenuHeader[] headers = ShellUi.Elements<SideMenuHeader>(ShellUi.MenuView);
                 Assert.NotEmpty(headers);
                 Assert.All(headers, h => Assert.Equal(colors.GetSideMenuColor(), h.Color));
 
                 ShellUi.Tap(ShellUi.MenuView, CaltaVo.RootPage.SideMenu.SettingsItem.Title);
-                Assert.True(ShellUi.WaitFor(() => Platform.ShownPage is SettingsPage));
+                Assert.True(Ui.WaitFor(() => Platform.ShownPage is SettingsPage));
                 Label title = ShellUi.Elements<Label>(ShellUi.PageView).First(l => l.Text == T("ErrorReport"));
                 Assert.Equal(colors.MainColor, title.TextColor);
             }
@@ -154,7 +154,7 @@ namespace caltaVo.Tests
             try
             {
                 CaltaVo.ActivateMainPage(page);
-                Assert.True(ShellUi.WaitFor(() => root.Detail != before));
+                Assert.True(Ui.WaitFor(() => root.Detail != before));
                 NavigationPage navigation = Assert.IsType<NavigationPage>(root.Detail);
                 Assert.Same(page, navigation.RootPage);
                 Assert.Same(navigation, root.NavigationPage);
@@ -226,7 +226,7 @@ namespace caltaVo.Tests
                 Phone.Tap(report);
                 Assert.True(CaltaVo.Settings.IsErrorSendingON);
                 ZalnolixTemplate_Logger.SendAllLogFiles();
-                Assert.True(ShellUi.WaitFor(() => !File.Exists(log) && Uploaded(marker)));
+                Assert.True(Ui.WaitFor(() => !File.Exists(log) && Uploaded(marker)));
             }
             finally
             {
@@ -249,7 +249,7 @@ namespace caltaVo.Tests
             try
             {
                 ShellUi.Tap(ShellUi.PageView, T("Notification"));
-                Assert.True(ShellUi.WaitFor(() => Platform.ShownPage is SettingsPushPage));
+                Assert.True(Ui.WaitFor(() => Platform.ShownPage is SettingsPushPage));
                 Assert.Equal(T("Notification"), Platform.ShownPage.Title);
             }
             finally
@@ -284,7 +284,7 @@ namespace caltaVo.Tests
             try
             {
                 ShellUi.Tap(ShellUi.PageView, T("Notification"));
-                Assert.True(ShellUi.WaitFor(() => Platform.ShownPage is SettingsPushPage));
+                Assert.True(Ui.WaitFor(() => Platform.ShownPage is SettingsPushPage));
                 AView page = ShellUi.PageView;
 
                 Android.Widget.Switch news = ShellUi.SwitchInRow(page, "Neuigkeiten");
@@ -330,7 +330,7 @@ namespace caltaVo.Tests
             {
                 CustomButtonFrame tile = ShellUi.Descendants<CustomButtonFrame>(tiles.Single(t => t.Text == "Termine")).Single();
                 Assert.True(Phone.Tap(Platform.GetNativeView(tile)));
-                Assert.True(ShellUi.WaitFor(() => ShellUi.WebViews(ShellUi.PageView).Length == 1));
+                Assert.True(Ui.WaitFor(() => ShellUi.WebViews(ShellUi.PageView).Length == 1));
                 Assert.Contains("/pages/veranstaltungen?os=Android", ShellUi.WebViews(ShellUi.PageView)[0].Url);
                 Assert.Equal("Termine", welcome.Title);
 
@@ -352,7 +352,7 @@ namespace caltaVo.Tests
             ToolbarItem flag = Assert.Single(root.ToolbarItems);
             Assert.Contains(flag, Platform.ShownToolbarItems);
             Assert.True(Phone.Tap(Platform.GetNativeView(flag)));
-            Assert.True(ShellUi.WaitFor(() => Platform.ShownPage is LanguageSelectorPage));
+            Assert.True(Ui.WaitFor(() => Platform.ShownPage is LanguageSelectorPage));
             try
             {
                 ShellUi.Tap(ShellUi.PageView, ZalnolixLanguage.English.Name);
@@ -378,42 +378,18 @@ namespace caltaVo.Tests
     /// <summary>What the tests do on the phone's screen, as a finger does, and how they read it.</summary>
     static class ShellUi
     {
-        public static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.ElapsedMilliseconds > milliseconds)
-                {
-                    return false;
-                }
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
         /// <summary>The open drawer's view.</summary>
         public static AView MenuView => Platform.GetRenderer(Platform.ShownMenu).View;
 
         /// <summary>The shown page's view.</summary>
         public static AView PageView => Platform.GetRenderer(Platform.ShownPage).View;
 
-        /// <summary>Opens the side menu with the toolbar's drawer button.</summary>
-        public static void OpenMenu()
-        {
-            if (Platform.ShownMenu == null)
-            {
-                Assert.True(Phone.Tap(Platform.ShownToolbar.NavigationButton));
-            }
-            Assert.NotNull(Platform.ShownMenu);
-        }
-
         /// <summary>Opens the settings page from the side menu.</summary>
         public static void OpenSettings()
         {
-            OpenMenu();
+            Screen.OpenMenu();
             Tap(MenuView, CaltaVo.RootPage.SideMenu.SettingsItem.Title);
-            Assert.True(WaitFor(() => Platform.ShownPage is SettingsPage));
+            Assert.True(Ui.WaitFor(() => Platform.ShownPage is SettingsPage));
         }
 
         /// <summary>The back key until the shown page is the one looked for.</summary>
@@ -422,7 +398,7 @@ namespace caltaVo.Tests
             for (int i = 0; i < 5 && !shown(Platform.ShownPage); i++)
             {
                 Phone.Back();
-                WaitFor(() => shown(Platform.ShownPage), 1000);
+                Ui.WaitFor(() => shown(Platform.ShownPage), 1000);
             }
             Assert.True(shown(Platform.ShownPage), "shown: " + Platform.ShownPage);
         }
@@ -457,20 +433,7 @@ namespace caltaVo.Tests
             => Views<AView>(scope).OfType<IVisualElementRenderer>().Select(r => r.Element).OfType<T>().ToArray();
 
         /// <summary>The elements below element (its logical children, theirs, ...).</summary>
-        public static IEnumerable<T> Descendants<T>(Element element)
-        {
-            foreach (Element child in ((IElementController)element).LogicalChildren)
-            {
-                if (child is T match)
-                {
-                    yield return match;
-                }
-                foreach (T below in Descendants<T>(child))
-                {
-                    yield return below;
-                }
-            }
-        }
+        public static IEnumerable<T> Descendants<T>(Element element) => Ui.Descendants(element).Skip(1).OfType<T>();
 
         /// <summary>The shown views below scope (itself included), in screen order.</summary>
         static IEnumerable<T> Views<T>(AView scope) where T : AView

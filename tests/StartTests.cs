@@ -25,7 +25,7 @@ namespace caltaVo.Tests
         {
             var welcome = (WelcomePage)CaltaVo.RootPage.NavigationPage.RootPage;
             var view = (WelcomeViewSix)((Grid)welcome.Content).Children[0];
-            CarouselViewControl carousel = Descendants(view).OfType<CarouselViewControl>().Single();
+            CarouselViewControl carousel = Ui.Descendants(view).OfType<CarouselViewControl>().Single();
             ObservableCollection<ZalnolixImage> images = view.HeaderImageList;
             Assert.True(images.Count > 1);
             int shown = images.IndexOf(((ObservableCollection<ZalnolixImage>)carousel.ItemsSource).Single());
@@ -34,8 +34,5 @@ namespace caltaVo.Tests
 
             Assert.Same(images[(shown + 1) % images.Count], ((ObservableCollection<ZalnolixImage>)carousel.ItemsSource).Single());
         }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element element) =>
-            ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
     }
 }
