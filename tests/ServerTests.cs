@@ -38,10 +38,12 @@ namespace caltaVo.Tests
         [Fact]
         public void PasswordLogin_ReadsRoleAndPushGroupsFromTheToken()
         {
-            Screen.LogInThroughLoginPage("admin", "admin123");
+            Screen.LogInThroughLoginPage("admin", "admin123", stayLoggedIn: false);
             try
             {
                 Assert.Equal("admin", CaltaVo.CurrentUser.UserName);
+                // The login page stores the "stay logged in" choice once the sign-in changed the user.
+                Assert.False(CaltaVo.Settings.RememberMe);
                 Assert.True(CaltaVo.CurrentUser.IsAdmin);
                 Assert.False(CaltaVo.CurrentUser.IsSuperAdmin);
                 Assert.Equal(new[] { "verwaltung" }, CaltaVo.CurrentUser.PushGroups.Select(x => x.PushTopicName));
@@ -50,6 +52,7 @@ namespace caltaVo.Tests
             }
             finally
             {
+                CaltaVo.Settings.RememberMe = true;
                 Screen.Home();
                 Screen.LogOutThroughMenu("admin");
             }
@@ -239,6 +242,7 @@ namespace caltaVo.Tests
                 Assert.False(send.Enabled);
                 Screen.Tap("Neuigkeiten");
                 Assert.True(send.Enabled);
+                Screen.Tap("Alle Benutzer");
                 // "Gültig bis": the date picker's dialog sets the picked date.
                 Screen.Shown<DatePickerRenderer>().Single().Element.Date = DateTime.Today.AddDays(2);
                 Assert.True(Phone.Tap(send));
@@ -260,6 +264,15 @@ namespace caltaVo.Tests
                 Assert.Equal(CaltaVo.CurrentDevice.GetAuthToken(ref error), web.LoadedUrls.Last().Headers["Authorization"]);
                 Assert.Contains(title, web.PageText);
                 Assert.Contains("Am Samstag ab 15 Uhr", web.PageText);
+
+                // The general row shows what was sent to all users.
+                Screen.Back();
+                Screen.Tap("Benachrichtigungen");
+                Screen.WaitFor(() => Platform.ShownPage is HypridWebViewPage, "Verlauf aller Benutzer");
+                web = Screen.WebView;
+                Screen.WaitFor(() => web.PageText != null, "Seite geladen");
+                Assert.EndsWith("GroupName=alleBenutzer", web.LoadedUrls.Last().Url);
+                Assert.Contains(title, web.PageText);
             }
             finally
             {
@@ -372,10 +385,15 @@ namespace caltaVo.Tests
         }
 
         /// <summary>Side menu "Anmelden", user name and password typed in, the button tapped; stays on the login page.</summary>
-        public static void LogInThroughLoginPage(string user, string password)
+        public static void LogInThroughLoginPage(string user, string password, bool stayLoggedIn = true)
         {
             TapMenu("Anmelden");
             WaitFor(() => Platform.ShownPage is LoginPage, "Anmeldeseite");
+            Android.Widget.Switch stay = Shown<Android.Widget.Switch>().Single();
+            if (stay.Checked != stayLoggedIn)
+            {
+                Assert.True(Phone.Tap(stay));
+            }
             Type(0, user);
             Type(1, password);
             Tap<Button>("Anmelden");
