@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using caltaVo.Resources;
+using Newtonsoft.Json.Linq;
 using seldeDor.Resources.layout.menu;
 using seldeDor.Resources.layout.pages;
+using SkiaSharp;
 using StandIn;
 using valreTo.Droid;
 using Xamarin.Forms;
@@ -64,6 +66,26 @@ namespace caltaVo.Tests
             Assert.Contains("group: Login", menu);
             Assert.Contains("group: Settings", menu);
             Assert.DoesNotContain("Einstellungen", menu);
+        }
+
+        [Fact]
+        public void Draw_StrokesGoUpToTheSignaturePadThatTakesThem()
+        {
+            string data = Path.Combine(phone.Root, "device-" + Guid.NewGuid().ToString("N"));
+            string output = ShellUi.RunDevice(data, phone.ServerUrl, "tap tabbar_home_black.png",
+                "js getUserSignature {\"callback\":\"u\",\"callbackResolveKey\":\"k1\",\"parameter\":{\"title\":\"Abnahme\",\"text\":[{\"Text\":\"Auftrag 4711\"}]}}",
+                "draw 20 20 120 80", "draw 30 90 150 40", "tap image 3");
+
+            // The pad's OK (its third image) answers the page with the strokes.
+            JObject answer = Ui.Answer(output.Split('\n').Single(l => l.StartsWith("script: javascript: u('", StringComparison.Ordinal)));
+            Assert.False((bool)answer["SigningPad"]["IsUserCanceld"]);
+            float d = (float)Phone.Density;
+            using (SKBitmap picture = SKBitmap.Decode(Convert.FromBase64String((string)answer["SigningPad"]["Image"])))
+            {
+                Assert.Equal(SKColors.White, picture.GetPixel(5, 5));
+                Assert.NotEqual(SKColors.White, picture.GetPixel((int)(70 * d), (int)(50 * d)));
+                Assert.NotEqual(SKColors.White, picture.GetPixel((int)(90 * d), (int)(65 * d)));
+            }
         }
     }
 }

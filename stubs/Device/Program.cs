@@ -27,9 +27,10 @@ namespace Device
 {
     public static class Program
     {
-        const string Usage = "commands: tap TEXT | tap switch LABEL | type N TEXT | back | menu | wait MS | push TOPIC[,TOPIC] | nfc HEXID [TEXT] | js FUNCTION JSON | draw X1 Y1 X2 Y2 | gps LAT LON | net on|off | qr TEXT | quit";
+        const string Usage = "commands: tap TEXT | tap switch LABEL | type N TEXT | done | pick N VALUE | back | menu | wait MS | push TOPIC[,TOPIC] | nfc HEXID [TEXT] | js FUNCTION JSON | draw X1 Y1 X2 Y2 | gps LAT LON | net on|off | qr TEXT | quit";
 
         static int toastsPrinted;
+        static EditText lastTyped;
         static int openedPrinted;
         static readonly Dictionary<WebView, int> scriptsPrinted = new Dictionary<WebView, int>();
 
@@ -104,6 +105,19 @@ namespace Device
                     break;
                 case "type" when words.Length >= 1 && int.TryParse(words[0], out int n):
                     Type(n, rest.Substring(words[0].Length).Trim());
+                    break;
+                case "done":
+                    if (lastTyped == null)
+                    {
+                        Console.WriteLine("done: nothing was typed");
+                    }
+                    else
+                    {
+                        lastTyped.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+                    }
+                    break;
+                case "pick" when words.Length == 2 && int.TryParse(words[0], out int picker):
+                    Pick(picker, words[1]);
                     break;
                 case "back":
                     if (!Phone.Back())
@@ -222,6 +236,31 @@ namespace Device
             EditText field = screen.Entries[n - 1];
             Phone.Tap(field);
             field.Text = text;
+            lastTyped = field;
+        }
+
+        /// <summary>The Nth date or time picker's dialog is answered with a date (YYYY-MM-DD) or a time (HH:MM), as Android's dialog sets it on the view.</summary>
+        static void Pick(int n, string value)
+        {
+            Screen screen = Screen.Read();
+            if (n < 1 || n > screen.Pickers.Count)
+            {
+                Console.WriteLine("pick: no picker " + n);
+                return;
+            }
+            var element = (Forms.IElementController)((IVisualElementRenderer)screen.Pickers[n - 1].Parent).Element;
+            switch (element)
+            {
+                case Forms.DatePicker _:
+                    element.SetValueFromRenderer(Forms.DatePicker.DateProperty, DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                    break;
+                case Forms.TimePicker _:
+                    element.SetValueFromRenderer(Forms.TimePicker.TimeProperty, TimeSpan.ParseExact(value, @"hh\:mm", CultureInfo.InvariantCulture));
+                    break;
+                default:
+                    Console.WriteLine("pick: picker " + n + " takes no date or time");
+                    break;
+            }
         }
 
         static void Js(string function, string json)
@@ -244,7 +283,11 @@ namespace Device
             }
         }
 
-        /// <summary>A finger stroke on the shown canvas; the points are in device-independent units from its top left.</summary>
+        /// <summary>
+        /// A finger stroke on the shown canvas; the points are in device-independent units from its top left.
+        /// The DOWN goes to the canvas and, while a view does not take it, on to its parent in the
+        /// parent's coordinates, as Android delivers it; the MOVEs and the UP go to the view that took it.
+        /// </summary>
         static void Draw(float[] p)
         {
             AView canvas = Screen.Read().Canvases.FirstOrDefault();
@@ -256,14 +299,27 @@ namespace Device
             float d = (float)Phone.Density;
             long down = Environment.TickCount64;
             const int steps = 10;
-            canvas.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, p[0] * d, p[1] * d, MetaKeyStates.None));
+            float left = 0;
+            float top = 0;
+            AView target = canvas;
+            while (!target.DispatchTouchEvent(MotionEvent.Obtain(down, down, MotionEventActions.Down, p[0] * d + left, p[1] * d + top, MetaKeyStates.None)))
+            {
+                left += target.GetX();
+                top += target.GetY();
+                target = target.Parent as AView;
+                if (target == null)
+                {
+                    Console.WriteLine("draw: no view took the stroke");
+                    return;
+                }
+            }
             for (int i = 1; i <= steps; i++)
             {
                 float x = p[0] + (p[2] - p[0]) * i / steps;
                 float y = p[1] + (p[3] - p[1]) * i / steps;
-                canvas.DispatchTouchEvent(MotionEvent.Obtain(down, down + i * 16, MotionEventActions.Move, x * d, y * d, MetaKeyStates.None));
+                target.DispatchTouchEvent(MotionEvent.Obtain(down, down + i * 16, MotionEventActions.Move, x * d + left, y * d + top, MetaKeyStates.None));
             }
-            canvas.DispatchTouchEvent(MotionEvent.Obtain(down, down + (steps + 1) * 16, MotionEventActions.Up, p[2] * d, p[3] * d, MetaKeyStates.None));
+            target.DispatchTouchEvent(MotionEvent.Obtain(down, down + (steps + 1) * 16, MotionEventActions.Up, p[2] * d + left, p[3] * d + top, MetaKeyStates.None));
         }
 
         // Output
@@ -343,6 +399,7 @@ namespace Device
         public List<string> Lines { get; } = new List<string>();
         public List<Target> Targets { get; } = new List<Target>();
         public List<EditText> Entries { get; } = new List<EditText>();
+        public List<EditText> Pickers { get; } = new List<EditText>();
         public List<WebView> WebViews { get; } = new List<WebView>();
         public List<AView> Canvases { get; } = new List<AView>();
 
@@ -452,7 +509,8 @@ namespace Device
                     Lines.Add(indent + "entry " + Entries.Count + (string.IsNullOrEmpty(field.Hint) ? string.Empty : " (" + field.Hint + ")") + ": " + field.Text);
                     return;
                 case EditText picker:
-                    Add(indent, "picker" + (string.IsNullOrEmpty(picker.Hint) ? string.Empty : " (" + picker.Hint + ")") + ": " + picker.Text, picker.Text, picker);
+                    Pickers.Add(picker);
+                    Add(indent, "picker " + Pickers.Count + (string.IsNullOrEmpty(picker.Hint) ? string.Empty : " (" + picker.Hint + ")") + ": " + picker.Text, picker.Text, picker);
                     return;
                 case Button button:
                     // A button with only an image shows the image's name.
@@ -527,6 +585,7 @@ namespace Device
             Lines.Add(indent + (row.Clickable ? "row: " : "group: ") + string.Join(" | ", parts));
             Targets.AddRange(rowScreen.Targets);
             Entries.AddRange(rowScreen.Entries);
+            Pickers.AddRange(rowScreen.Pickers);
             WebViews.AddRange(rowScreen.WebViews);
             Canvases.AddRange(rowScreen.Canvases);
         }

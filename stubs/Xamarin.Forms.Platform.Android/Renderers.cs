@@ -407,14 +407,20 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    /// <summary>A picker shows its selected item in a field that is not typed into.</summary>
-    public class PickerRenderer : ViewRenderer<Picker, AEditText>
+    /// <summary>A picker shows its value in a field that is not typed into, anew when one of the given properties changes.</summary>
+    public abstract class FieldPickerRenderer<TView> : ViewRenderer<TView, AEditText> where TView : View
     {
-        public PickerRenderer(AContext context) : base(context)
+        readonly BindableProperty[] shownProperties;
+
+        protected FieldPickerRenderer(AContext context, params BindableProperty[] shownProperties) : base(context)
         {
+            this.shownProperties = shownProperties;
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Picker> e)
+        /// <summary>Shows the element's value in the field.</summary>
+        protected abstract void UpdateField();
+
+        protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
         {
             base.OnElementChanged(e);
             if (e.NewElement == null)
@@ -425,19 +431,27 @@ namespace Xamarin.Forms.Platform.Android
             {
                 SetNativeControl(new AEditText(Context) { Focusable = false });
             }
-            UpdatePicker();
+            UpdateField();
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == Picker.SelectedIndexProperty.PropertyName || e.PropertyName == Picker.TitleProperty.PropertyName || e.PropertyName == Picker.ItemsSourceProperty.PropertyName)
+            if (shownProperties.Any(p => p.PropertyName == e.PropertyName))
             {
-                UpdatePicker();
+                UpdateField();
             }
         }
+    }
 
-        void UpdatePicker()
+    /// <summary>A picker shows its selected item.</summary>
+    public class PickerRenderer : FieldPickerRenderer<Picker>
+    {
+        public PickerRenderer(AContext context) : base(context, Picker.SelectedIndexProperty, Picker.TitleProperty, Picker.ItemsSourceProperty)
+        {
+        }
+
+        protected override void UpdateField()
         {
             Control.Hint = Element.Title;
             int index = Element.SelectedIndex;
@@ -445,35 +459,21 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public class DatePickerRenderer : ViewRenderer<DatePicker, AEditText>
+    public class DatePickerRenderer : FieldPickerRenderer<DatePicker>
     {
-        public DatePickerRenderer(AContext context) : base(context)
+        public DatePickerRenderer(AContext context) : base(context, DatePicker.DateProperty, DatePicker.FormatProperty)
         {
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<DatePicker> e)
+        protected override void UpdateField() => Control.Text = Element.Date.ToString(Element.Format);
+    }
+
+    public class TimePickerRenderer : FieldPickerRenderer<TimePicker>
+    {
+        public TimePickerRenderer(AContext context) : base(context, TimePicker.TimeProperty, TimePicker.FormatProperty)
         {
-            base.OnElementChanged(e);
-            if (e.NewElement == null)
-            {
-                return;
-            }
-            if (Control == null)
-            {
-                SetNativeControl(new AEditText(Context) { Focusable = false });
-            }
-            UpdateDate();
         }
 
-        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == DatePicker.DateProperty.PropertyName || e.PropertyName == DatePicker.FormatProperty.PropertyName)
-            {
-                UpdateDate();
-            }
-        }
-
-        void UpdateDate() => Control.Text = Element.Date.ToString(Element.Format);
+        protected override void UpdateField() => Control.Text = DateTime.Today.Add(Element.Time).ToString(Element.Format);
     }
 }
