@@ -8,6 +8,7 @@ using Android.Widget;
 using caltaVo.API;
 using caltaVo.Connection.Cloud;
 using caltaVo.Resources.layout.pages;
+using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json.Linq;
 using Plugin.FirebasePushNotification;
 using seldeDor.ErrorManagment;
@@ -278,6 +279,25 @@ namespace caltaVo.Tests
             {
                 Screen.Home();
                 Screen.LogOutThroughMenu("admin");
+            }
+        }
+
+        [Fact]
+        public void AnAppWithoutTermination_KeepsASentMessageInItsGroupsHistory()
+        {
+            // A server whose valreTo structure hides the "Gültig bis" row; the form still sends the moment it was cleared.
+            string folder = Directory.CreateDirectory(Path.Combine(phone.Root, "server-" + Guid.NewGuid().ToString("N"))).FullName;
+            JObject data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
+            data.SelectToken("Apps[0].Structure")["PushNotificationTermination"] = false;
+            File.WriteAllText(Path.Combine(folder, "data.json"), data.ToString());
+            using (WebApplication server = global::Server.ContentServer.Start("http://127.0.0.1:0", Path.Combine(folder, "data.json"), folder))
+            {
+                string output = ShellUi.RunDevice(Path.Combine(folder, "phone"), server.Urls.First(),
+                    "menu", "tap Anmelden", "type 1 admin", "type 2 admin123", "tap Anmelden", "back", "menu", "tap admin", "tap Verwaltung",
+                    "type 1 Sommerfest", "type 2 Am Samstag ab 15 Uhr", "tap Neuigkeiten", "tap Senden", "tap OK", "back",
+                    "menu", "tap Einstellungen", "tap Benachrichtigungen", "tap Neuigkeiten");
+                Assert.DoesNotContain("picker", output);
+                Assert.Contains("Mitteilungen Neuigkeiten Sommerfest Am Samstag ab 15 Uhr", output.Substring(output.LastIndexOf("> tap Neuigkeiten", StringComparison.Ordinal)));
             }
         }
 

@@ -275,6 +275,23 @@ namespace caltaVo.Tests
         }
 
         [Fact]
+        public void J11_PushGroups_AGroupAndTheGeneralSwitchStayOffOverARestart()
+        {
+            string data = Path.Combine(phone.Root, "device-" + Guid.NewGuid().ToString("N"));
+            string[] open = { "menu", "tap Einstellungen", "tap Benachrichtigungen" };
+            // The rows of the push page as it opened.
+            Func<string, string[]> rows = output => output.Substring(output.LastIndexOf("> tap Benachrichtigungen", StringComparison.Ordinal)).Split("\n--")[0].Split('\n')
+                .Where(l => l.StartsWith("row: ", StringComparison.Ordinal)).ToArray();
+            ShellUi.RunDevice(data, phone.ServerUrl, open.Append("tap switch Neuigkeiten").ToArray());
+
+            string second = ShellUi.RunDevice(data, phone.ServerUrl, open.Append("tap switch Benachrichtigungen").ToArray());
+            Assert.EndsWith("[off]", rows(second).Single(l => l.StartsWith("row: Neuigkeiten", StringComparison.Ordinal)));
+            Assert.EndsWith("[on]", rows(second).Single(l => l.StartsWith("row: Veranstaltungen", StringComparison.Ordinal)));
+
+            Assert.All(rows(ShellUi.RunDevice(data, phone.ServerUrl, open)), row => Assert.EndsWith("[off]", row));
+        }
+
+        [Fact]
         public void J11_PushGroups_SwitchesSubscribeAndUnsubscribeTopics()
         {
             string[] defaults = { "zalnolixApp", "Android", "alleBenutzer", "neuigkeiten", "veranstaltungen" };

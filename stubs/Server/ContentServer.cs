@@ -370,17 +370,20 @@ namespace Server
                 await Fail(ctx, HttpStatusCode.BadRequest, ResultCode.InvalidRequest, "Titel, Nachricht und Gruppen sind erforderlich; TerminationDate in Millisekunden seit 1970");
                 return;
             }
+            string appId = jwt.Audiences.FirstOrDefault();
+            // A message ends at its TerminationDate only where the app's structure offers one.
+            bool terminates = (bool?)data.Apps.FirstOrDefault(x => x.ClientId == appId)?.Structure?["PushNotificationTermination"] == true;
             lock (gate)
             {
                 state.Notifications.Add(new Notification
                 {
-                    App = jwt.Audiences.FirstOrDefault(),
+                    App = appId,
                     SentBy = jwt.Subject,
                     Title = title,
                     Message = message,
                     Groups = groups,
                     Sent = NowMs(),
-                    TerminationDate = string.IsNullOrEmpty(termination) ? null : terminationMs
+                    TerminationDate = string.IsNullOrEmpty(termination) || !terminates ? null : terminationMs
                 });
                 Save();
             }

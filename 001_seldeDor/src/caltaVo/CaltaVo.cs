@@ -313,10 +313,13 @@ namespace caltaVo
                             Description = "Standart Gruppe des OS aus der Hand von Beispielhaus!",
                             IsVisible = false
                         }, ref sb);
+                        // The push page's general row keeps its state under the same topic
+                        // name; the hidden group itself is always subscribed.
                         AddPushGroup(new ZalnolixPushItem("alleBenutzer")
                         {
                             Name = "Alle Benutzer",
-                            IsVisible = false
+                            IsVisible = false,
+                            Subscribed = true
                         }, ref sb);
                         // The Test group is added and made visible only when IsLive is false.
                         if (!Settings.IsLive)

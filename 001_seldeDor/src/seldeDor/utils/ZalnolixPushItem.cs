@@ -1,10 +1,12 @@
 using caltaVo.Resources.layout.util;
+using Xamarin.Essentials;
 
 namespace seldeDor.utils
 {
     /// <summary>
     /// One push topic (group) the app can subscribe to. Name starts as the topic name; the item
-    /// is visible and subscribed until told otherwise.
+    /// is visible until told otherwise. Its Subscribed state is kept in the preferences under the
+    /// topic name, subscribed while nothing is stored.
     /// </summary>
     public class ZalnolixPushItem : NotifyPropertyChanged
     {
@@ -12,6 +14,7 @@ namespace seldeDor.utils
         {
             PushTopicName = pushTopicName;
             name = pushTopicName;
+            subscribed = Preferences.Get(pushTopicName, true);
         }
 
         public string PushTopicName { get; }
@@ -49,13 +52,14 @@ namespace seldeDor.utils
             }
         }
 
-        private bool subscribed = true;
+        private bool subscribed;
         public bool Subscribed
         {
             get => subscribed;
             set
             {
                 subscribed = value;
+                Preferences.Set(PushTopicName, value);
                 OnPropertyChanged();
             }
         }

@@ -145,7 +145,7 @@ namespace seldeDor.Resources.layout.pages
           {
             // Switching the general row on while push is off turns every listed row on. That
             // includes the general row itself.
-            if (!IsPushOn)
+            if (copyItem.Subscribed && !IsPushOn)
             {
               foreach (var itemcopy in Items)
                 itemcopy.Subscribed = true;
