@@ -267,7 +267,7 @@ namespace caltaVo.Tests
         }
 
         [Fact]
-        public void J29_OpenUrlEmailAndPhone_OpenANewPageOrHandTheAddressToTheSystem()
+        public void J29_OpenUrlEmailAndPhone_OpenANewPageOrHandTheAddressToTheSystem_NavigateToRootPageLeavesTheNewPage()
         {
             HypridWebViewPage page = ShowPage();
             try
@@ -283,11 +283,12 @@ namespace caltaVo.Tests
                 Page opened = Platform.ShownPage;
                 Assert.Equal("Ansprechpartner", opened.Title);
                 Assert.Equal(Ui.WebPage(phone, "kontakt"), Ui.WebViewOf(opened).Url);
-                Ui.Close(opened);
+                Assert.Equal(0, (int)Call(Ui.WebViewOf(opened), "navigateToRootPage")["resultCode"]);
+                Screen.WaitFor(() => Platform.ShownPage is WelcomePage, "Startseite");
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Home();
             }
         }
 

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using caltaVo.API;
@@ -239,6 +240,22 @@ namespace caltaVo.Tests
             {
                 Assert.Equal(DateTime.Parse(expected, CultureInfo.InvariantCulture), date);
             }
+        }
+
+        // J42, J50: the byte GET reads a reply sent without a length, also the body of an error; "/Date(ms+hhmm)/" and "-hhmm" take their offset.
+        [Fact]
+        public void ByteGetReadsChunkedReplies_AndJsonDateTakesItsOffset()
+        {
+            foreach (string url in new[] { Ui.WebPage(phone, "kontakt"), Ui.WebPage(phone, "gibtesnicht") })
+            {
+                byte[] body = ZalnolixTemplate_WebMethods.GetRequestByte(url, out ZalnolixTemplate_Error error);
+                Assert.Equal(ZalnolixTemplate_WebMethods.GetRequest(url, out ZalnolixTemplate_Error textError), Encoding.UTF8.GetString(body));
+                Assert.Equal(textError?.ErrorCode, error?.ErrorCode);
+            }
+
+            DateTime date = "/Date(1000)/".FromJsonDate();
+            Assert.Equal(date.AddMinutes(90), "/Date(1000+0130)/".FromJsonDate());
+            Assert.Equal(date.AddMinutes(-90), "/Date(1000-0130)/".FromJsonDate());
         }
 
         /// <summary>What the app writes to the debug output while it is open.</summary>

@@ -117,7 +117,7 @@ namespace caltaVo.Tests
         }
 
         [Fact]
-        public void J4_ColourChange_RecoloursSettingsSideMenuAndStatusBar()
+        public void J4_ColourChange_RecoloursSettingsSideMenuStatusBarAndToolbar()
         {
             var saved = new ColorTemplate();
             saved.ChangeColor(CaltaVo.Settings.Colors);
@@ -127,6 +127,7 @@ namespace caltaVo.Tests
                 colors.ChangeColorAutoCalculate(Color.FromHex("#2E7D32"));
 
                 Assert.True(Ui.WaitFor(() => phone.Activity.Window.StatusBarColor.Equals(CaltaVo_Android.ToAndroidColor(colors.AndroidStatusBarColor))));
+                Assert.Equal((colors.MainColor, colors.FifthColor), (CaltaVo.RootPage.NavigationPage.BarBackgroundColor, CaltaVo.RootPage.NavigationPage.BarTextColor));
                 Screen.OpenMenu();
                 SideMenuHeader[] headers = ShellUi.Elements<SideMenuHeader>(ShellUi.MenuView);
                 Assert.NotEmpty(headers);

@@ -31,17 +31,15 @@ namespace caltaVo.Tests
 
         // J36
         [Fact]
-        public void J36_MachineStatus_ShowsItsLocalChartPage_AndSendsItTheValue()
+        public void J36_MachineStatus_ShowsItsLocalChartPage_AndSendsItTheValuesGivenBefore()
         {
-            var machine = new MachineStatusTemplate1View();
+            var machine = new MachineStatusTemplate1View { MachineName = "Presse 2", CurrentValue = 42 };
+            Limits(machine);
             ContentPage page = Ui.Show(new ContentPage { Content = machine });
             try
             {
                 AWebView web = Ui.WebViewOf(page);
                 Assert.Equal("file:///android_asset/Content/index.html", web.LoadedUrls.Single().Url);
-                Limits(machine);
-                machine.MachineName = "Presse 2";
-                machine.CurrentValue = 42;
                 JObject chart = Chart(web);
                 Assert.Equal("Presse 2", (string)chart["MachineName"]);
                 Assert.Equal(42, (int)chart["CurrentValue"]);

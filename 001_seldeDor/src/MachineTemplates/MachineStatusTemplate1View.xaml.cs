@@ -174,6 +174,7 @@ namespace MachineTemplates
         public MachineStatusTemplate1View()
         {
             InitializeComponent();
+            XAML_WebView.PageFinished += (sender, url) => Load();
         }
 
         #region Methods

@@ -409,6 +409,8 @@ namespace caltaVo
                             {
                                 SettingsPage.Color = Settings.Colors.MainColor;
                                 settingItem_pushPage.BaseItemColor = Settings.Colors.MainColor;
+                                RootPage.NavigationPage.BarBackgroundColor = Settings.Colors.MainColor;
+                                RootPage.NavigationPage.BarTextColor = Settings.Colors.FifthColor;
 
                                 if (ApiAppAuth.NotificationSendingPage != null)
                                 {

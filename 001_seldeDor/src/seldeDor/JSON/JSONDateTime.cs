@@ -65,11 +65,11 @@ namespace seldeDor.JSON
             if (index >= 0)
             {
                 plus = true;
-                dateAsJsonString = dateAsJsonString.Substring(0, index);
                 if (index == dateAsJsonString.Length - 5)
                 {
                     timezoneTime = dateAsJsonString.Substring(index + 1, 4);
                 }
+                dateAsJsonString = dateAsJsonString.Substring(0, index);
             }
             else
             {
@@ -78,11 +78,11 @@ namespace seldeDor.JSON
                 if (index >= 0)
                 {
                     plus = false;
-                    dateAsJsonString = dateAsJsonString.Substring(0, index);
                     if (index == dateAsJsonString.Length - 5)
                     {
                         timezoneTime = dateAsJsonString.Substring(index + 1, 4);
                     }
+                    dateAsJsonString = dateAsJsonString.Substring(0, index);
                 }
             }
 

@@ -389,7 +389,7 @@ namespace seldeDor.Connection.utils
             {
                 response = (System.Net.HttpWebResponse)request.GetResponse();
                 reader = new BinaryReader(response.GetResponseStream());
-                returnValue = reader.ReadBytes((int)response.ContentLength);
+                returnValue = reader.BaseStream.ToByteArray();
             }
             catch (System.Net.WebException ex)
             {
@@ -397,7 +397,7 @@ namespace seldeDor.Connection.utils
                 try
                 {
                     reader = new BinaryReader(httpResponse.GetResponseStream());
-                    returnValue = reader.ReadBytes((int)httpResponse.ContentLength);
+                    returnValue = reader.BaseStream.ToByteArray();
                 }
                 catch (Exception e)
                 {

@@ -486,6 +486,7 @@ namespace seldeDor.Resources.layout.util
             {
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
+                    currentPage.Navigation.PopToRootAsync();
                     (currentPage as WelcomePage).OpenView(0);
                 });
             }
