@@ -93,13 +93,11 @@ namespace caltaVo.API
                 //Add Send Message Page
                 if (user.IsAdmin)
                 {
-                    // Each admin login builds the page anew from the groups there are now; a page
-                    // kept from an earlier login would list every group once more.
-                    NotificationSendingPage = new NotificationSendingPage
-                    {
-                        IsPushTerminationAllowed = settings.IsNotification_PushTerminationAllowed,
-                        MainColor = settings.Colors.MainColor
-                    };
+                        NotificationSendingPage = new NotificationSendingPage
+                        {
+                            IsPushTerminationAllowed = settings.IsNotification_PushTerminationAllowed,
+                            MainColor = settings.Colors.MainColor
+                        };
 
                     foreach (ZalnolixPushItem item in settings.PushItems)
                     {

@@ -30,8 +30,6 @@ namespace caltaVo.API
         {
             CrossFirebasePushNotification.Current.RegisterForPushNotifications();
 
-            // The handler is added by the first call only; Start runs again whenever push is
-            // turned back on, and a second handler would deliver each message twice.
             if (!isOpenedHandlerAdded)
             {
                 isOpenedHandlerAdded = true;

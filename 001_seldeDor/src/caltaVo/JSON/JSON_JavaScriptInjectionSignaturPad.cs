@@ -15,7 +15,7 @@ namespace caltaVo.JSON
         [DataMember(Name = "Image")]
         public string ImageAsString
         {
-            // Convert.ToBase64String throws on null, so a cancelled pad (no Image) is sent as null.
+            // A cancelled pad (no Image) is sent as null.
             get { return Image == null ? null : Convert.ToBase64String(Image); }
             // Convert.FromBase64String throws on null or non-Base64 input, which makes the whole
             // deserialization fail.

@@ -101,8 +101,7 @@ namespace seldeDor.ErrorManagment
         }
         public static string CreateFileName(DateTime time)
         {
-            // "ddMMyyyyHHmmss" in every culture, the pattern Logger.SendAndDeleteingLogFiles parses
-            // back; a culture's own date format (e.g. "12/13/2026") would not even be a file name.
+            // The pattern Logger.SendAndDeleteingLogFiles parses back, in every culture.
             return time.ToString("ddMMyyyyHHmmss", System.Globalization.CultureInfo.InvariantCulture) + ".txt";
         }
 

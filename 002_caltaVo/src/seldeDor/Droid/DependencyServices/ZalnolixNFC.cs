@@ -155,8 +155,7 @@ namespace seldeDor.Droid.DependencyServices
         // SingleTop delivers the tag intent to the running activity. It reaches NewIntent through
         // the subscription made in the constructor.
         var intent = new Intent(activity, activity.GetType()).AddFlags(ActivityFlags.SingleTop);
-        // Android 12 and later refuse a pending intent without a mutability flag; it is mutable
-        // because the system adds the tag to it.
+        // Mutable, because the system adds the tag to it.
         var pendingIntent = PendingIntent.GetActivity(activity, 0, intent, PendingIntentFlags.Mutable);
 
         nfcAdapter.EnableForegroundDispatch(activity, pendingIntent, tagFilters, new string[][] { new string[] { Java.Lang.Class.FromType(typeof(Ndef)).Name } });

@@ -89,10 +89,6 @@ namespace seldeDor.Resources.layout.views
         public static BindableProperty HeaderVideoProperty = BindableProperty.Create(nameof(HeaderVideo), typeof(string), typeof(WelcomeViewSix), "https://appserver.example//Images//Gallery//DemoVideo.mp4", BindingMode.TwoWay);
         public static BindableProperty FooterImageProperty = BindableProperty.Create(nameof(FooterImage), typeof(string), typeof(WelcomeViewSix), "", BindingMode.TwoWay);
 
-        /// <summary>
-        /// Like the properties above, this and the next three register with owner type
-        /// WelcomeViewSix.
-        /// </summary>
         public static BindableProperty ButtonPaddingProperty = BindableProperty.Create(nameof(ButtonPaddingProperty), typeof(Thickness), typeof(WelcomeViewSix), new Thickness(0, 0, 0, 0), BindingMode.TwoWay);
         /// <summary>
         /// The default 35 is half of the default BorderLength of 70. The constructor keeps that
