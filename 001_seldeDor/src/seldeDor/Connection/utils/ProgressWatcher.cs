@@ -1,22 +1,16 @@
 namespace seldeDor.Connection.utils
 {
     /// <summary>
-    /// Counts the bytes of an upload sent so far against the expected total.
+    /// Is told the bytes of an upload as they are sent; nothing reads them.
     /// </summary>
     public class ProgressWatcher
     {
         public ProgressWatcher(long total)
         {
-            Total = total;
         }
-
-        public long Total { get; }
-
-        public long Progress { get; private set; }
 
         public void AddProgress(long bytes)
         {
-            Progress += bytes;
         }
     }
 }
