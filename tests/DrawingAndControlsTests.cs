@@ -369,16 +369,7 @@ namespace caltaVo.Tests
 
         static void Tap(Page page, string name) => Assert.True(Phone.Tap(Platform.GetNativeView(page.FindByName<VisualElement>(name))), name);
 
-        static void RestoreLineColor(string stored)
-        {
-            if (stored == null)
-            {
-                Preferences.Remove(LineColorKey);
-            }
-            else
-            {
-                Preferences.Set(LineColorKey, stored);
-            }
-        }
+        /// <summary>As on Android, a null string removes the key.</summary>
+        static void RestoreLineColor(string stored) => Preferences.Set(LineColorKey, stored);
     }
 }

@@ -13,7 +13,6 @@ using System.Threading;
 using caltaVo.API;
 using caltaVo.ErrorManagement;
 using caltaVo.Resources;
-using Newtonsoft.Json.Linq;
 using seldeDor.Connection.Network;
 using seldeDor.Connection.utils;
 using seldeDor.ErrorManagment;
@@ -98,9 +97,7 @@ namespace caltaVo.Tests
             ZalnolixTemplate_Logger.SendAllLogFiles(true);
 
             Assert.False(File.Exists(earlier.AbsoluteFilePath));
-            string uploads = Path.Combine(phone.Root, "server", "uploads");
-            JToken sent = JArray.Parse(File.ReadAllText(Path.Combine(uploads, "index.json"))).Single(x => (string)x["OriginalFileName"] == earlier.AbsoluteFilePath);
-            Assert.Contains(marker, File.ReadAllText(Path.Combine(uploads, (string)sent["File"])));
+            Assert.Single(Directory.GetFiles(Path.Combine(phone.Root, "server", "uploads"), "*_0_" + Path.GetFileName(earlier.AbsoluteFilePath)), f => File.ReadAllText(f).Contains(marker));
         }
 
         // J40

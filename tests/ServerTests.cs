@@ -185,12 +185,11 @@ namespace caltaVo.Tests
             Assert.False(File.Exists(recent));
             Assert.False(File.Exists(web));
             Assert.False(File.Exists(old));
-            JArray index = JArray.Parse(File.ReadAllText(Path.Combine(phone.Root, "server", "uploads", "index.json")));
-            JToken sent = index.Single(x => (string)x["OriginalFileName"] == recent);
-            Assert.Equal(("valreTo", Phone.VersionName, "Android", "0"), ((string)sent["AppName"], (string)sent["AppVersion"], (string)sent["OS"], (string)sent["ErrorFileType"]));
-            Assert.Equal("Fehler von vorgestern", File.ReadAllText(Path.Combine(phone.Root, "server", "uploads", (string)sent["File"])));
-            Assert.Equal("2", (string)index.Single(x => (string)x["OriginalFileName"] == web)["ErrorFileType"]);
-            Assert.DoesNotContain(index, x => (string)x["OriginalFileName"] == old || (string)x["OriginalFileName"] == current);
+            string[] uploads = Directory.GetFiles(Path.Combine(phone.Root, "server", "uploads"));
+            string sent = Assert.Single(uploads, f => File.ReadAllText(f) == "Fehler von vorgestern");
+            Assert.EndsWith(string.Join("_", "", "valreTo", Phone.VersionName, "Android", "0", Path.GetFileName(recent)), sent);
+            Assert.EndsWith("_2_" + Path.GetFileName(web), Assert.Single(uploads, f => File.ReadAllText(f) == "Weblog"));
+            Assert.DoesNotContain(uploads, f => File.ReadAllText(f).Contains("Fehler von letzter Woche") || File.ReadAllText(f).Contains("aktuelle Datei"));
         }
 
         [Fact]

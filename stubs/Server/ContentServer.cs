@@ -164,10 +164,6 @@ namespace Server
             uploadFolder = Path.Combine(stateFolder, "uploads");
             state = File.Exists(stateFile) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(stateFile)) : new State();
             expiresIn = expiresInOverride ?? data.ExpiresIn;
-            if (expiresIn <= 0)
-            {
-                throw new ArgumentException("ExpiresIn muss größer als 0 sein");
-            }
             if (string.IsNullOrEmpty(data.JwtKey) && string.IsNullOrEmpty(state.JwtKey))
             {
                 state.JwtKey = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
@@ -230,12 +226,7 @@ namespace Server
                     string device = NewSecret();
                     lock (gate)
                     {
-                        long now = NowMs();
-                        foreach (string old in state.DeviceTokens.Where(x => x.Value.Expires < now).Select(x => x.Key).ToList())
-                        {
-                            state.DeviceTokens.Remove(old);
-                        }
-                        state.DeviceTokens[device] = new Grant { App = app.ClientId, Expires = now + expiresIn * 1000L };
+                        state.DeviceTokens[device] = new Grant { App = app.ClientId, Expires = NowMs() + expiresIn * 1000L };
                         Save();
                     }
                     await Reply(ctx, HttpStatusCode.OK, new JObject { ["access_token"] = device, ["token_type"] = "Bearer", ["expires_in"] = expiresIn });
@@ -288,7 +279,10 @@ namespace Server
             });
         }
 
-        /// <summary>Multipart with AppName, AppVersion, OS, ErrorFileType and a file part named "".</summary>
+        /// <summary>
+        /// Multipart with AppName, AppVersion, OS, ErrorFileType and a file part named ""; stored as
+        /// uploads/TIME_RANDOM_APPNAME_APPVERSION_OS_ERRORFILETYPE_FILENAME.
+        /// </summary>
         public async Task UploadErrorFile(HttpContext ctx)
         {
             if (DeviceApp(ctx) == null)
@@ -303,30 +297,12 @@ namespace Server
                 await Fail(ctx, HttpStatusCode.BadRequest, ResultCode.InvalidRequest, "Es wurde keine Datei gesendet");
                 return;
             }
-            string original = file.FileName ?? "";
-            string baseName = original.Split('/', '\\').Last();
-            string stored = DateTime.UtcNow.ToString("yyyyMMddHHmmssfff") + "_" + NewSecret().Substring(0, 8) + "_" + (baseName.Length == 0 ? "file" : baseName);
+            string[] parts = { form["AppName"], form["AppVersion"], form["OS"], form["ErrorFileType"], file.FileName };
+            string stored = DateTime.UtcNow.ToString("yyyyMMddHHmmssfff") + "_" + NewSecret().Substring(0, 8) + string.Concat(parts.Select(p => "_" + (p ?? "").Split('/', '\\').Last()));
             Directory.CreateDirectory(uploadFolder);
             using (FileStream target = File.Create(Path.Combine(uploadFolder, stored)))
             {
                 await file.CopyToAsync(target);
-            }
-            lock (gate)
-            {
-                string indexFile = Path.Combine(uploadFolder, "index.json");
-                JArray index = File.Exists(indexFile) ? JArray.Parse(File.ReadAllText(indexFile)) : new JArray();
-                index.Add(new JObject
-                {
-                    ["File"] = stored,
-                    ["OriginalFileName"] = original,
-                    ["AppName"] = form["AppName"].ToString(),
-                    ["AppVersion"] = form["AppVersion"].ToString(),
-                    ["OS"] = form["OS"].ToString(),
-                    ["ErrorFileType"] = form["ErrorFileType"].ToString(),
-                    ["Time"] = DateTime.UtcNow.ToString("o"),
-                    ["Size"] = file.Length
-                });
-                File.WriteAllText(indexFile, index.ToString(Formatting.Indented));
             }
             await Reply(ctx, HttpStatusCode.OK, new JObject { ["ResultCode"] = (int)ResultCode.OK, ["Message"] = "ok" });
         }
@@ -553,9 +529,7 @@ namespace Server
         /// <summary>Caller holds the lock (or is the constructor).</summary>
         void Save()
         {
-            string tmp = stateFile + ".tmp";
-            File.WriteAllText(tmp, JsonConvert.SerializeObject(state, Formatting.Indented));
-            File.Move(tmp, stateFile, true);
+            File.WriteAllText(stateFile, JsonConvert.SerializeObject(state, Formatting.Indented));
         }
 
         // ---------- helpers ----------

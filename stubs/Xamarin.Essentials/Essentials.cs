@@ -103,33 +103,13 @@ namespace Xamarin.Essentials
             }
         }
 
-        public static bool ContainsKey(string key) => Read(key, false, _ => true);
-
-        public static void Remove(string key) => Write(key, null);
-
-        public static void Clear()
-        {
-            lock (gate)
-            {
-                Save(new Dictionary<string, string>());
-            }
-        }
-
         public static string Get(string key, string defaultValue) => Read(key, defaultValue, s => s);
         public static bool Get(string key, bool defaultValue) => Read(key, defaultValue, bool.Parse);
-        public static int Get(string key, int defaultValue) => Read(key, defaultValue, s => int.Parse(s, CultureInfo.InvariantCulture));
-        public static long Get(string key, long defaultValue) => Read(key, defaultValue, s => long.Parse(s, CultureInfo.InvariantCulture));
-        public static double Get(string key, double defaultValue) => Read(key, defaultValue, s => double.Parse(s, CultureInfo.InvariantCulture));
-        public static float Get(string key, float defaultValue) => Read(key, defaultValue, s => float.Parse(s, CultureInfo.InvariantCulture));
         public static DateTime Get(string key, DateTime defaultValue) => Read(key, defaultValue, s => DateTime.FromBinary(long.Parse(s, CultureInfo.InvariantCulture)));
 
         // As on Android, where a null string removes the key.
         public static void Set(string key, string value) => Write(key, value);
         public static void Set(string key, bool value) => Write(key, value.ToString());
-        public static void Set(string key, int value) => Write(key, value.ToString(CultureInfo.InvariantCulture));
-        public static void Set(string key, long value) => Write(key, value.ToString(CultureInfo.InvariantCulture));
-        public static void Set(string key, double value) => Write(key, value.ToString("R", CultureInfo.InvariantCulture));
-        public static void Set(string key, float value) => Write(key, value.ToString("R", CultureInfo.InvariantCulture));
         public static void Set(string key, DateTime value) => Write(key, value.ToBinary().ToString(CultureInfo.InvariantCulture));
     }
 
@@ -144,10 +124,7 @@ namespace Xamarin.Essentials
 
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
-        public static DevicePlatform UWP { get; } = new DevicePlatform("UWP");
         public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
-
-        public static DevicePlatform Create(string devicePlatform) => new DevicePlatform(devicePlatform);
 
         public bool Equals(DevicePlatform other) => string.Equals(name, other.name, StringComparison.Ordinal);
         public override bool Equals(object obj) => obj is DevicePlatform other && Equals(other);
@@ -182,44 +159,23 @@ namespace Xamarin.Essentials
         public static void BeginInvokeOnMainThread(Action action) => action();
     }
 
-    public enum DisplayOrientation
-    {
-        Unknown,
-        Portrait,
-        Landscape
-    }
-
-    public enum DisplayRotation
-    {
-        Unknown,
-        Rotation0,
-        Rotation90,
-        Rotation180,
-        Rotation270
-    }
-
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation, DisplayRotation rotation)
+        public DisplayInfo(double width, double height, double density)
         {
             Width = width;
             Height = height;
             Density = density;
-            Orientation = orientation;
-            Rotation = rotation;
         }
 
         public double Width { get; }
         public double Height { get; }
         public double Density { get; }
-        public DisplayOrientation Orientation { get; }
-        public DisplayRotation Rotation { get; }
     }
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo(Phone.ScreenWidth, Phone.ScreenHeight, Phone.Density,
-            Phone.ScreenWidth > Phone.ScreenHeight ? DisplayOrientation.Landscape : DisplayOrientation.Portrait, DisplayRotation.Rotation0);
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo(Phone.ScreenWidth, Phone.ScreenHeight, Phone.Density);
     }
 
     public enum NetworkAccess
@@ -438,8 +394,6 @@ namespace Xamarin.Essentials
 
     public static class Launcher
     {
-        public static Task<bool> CanOpenAsync(string uri) => Task.FromResult(Uri.TryCreate(uri, UriKind.Absolute, out _));
-
         public static Task OpenAsync(string uri) => OpenAsync(new Uri(uri));
 
         public static Task OpenAsync(Uri uri)

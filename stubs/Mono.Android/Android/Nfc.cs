@@ -63,12 +63,7 @@ namespace Android.Nfc
 
     public sealed class NdefRecord : Java.Lang.Object, Android.OS.IParcelable
     {
-        public const short TnfEmpty = 0;
-        public const short TnfWellKnown = 1;
         public const short TnfMimeMedia = 2;
-        public const short TnfAbsoluteUri = 3;
-        public const short TnfExternalType = 4;
-        public const short TnfUnknown = 5;
 
         readonly byte[] type;
         readonly byte[] payload;
@@ -87,16 +82,12 @@ namespace Android.Nfc
 
         public byte[] GetPayload() => (byte[])payload.Clone();
 
-        /// <summary>The MIME type the record maps to (a MIME record's own, "text/plain" for a text record), or null.</summary>
+        /// <summary>The MIME type of a MIME record, or null.</summary>
         public string ToMimeType()
         {
             if (Tnf == TnfMimeMedia)
             {
                 return System.Text.Encoding.ASCII.GetString(type).ToLowerInvariant();
-            }
-            if (Tnf == TnfWellKnown && type.Length == 1 && type[0] == (byte)'T')
-            {
-                return "text/plain";
             }
             return null;
         }

@@ -15,16 +15,14 @@ namespace Android.Net.Http
 {
     public sealed class SslError : Java.Lang.Object
     {
-        public SslError(string url, string problem)
+        public SslError(string url)
         {
             Url = url;
-            Problem = problem;
         }
 
         public string Url { get; }
-        public string Problem { get; }
 
-        public override string ToString() => "primary error: " + Problem + " url: " + Url;
+        public override string ToString() => "url: " + Url;
     }
 }
 
@@ -71,10 +69,7 @@ namespace Android.Webkit
     public interface IWebResourceRequest
     {
         Android.Net.Uri Url { get; }
-        bool IsForMainFrame { get; }
-        bool HasGesture { get; }
         string Method { get; }
-        IDictionary<string, string> RequestHeaders { get; }
     }
 
     public abstract class WebResourceError : Java.Lang.Object
@@ -102,11 +97,9 @@ namespace Android.Webkit
 
     public class SslErrorHandler : Java.Lang.Object
     {
-        public bool? Proceeded { get; private set; }
-
-        public virtual void Proceed() => Proceeded = true;
-
-        public virtual void Cancel() => Proceeded = false;
+        public virtual void Cancel()
+        {
+        }
     }
 
     public abstract class WebSettings : Java.Lang.Object
@@ -122,14 +115,14 @@ namespace Android.Webkit
         public virtual string UserAgentString { get; set; } =
             "Mozilla/5.0 (Linux; Android 13; Phone; wv) AppleWebKit/537.36 (KHTML, like Gecko) Version/4.0 Chrome/116.0.0.0 Mobile Safari/537.36";
 
-        /// <summary>The application cache (removed in Android 13; kept here as it is given).</summary>
-        public string AppCachePath { get; private set; }
+        /// <summary>The application cache (removed in Android 13).</summary>
+        public virtual void SetAppCachePath(string appCachePath)
+        {
+        }
 
-        public bool AppCacheEnabled { get; private set; }
-
-        public virtual void SetAppCachePath(string appCachePath) => AppCachePath = appCachePath;
-
-        public virtual void SetAppCacheEnabled(bool flag) => AppCacheEnabled = flag;
+        public virtual void SetAppCacheEnabled(bool flag)
+        {
+        }
     }
 
     public class WebChromeClient : Java.Lang.Object
@@ -289,7 +282,7 @@ namespace Android.Webkit
         /// </summary>
         public bool FollowLink(string url)
         {
-            var request = new Request(url, "GET", new Dictionary<string, string>(), true);
+            var request = new Request(url, "GET");
             if (WebViewClient.ShouldOverrideUrlLoading(this, request))
             {
                 return false;
@@ -343,7 +336,7 @@ namespace Android.Webkit
             PageText = null;
             IsLoading = true;
             WebViewClient.OnPageStarted(this, url, null);
-            var request = new Request(url, "GET", headers, false);
+            var request = new Request(url, "GET");
             string html = null;
             try
             {
@@ -426,13 +419,6 @@ namespace Android.Webkit
             }
             using (response)
             {
-                if (cookies.AcceptCookie() && response.Headers.TryGetValues("Set-Cookie", out IEnumerable<string> setCookies))
-                {
-                    foreach (string set in setCookies)
-                    {
-                        cookies.SetCookie(url, set);
-                    }
-                }
                 string body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                 if (response.RequestMessage?.RequestUri != null)
                 {
@@ -465,19 +451,14 @@ namespace Android.Webkit
 
         sealed class Request : IWebResourceRequest
         {
-            public Request(string url, string method, IDictionary<string, string> headers, bool hasGesture)
+            public Request(string url, string method)
             {
                 Url = Android.Net.Uri.Parse(url);
                 Method = method;
-                RequestHeaders = headers;
-                HasGesture = hasGesture;
             }
 
             public Android.Net.Uri Url { get; }
-            public bool IsForMainFrame => true;
-            public bool HasGesture { get; }
             public string Method { get; }
-            public IDictionary<string, string> RequestHeaders { get; }
         }
 
         sealed class LoadError : WebResourceError
@@ -529,7 +510,7 @@ namespace Android.Webkit
 
         public bool AcceptCookie() => accept;
 
-        /// <summary>Stores a cookie given as a Set-Cookie value ("n=v; domain=...; path=/; secure; max-age=...").</summary>
+        /// <summary>Stores a cookie given as a Set-Cookie value ("n=v; domain=...; path=/; secure").</summary>
         public void SetCookie(string url, string value)
         {
             if (!System.Uri.TryCreate(url, UriKind.Absolute, out System.Uri uri) || string.IsNullOrEmpty(value))
@@ -551,7 +532,6 @@ namespace Android.Webkit
                 Path = "/",
                 Secure = false
             };
-            bool expired = false;
             for (int i = 1; i < parts.Length; i++)
             {
                 string part = parts[i].Trim();
@@ -576,12 +556,6 @@ namespace Android.Webkit
                     case "secure":
                         entry.Secure = true;
                         break;
-                    case "max-age":
-                        expired |= int.TryParse(val, out int age) && age <= 0;
-                        break;
-                    case "expires":
-                        expired |= DateTime.TryParse(val, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out DateTime when) && when < DateTime.UtcNow;
-                        break;
                 }
             }
             if (entry.Secure && !IsSecureOrigin(uri))
@@ -592,10 +566,7 @@ namespace Android.Webkit
             lock (jar)
             {
                 jar.RemoveAll(c => c.Name == entry.Name && c.Domain == entry.Domain && c.Path == entry.Path);
-                if (!expired)
-                {
-                    jar.Add(entry);
-                }
+                jar.Add(entry);
             }
         }
 

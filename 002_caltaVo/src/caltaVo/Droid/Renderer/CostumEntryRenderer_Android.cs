@@ -11,7 +11,6 @@ using Xamarin.Forms.Platform.Android;
 using AContent = Android.Content;
 using UnderlineColor = Android.Graphics.Color;
 using static Android.Graphics.ColorFilter;
-using Android.App.Usage;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CostumeEntry), typeof(caltaVo.Droid.Renderer.CostumEntryRenderer_Android))]
 
