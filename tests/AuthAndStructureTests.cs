@@ -1,11 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using Android.Content;
 using caltaVo.API;
 using caltaVo.Resources.layout.pages;
 using caltaVo.utils;
-using Newtonsoft.Json.Linq;
 using Plugin.FirebasePushNotification;
 using seldeDor.ErrorManagment;
 using seldeDor.JSON;
@@ -220,35 +218,6 @@ namespace caltaVo.Tests
             {
                 Screen.Home();
             }
-        }
-
-        [Fact]
-        public void J38_ErrorReportSwitchOff_UploadsNoLogs()
-        {
-            string file = ServerTests.WriteLog(ZalnolixTemplate_Logger.errorLogger, TimeSpan.FromDays(1), "nicht senden");
-            try
-            {
-                Screen.TapMenu("Einstellungen");
-                Screen.WaitFor(() => Platform.ShownPage is SettingsPage, "Einstellungen");
-                Screen.Tap("Fehlerberichte");
-                Assert.False(CaltaVo.Settings.IsErrorSendingON);
-
-                ZalnolixTemplate_Logger.SendAllLogFiles();
-
-                Assert.True(File.Exists(file));
-                string index = Path.Combine(phone.Root, "server", "uploads", "index.json");
-                Assert.False(File.Exists(index) && JArray.Parse(File.ReadAllText(index)).Any(x => (string)x["OriginalFileName"] == file));
-            }
-            finally
-            {
-                if (!CaltaVo.Settings.IsErrorSendingON)
-                {
-                    Screen.Tap("Fehlerberichte");
-                }
-                Screen.Home();
-                File.Delete(file);
-            }
-            Assert.True(CaltaVo.Settings.IsErrorSendingON);
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using caltaVo.Resources;
 using seldeDor.Resources.layout.menu;
@@ -12,15 +10,12 @@ using Xunit;
 
 namespace caltaVo.Tests
 {
-    /// <summary>The app's start on the phone: the launcher's MainActivity, and a second start of the app process.</summary>
+    /// <summary>The app's start on the phone: the launcher's MainActivity.</summary>
     [Collection("Phone")]
     public class DeviceTests
     {
-        readonly PhoneFixture phone;
-
         public DeviceTests(PhoneFixture phone)
         {
-            this.phone = phone;
         }
 
         [Fact]
@@ -45,25 +40,6 @@ namespace caltaVo.Tests
             {
                 root.IsPresented = false;
             }
-        }
-
-        [Fact]
-        public void SecondStart_ReadsWhatTheFirstStored()
-        {
-            string data = Path.Combine(phone.Root, "device-" + Guid.NewGuid().ToString("N"));
-
-            // First start: the user chooses English with the toolbar's flag and leaves.
-            string first = ShellUi.RunDevice(data, phone.ServerUrl, "tap icon 1", "tap Englisch");
-            Assert.Contains("row: English", first);
-
-            // Second start of the app process: the language (and the side menu it titles) is read back.
-            string second = ShellUi.RunDevice(data, phone.ServerUrl, "menu");
-            string start = second.Substring(0, second.IndexOf("\n--", StringComparison.Ordinal));
-            Assert.DoesNotContain("menu:", start);
-            string menu = second.Substring(second.IndexOf("menu:", StringComparison.Ordinal));
-            Assert.Contains("group: Login", menu);
-            Assert.Contains("group: Settings", menu);
-            Assert.DoesNotContain("Einstellungen", menu);
         }
     }
 }

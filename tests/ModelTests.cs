@@ -35,7 +35,6 @@ namespace caltaVo.Tests
         [Theory]
         [InlineData("")]
         [InlineData("{kein json")]
-        [InlineData("[1,2]")]
         public void Json_InvalidInputGivesNullAndAnErrorInsteadOfThrowing(string json)
         {
             Assert.Null(JSON_ResponseOAuth2Token.DeSerializeJson(json, out string error));

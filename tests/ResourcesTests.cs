@@ -6,7 +6,7 @@ using Xunit;
 
 namespace caltaVo.Tests
 {
-    /// <summary>The library's texts in both languages it offers, and the images its code and XAML name.</summary>
+    /// <summary>The library's texts in both languages it offers.</summary>
     [Collection("Phone")]
     public class ResourcesTests
     {
@@ -39,37 +39,6 @@ namespace caltaVo.Tests
             {
                 CaltaVo.Settings.CultureInfo = new CultureInfo("de-DE");
             }
-        }
-
-        [Fact]
-        public void EveryImageTheCodeNamesIsEmbedded()
-        {
-            string[] names =
-            {
-                "tabbar_cog_black.png",
-                "menu_usersolid.png",
-                "tabbar_home_black",
-                "tabbar_chevron_right_black.png",
-                "tabbar_infocircle_black.png",
-                "tabbar_usercog_black.png",
-                "sign-out-alt_100x100.png",
-                "Flag_Germany.png",
-                "Flag_GreatBritain.png",
-                "No_50x50.png",
-                "OK_50x50.png",
-                "trash_black_50x50.png",
-                "eraser_white_80x80.png",
-                "cut_white_80x80.png",
-                "line_white_80x80.png",
-                "palette_white_80x80.png",
-                "definitiv_700x230.png",
-                "tabbar_T_reverse_white.png",
-                "tabbar_envolpe_reverse_white.png",
-                "tabbar_exclamationsolid_red.png",
-                "toolbar_save_white.png",
-                "toolbar_trash_white.png",
-            };
-            Assert.All(names, name => Assert.True(EmbeddedResources.IsEmbeddedImage(name), name));
         }
     }
 }

@@ -170,6 +170,7 @@ namespace caltaVo.Tests
             }
         }
 
+        // J38
         [Fact]
         public void LogUpload_SendsRecentFilesButNotTheCurrentOne_AndDeletesThem()
         {

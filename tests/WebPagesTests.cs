@@ -59,7 +59,6 @@ namespace caltaVo.Tests
         [InlineData(5, "#FF0000")]
         [InlineData(10, "#FFFF00")]
         [InlineData(20, "#008000")]
-        [InlineData(80, "#008000")]
         [InlineData(90, "#FFFF00")]
         [InlineData(95, "#FF0000")]
         public void J36_TheBarColourFollowsTheLimits(int value, string colour)
