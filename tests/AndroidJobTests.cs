@@ -44,7 +44,7 @@ namespace caltaVo.Tests
             this.phone = phone;
         }
 
-        string WebPage(string name) => Ui.WebPage(phone, name);
+        string WebPage(string name) => Screen.WebPage(phone, name);
 
         // J2
         [Fact]
@@ -92,20 +92,20 @@ namespace caltaVo.Tests
         public void TheWebCacheSwitchMakesNewWebViewsClearTheirCache()
         {
             Phone.Tap(Platform.ShownToolbar.NavigationButton);
-            var settingsEntry = Ui.Find<CustomButtonFrame>(Platform.ShownMenu, f => ((ZalnolixSideMenuGroup)f.BindingContext).Title == AppResources.Settings);
+            var settingsEntry = Screen.Find<CustomButtonFrame>(Platform.ShownMenu, f => ((ZalnolixSideMenuGroup)f.BindingContext).Title == AppResources.Settings);
             Phone.Tap(Platform.GetNativeView(settingsEntry));
             Page settings = CaltaVo.SettingsPage;
-            Assert.True(Ui.WaitFor(() => Platform.ShownPage == settings));
-            Label title = Ui.Find<Label>(settings, l => l.Text == AppResources.WebCache);
-            CustomSwitch cacheSwitch = Ui.Find<CustomSwitch>(settings, s => s.BindingContext == title.BindingContext);
+            Assert.True(Screen.WaitFor(() => Platform.ShownPage == settings));
+            Label title = Screen.Find<Label>(settings, l => l.Text == AppResources.WebCache);
+            CustomSwitch cacheSwitch = Screen.Find<CustomSwitch>(settings, s => s.BindingContext == title.BindingContext);
             Assert.False(CaltaVo.Settings.ClearCache);
             Phone.Tap(Platform.GetNativeView(cacheSwitch));
             try
             {
                 Assert.True(CaltaVo.Settings.ClearCache);
-                var page = Ui.Show(new HypridWebViewPage { Uri = WebPage("start") });
-                Assert.True(Ui.WebViewOf(page).CacheClears > 0);
-                Ui.Close(page);
+                var page = Screen.Show(new HypridWebViewPage { Uri = WebPage("start") });
+                Assert.True(Screen.WebViewOf(page).CacheClears > 0);
+                Screen.Close(page);
             }
             finally
             {
@@ -119,10 +119,10 @@ namespace caltaVo.Tests
         [Fact]
         public void AWebPageShowsItsUrlAndHandsItsLinksToTheSystemOrANewPage()
         {
-            var page = Ui.Show(new HypridWebViewPage { Uri = WebPage("start"), IsUsingDeviceAuth = true });
+            var page = Screen.Show(new HypridWebViewPage { Uri = WebPage("start"), IsUsingDeviceAuth = true });
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 Assert.Equal(WebPage("start"), web.LoadedUrls.Single().Url);
                 Assert.Equal("Start", page.Title);
 
@@ -131,33 +131,33 @@ namespace caltaVo.Tests
 
                 // The link opens a page of its own; the device token went with the first request only.
                 web.FollowLink(WebPage("kontakt"));
-                Assert.True(Ui.WaitFor(() => Platform.ShownPage is HypridWebViewPage shown && shown != page));
+                Assert.True(Screen.WaitFor(() => Platform.ShownPage is HypridWebViewPage shown && shown != page));
                 var next = (HypridWebViewPage)Platform.ShownPage;
-                Android.Webkit.LoadedUrl load = Ui.WebViewOf(next).LoadedUrls.Single();
+                Android.Webkit.LoadedUrl load = Screen.WebViewOf(next).LoadedUrls.Single();
                 Assert.Equal(WebPage("kontakt"), load.Url);
                 Assert.False(load.Headers.ContainsKey("Authorization"));
                 Assert.Equal("Kontakt", next.Title);
-                Ui.Close(next);
+                Screen.Close(next);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
         [Fact]
         public void ALocalFileLoadsFromTheAppsContentAssets()
         {
-            var page = Ui.Show(new HypridWebViewPage { IsLocalFile = true, Uri = "index.html" });
+            var page = Screen.Show(new HypridWebViewPage { IsLocalFile = true, Uri = "index.html" });
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 Assert.Equal("file:///android_asset/Content/index.html", web.LoadedUrls.Single().Url);
                 Assert.NotNull(web.PageText);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -167,7 +167,7 @@ namespace caltaVo.Tests
             ZalnolixTemplate_Error error = null;
             CaltaVo.Login("benutzer", "benutzer123", ref error);
             Assert.Null(error);
-            var page = Ui.Show(new HypridWebViewPage { Uri = WebPage("neuigkeiten") });
+            var page = Screen.Show(new HypridWebViewPage { Uri = WebPage("neuigkeiten") });
             try
             {
                 Assert.Equal("zalnolixSession=benutzer", CookieManager.Instance.GetCookie(WebPage("neuigkeiten")));
@@ -181,7 +181,7 @@ namespace caltaVo.Tests
                 {
                     CaltaVo.RootPage.ClickSideMenu(CaltaVo.RootPage.SideMenu.LoginItem.Last());
                 }
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -192,8 +192,8 @@ namespace caltaVo.Tests
             HypridWebViewPage page = null;
             try
             {
-                page = Ui.Show(new HypridWebViewPage { Uri = WebPage("veranstaltungen") });
-                AWebView web = Ui.WebViewOf(page);
+                page = Screen.Show(new HypridWebViewPage { Uri = WebPage("veranstaltungen") });
+                AWebView web = Screen.WebViewOf(page);
                 Assert.Null(web.PageText);
                 Phone.Online = true;
                 Assert.Contains("Hier stehen die nächsten Termine.", web.PageText);
@@ -203,7 +203,7 @@ namespace caltaVo.Tests
                 Phone.Online = true;
                 if (page != null)
                 {
-                    Ui.Close(page);
+                    Screen.Close(page);
                 }
             }
         }
@@ -216,13 +216,13 @@ namespace caltaVo.Tests
         {
             var view = new FingerPaintView();
             view.Settings.LineMode = mode;
-            var page = Ui.Show(new ContentPage { Content = view });
+            var page = Screen.Show(new ContentPage { Content = view });
             try
             {
                 // A stroke to the right ends at (700, 300); the arrow head's back edge runs from
                 // (483, 175) to (483, 425).
-                Ui.Stroke(Platform.GetNativeView((VisualElement)view.Content), (100, 300), (400, 300), (700, 300), (700, 300));
-                using (SKBitmap picture = SKBitmap.FromImage(Ui.Find<SkiaSharp.Views.Forms.SKCanvasView>(view).Snapshot))
+                Screen.Stroke(Platform.GetNativeView((VisualElement)view.Content), (100, 300), (400, 300), (700, 300), (700, 300));
+                using (SKBitmap picture = SKBitmap.FromImage(Screen.Find<SkiaSharp.Views.Forms.SKCanvasView>(view).Snapshot))
                 {
                     Assert.Equal(SKColors.Blue, picture.GetPixel(600, 300));
                     Assert.Equal(head ? SKColors.Blue : SKColors.White, picture.GetPixel(484, 220));
@@ -230,7 +230,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -240,20 +240,20 @@ namespace caltaVo.Tests
             var view = new FingerPaintView();
             int firstPaints = 0;
             view.FirstPaint += (sender, e) => firstPaints++;
-            var page = Ui.Show(new ContentPage { Content = view });
+            var page = Screen.Show(new ContentPage { Content = view });
             try
             {
                 Android.Views.View canvas = Platform.GetNativeView((VisualElement)view.Content);
-                Ui.Stroke(canvas, (100, 100), (200, 100), (200, 100));
-                Ui.Stroke(canvas, (100, 200), (200, 200), (200, 200));
+                Screen.Stroke(canvas, (100, 100), (200, 100), (200, 100));
+                Screen.Stroke(canvas, (100, 200), (200, 200), (200, 200));
                 Assert.Equal(1, firstPaints);
                 view.Clear();
-                Ui.Stroke(canvas, (100, 300), (200, 300), (200, 300));
+                Screen.Stroke(canvas, (100, 300), (200, 300), (200, 300));
                 Assert.Equal(2, firstPaints);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -272,7 +272,7 @@ namespace caltaVo.Tests
             byte[] pdf = Encoding.ASCII.GetBytes("%PDF-1.4 Rechnung");
             int opened = Phone.Opened.Count;
             ZalnolixTemplate_FileSystemManager.OpenPDF(pdf, "Rechnung-" + Guid.NewGuid().ToString("N"));
-            Assert.True(Ui.WaitFor(() => Phone.Opened.Count > opened));
+            Assert.True(Screen.WaitFor(() => Phone.Opened.Count > opened));
             string shown = Phone.Opened.Last();
             Assert.StartsWith("file://" + Phone.ExternalFolder(Android.OS.Environment.DirectoryDownloads), shown);
             Assert.Equal(pdf, File.ReadAllBytes(shown.Substring("file://".Length)));
@@ -315,25 +315,25 @@ namespace caltaVo.Tests
         [Fact]
         public void AnNfcTagHeldToThePhoneReachesThePagesCallback()
         {
-            var page = Ui.Show(new HypridWebViewPage { Uri = WebPage("start") });
+            var page = Screen.Show(new HypridWebViewPage { Uri = WebPage("start") });
             INFC nfc = DependencyService.Get<INFC>();
             try
             {
-                AWebView web = Ui.WebViewOf(page);
-                JObject registered = Ui.CallJs(web, "setNFCCallback");
+                AWebView web = Screen.WebViewOf(page);
+                JObject registered = Screen.CallJs(web, "setNFCCallback");
                 Assert.Equal(0, (int)registered["resultCode"]);
                 Assert.Same(phone.Activity, Phone.NfcDispatch.Activity);
 
                 Assert.True(Phone.HoldNfcTag(new byte[] { 0x04, 0xA1, 0x2F }, new NdefMessage(NdefRecord.CreateMime("text/plain", Encoding.ASCII.GetBytes("Lager 7")))));
                 string callback = (string)registered["callbackResolveKey"];
-                JObject scanned = Ui.Answer(Ui.Script(web, "javascript: " + callback + "('"));
+                JObject scanned = Screen.Answer(Screen.Script(web, "javascript: " + callback + "('"));
                 Assert.Equal("04A12F", (string)scanned["NFC"]["tagID"]);
-                Assert.Equal(0, (int)Ui.CallJs(web, "removeNFCCallback")["resultCode"]);
+                Assert.Equal(0, (int)Screen.CallJs(web, "removeNFCCallback")["resultCode"]);
             }
             finally
             {
                 nfc.StopListening();
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -342,7 +342,7 @@ namespace caltaVo.Tests
         {
             INFC nfc = DependencyService.Get<INFC>();
             Task<NFCResult> scan = nfc.ScanAsync();
-            Assert.True(Ui.WaitFor(() => Phone.NfcDispatch != null));
+            Assert.True(Screen.WaitFor(() => Phone.NfcDispatch != null));
             Phone.HoldNfcTag(new byte[] { 0x1B, 0x00, 0xFE }, new NdefMessage(NdefRecord.CreateMime("text/plain", Encoding.ASCII.GetBytes("Tor 3"))));
             Assert.True(scan.Wait(5000));
             Assert.Null(scan.Result.Error);
@@ -355,25 +355,25 @@ namespace caltaVo.Tests
         [Fact]
         public void TheQrScanAnswersTheCodeTheCameraSeesOrThatTheUserWentBack()
         {
-            var page = Ui.Show(new HypridWebViewPage { Uri = WebPage("start") });
+            var page = Screen.Show(new HypridWebViewPage { Uri = WebPage("start") });
             Phone.Camera = null;
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 var writer = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 240, Height = 240 } };
                 ZXing.Rendering.PixelData code = writer.Write("Maschine-4711");
-                JObject read = Ui.CallJs(web, "scanQRCode", whileWaiting: () =>
+                JObject read = Screen.CallJs(web, "scanQRCode", whileWaiting: () =>
                 {
-                    Assert.True(Ui.WaitFor(() => Phone.TopScreen != null));
+                    Assert.True(Screen.WaitFor(() => Phone.TopScreen != null));
                     Phone.Camera = new CameraPicture(code.Width, code.Height, code.Pixels);
                 });
                 Assert.Equal(0, (int)read["resultCode"]);
                 Assert.Equal("Maschine-4711", (string)read["QR"]["code"]);
 
                 Phone.Camera = null;
-                JObject cancelled = Ui.CallJs(web, "scanQRCode", whileWaiting: () =>
+                JObject cancelled = Screen.CallJs(web, "scanQRCode", whileWaiting: () =>
                 {
-                    Assert.True(Ui.WaitFor(() => Phone.TopScreen != null));
+                    Assert.True(Screen.WaitFor(() => Phone.TopScreen != null));
                     Phone.Back();
                 });
                 Assert.Equal(0, (int)cancelled["resultCode"]);
@@ -383,7 +383,7 @@ namespace caltaVo.Tests
             finally
             {
                 Phone.Camera = null;
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -416,19 +416,19 @@ namespace caltaVo.Tests
         [Fact]
         public void PagesGetTheAndroidIdAndAStableOwnId()
         {
-            var page = Ui.Show(new HypridWebViewPage { Uri = WebPage("start") });
+            var page = Screen.Show(new HypridWebViewPage { Uri = WebPage("start") });
             try
             {
-                AWebView web = Ui.WebViewOf(page);
-                JObject first = Ui.CallJs(web, "getAppObj");
-                JObject second = Ui.CallJs(web, "getAppObj");
+                AWebView web = Screen.WebViewOf(page);
+                JObject first = Screen.CallJs(web, "getAppObj");
+                JObject second = Screen.CallJs(web, "getAppObj");
                 Assert.Equal(Phone.AndroidId, (string)first["PseudoUniqueIdentifierDevice"]);
                 Assert.True(Guid.TryParse((string)first["PseudoUniqueIdentifierOwn"], out _));
                 Assert.Equal((string)first["PseudoUniqueIdentifierOwn"], (string)second["PseudoUniqueIdentifierOwn"]);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
-using System.Threading;
 using Android.Views;
 using caltaVo.DependencyServices;
 using caltaVo.Resources.layout.views.custom;
-using Newtonsoft.Json.Linq;
 using seldeDor.DependencyServices;
 using seldeDor.Resources.layout.pages;
 using seldeDor.Resources.layout.views;
@@ -24,98 +20,6 @@ using View = Android.Views.View;
 
 namespace caltaVo.Tests
 {
-    /// <summary>What the tests do on the phone's screen, as a user would.</summary>
-    static class Ui
-    {
-        public static bool WaitFor(Func<bool> condition, int milliseconds = 5000)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.ElapsedMilliseconds > milliseconds)
-                {
-                    return false;
-                }
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
-        public static IEnumerable<Element> Descendants(Element element)
-        {
-            yield return element;
-            IEnumerable<Element> children = element is ListView list ? list.TemplatedItems.Cast<Element>() : ((IElementController)element).LogicalChildren;
-            foreach (Element child in children.ToArray())
-            {
-                foreach (Element e in Descendants(child))
-                {
-                    yield return e;
-                }
-            }
-        }
-
-        public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element
-            => Descendants(root).OfType<T>().First(e => match == null || match(e));
-
-        /// <summary>The page is pushed on the app's navigation (over the start page) and shown.</summary>
-        public static T Show<T>(T page) where T : Page
-        {
-            CaltaVo.RootPage.Detail.Navigation.PushAsync(page).Wait();
-            Assert.Same(page, Platform.ShownPage);
-            return page;
-        }
-
-        public static void Close(Page page)
-        {
-            page.Navigation.PopAsync().Wait();
-            Assert.NotSame(page, Platform.ShownPage);
-        }
-
-        /// <summary>A finger goes down at the first point, moves through the others and lifts at the last (pixels of the view).</summary>
-        public static void Stroke(View view, params (float X, float Y)[] points)
-        {
-            long t = Environment.TickCount;
-            for (int i = 0; i < points.Length; i++)
-            {
-                var action = i == 0 ? MotionEventActions.Down : i == points.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
-                view.DispatchTouchEvent(MotionEvent.Obtain(t, t + 20 * i, action, points[i].X, points[i].Y, MetaKeyStates.None));
-            }
-        }
-
-        public static AWebView WebViewOf(Page page) => (AWebView)Platform.GetNativeView(Find<HybridWebView>(page));
-
-        public static string WebPage(PhoneFixture phone, string name) => phone.ServerUrl + "/zalnolixAppUser/pages/" + name;
-
-        static int calls;
-
-        /// <summary>The page calls the app's JS function; returns the answer the app hands to the callback.</summary>
-        public static JObject CallJs(AWebView web, string function, string parameter = null, Action whileWaiting = null)
-        {
-            string callback = "antwort" + Interlocked.Increment(ref calls);
-            string request = "{\"callback\":\"" + callback + "\",\"callbackResolveKey\":\"" + callback + "\"" + (parameter == null ? "" : ",\"parameter\":" + parameter) + "}";
-            web.CallJavascriptInterface("jsBridge", "invokeAction", function, request);
-            whileWaiting?.Invoke();
-            string script = null;
-            Assert.True(WaitFor(() => (script = Script(web, "javascript: " + callback + "('")) != null, 15000), function + " gave no answer");
-            return Answer(script);
-        }
-
-        public static string Script(AWebView web, string start)
-        {
-            lock (web.EvaluatedScripts)
-            {
-                return web.EvaluatedScripts.LastOrDefault(s => s.StartsWith(start, StringComparison.Ordinal));
-            }
-        }
-
-        /// <summary>The JSON an evaluated "javascript: fn('...')" hands to the page.</summary>
-        public static JObject Answer(string script)
-        {
-            int start = script.IndexOf("('", StringComparison.Ordinal) + 2;
-            return JObject.Parse(Regex.Unescape(script.Substring(start, script.LastIndexOf("')", StringComparison.Ordinal) - start)));
-        }
-    }
-
     [Collection("Phone")]
     public class AndroidPartTests
     {
@@ -175,7 +79,7 @@ namespace caltaVo.Tests
             };
             var picker = new CostumePicker { ItemsSource = new[] { "A" } };
             var date = new CustomDatePicker();
-            var page = Ui.Show(new ContentPage { Content = new StackLayout { Children = { entry, editor, toggle, frame, list, picker, date } } });
+            var page = Screen.Show(new ContentPage { Content = new StackLayout { Children = { entry, editor, toggle, frame, list, picker, date } } });
             try
             {
                 Assert.IsType<caltaVo.Droid.Renderer.CostumEntryRenderer_Android>(Platform.GetRenderer(entry));
@@ -226,22 +130,22 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
         [Fact]
         public void TheWebViewRendererLoadsTheUrlWithTheDeviceTokenAndInjectsTheFunctions()
         {
-            var page = Ui.Show(new HypridWebViewPage { Uri = Ui.WebPage(phone, "neuigkeiten"), IsUsingDeviceAuth = true });
+            var page = Screen.Show(new HypridWebViewPage { Uri = Screen.WebPage(phone, "neuigkeiten"), IsUsingDeviceAuth = true });
             try
             {
-                var element = Ui.Find<HybridWebView>(page);
+                var element = Screen.Find<HybridWebView>(page);
                 Assert.IsType<seldeDor.Droid.Renderer.HybridWebViewRenderer_Android>(Platform.GetRenderer(element));
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 seldeDor.ErrorManagment.ZalnolixTemplate_Error error = null;
                 Android.Webkit.LoadedUrl first = web.LoadedUrls.First();
-                Assert.Equal(Ui.WebPage(phone, "neuigkeiten"), first.Url);
+                Assert.Equal(Screen.WebPage(phone, "neuigkeiten"), first.Url);
                 Assert.Equal(CaltaVo.CurrentDevice.GetAuthToken(ref error), first.Headers["Authorization"]);
                 Assert.StartsWith("Bearer ", first.Headers["Authorization"]);
                 Assert.Contains("Hier stehen die neuesten Beiträge.", web.PageText);
@@ -250,11 +154,11 @@ namespace caltaVo.Tests
                 {
                     Assert.Contains("function " + function + "(data){ jsBridge.invokeAction('" + function + "', data);}", web.EvaluatedScripts);
                 }
-                Assert.Equal(0, (int)Ui.CallJs(web, "getAppObj")["resultCode"]);
+                Assert.Equal(0, (int)Screen.CallJs(web, "getAppObj")["resultCode"]);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -264,11 +168,11 @@ namespace caltaVo.Tests
             var view = new FingerPaintView();
             int firstPaints = 0;
             view.FirstPaint += (sender, e) => firstPaints++;
-            var page = Ui.Show(new ContentPage { Content = view });
+            var page = Screen.Show(new ContentPage { Content = view });
             try
             {
-                Ui.Stroke(Platform.GetNativeView((VisualElement)view.Content), (100, 300), (400, 300), (700, 300), (700, 300));
-                var canvas = Ui.Find<SkiaSharp.Views.Forms.SKCanvasView>(view);
+                Screen.Stroke(Platform.GetNativeView((VisualElement)view.Content), (100, 300), (400, 300), (700, 300), (700, 300));
+                var canvas = Screen.Find<SkiaSharp.Views.Forms.SKCanvasView>(view);
                 using (SKBitmap picture = SKBitmap.FromImage(canvas.Snapshot))
                 {
                     Assert.Equal(SKColors.Blue, picture.GetPixel(550, 300));
@@ -278,7 +182,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -291,18 +195,18 @@ namespace caltaVo.Tests
             var seen = new List<TouchActionEventArgs>();
             effect.TouchAction += (sender, args) => seen.Add(args);
             var box = new BoxView { HeightRequest = 100, WidthRequest = 100, HorizontalOptions = LayoutOptions.Start, Effects = { effect } };
-            var page = Ui.Show(new ContentPage { Content = new StackLayout { Children = { box } } });
+            var page = Screen.Show(new ContentPage { Content = new StackLayout { Children = { box } } });
             try
             {
                 float inside = (float)(50 * Phone.Density);
-                Ui.Stroke(Platform.GetNativeView(box), (inside, inside), (inside, 3 * inside), (inside, inside), (inside, inside));
+                Screen.Stroke(Platform.GetNativeView(box), (inside, inside), (inside, 3 * inside), (inside, inside), (inside, inside));
                 Assert.Equal(expected, string.Join(" ", seen.Select(a => a.Type)));
                 Assert.Equal(new Point(50, 50), seen[0].Location);
                 Assert.All(seen, a => Assert.Equal(a.Type != TouchActionType.Released, a.IsInContact));
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
     }

@@ -66,8 +66,7 @@ namespace caltaVo.Tests
                 Screen.TapMenu("superadmin");
                 Assert.True(Screen.Shows("Verwaltung"));
                 Assert.True(Screen.Shows("Abmelden"));
-                Screen.Tap("Einstellungen");
-                Screen.WaitFor(() => Platform.ShownPage is SettingsPage, "Einstellungen");
+                Screen.OpenSettings();
                 Assert.True(Screen.Shows("IsLive"));
             }
             finally
@@ -101,8 +100,7 @@ namespace caltaVo.Tests
             Assert.Equal("", Preferences.Get("ApiAppAuthZalnolixUserToken", ""));
             try
             {
-                Screen.TapMenu("Einstellungen");
-                Screen.WaitFor(() => Platform.ShownPage is SettingsPage, "Einstellungen");
+                Screen.OpenSettings();
                 Assert.False(Screen.Shows("IsLive"));
             }
             finally

@@ -37,7 +37,7 @@ namespace caltaVo.Tests
 
         static WelcomePage Welcome => (WelcomePage)CaltaVo.RootPage.NavigationPage.RootPage;
 
-        HypridWebViewPage ShowPage(string name = "start") => Ui.Show(new HypridWebViewPage { Uri = Ui.WebPage(phone, name) });
+        HypridWebViewPage ShowPage(string name = "start") => Screen.Show(new HypridWebViewPage { Uri = Screen.WebPage(phone, name) });
 
         static int calls;
 
@@ -73,7 +73,7 @@ namespace caltaVo.Tests
         {
             string script = null;
             Screen.WaitFor(() => (script = Scripts(web).Skip(before).FirstOrDefault(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal))) != null, "Antwort an " + callback);
-            return Ui.Answer(script);
+            return Screen.Answer(script);
         }
 
         static int Answers(AWebView web, string callback) => Scripts(web).Count(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal));
@@ -121,14 +121,14 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                JObject answer = Send(Ui.WebViewOf(page), function, request, callback);
+                JObject answer = Send(Screen.WebViewOf(page), function, request, callback);
                 Assert.Equal(code, (int)answer["resultCode"]);
                 Assert.StartsWith(message, (string)answer["message"]);
                 Assert.Equal(keyCopied ? "k1" : null, (string)answer["callbackResolveKey"]);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -138,7 +138,7 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                JObject colours = (JObject)Call(Ui.WebViewOf(page), "getColorTemplate")["ColorTemplate"];
+                JObject colours = (JObject)Call(Screen.WebViewOf(page), "getColorTemplate")["ColorTemplate"];
                 var app = CaltaVo.Settings.Colors;
                 Assert.Equal("#1E5AA8", (string)colours["mainColor"]);
                 foreach (var (key, colour) in new[] { ("secondaryColor", app.SecondaryColor), ("thirdColor", app.ThirdColor), ("fourthColor", app.FourthColor), ("fifthColor", app.FifthColor) })
@@ -151,7 +151,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -161,7 +161,7 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 JObject refused = Call(web, "getAccessToken");
                 Assert.Equal((int)ErrorCode.Unauthorized, (int)refused["resultCode"]);
                 Assert.Equal("User is not logged In", (string)refused["message"]);
@@ -179,7 +179,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
                 if (CaltaVo.CurrentUser != null)
                 {
                     Screen.LogOutThroughMenu("admin");
@@ -195,7 +195,7 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 Phone.GrantedPermissions.Remove(location);
                 Phone.AllowsPermissionRequests = false;
                 JObject denied = Call(web, "getGeoLocation");
@@ -219,7 +219,7 @@ namespace caltaVo.Tests
                 {
                     Phone.GrantedPermissions.Remove(location);
                 }
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -252,8 +252,8 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                AWebView web = Ui.WebViewOf(page);
-                Android.Views.View refresh = Platform.GetNativeView(Ui.Find<RefreshView>(page));
+                AWebView web = Screen.WebViewOf(page);
+                Android.Views.View refresh = Platform.GetNativeView(Screen.Find<RefreshView>(page));
                 Assert.True(refresh.Enabled);
                 Assert.Equal(0, (int)Call(web, "setPullToRefresh", new { enabled = false })["resultCode"]);
                 Assert.False(refresh.Enabled);
@@ -262,7 +262,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -272,22 +272,22 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 Assert.Equal(0, (int)Call(web, "openEmail", new { email = "info@valreto.example" })["resultCode"]);
                 Assert.Equal("mailto:info@valreto.example", Phone.Opened.Last());
                 Assert.Equal(0, (int)Call(web, "openPhone", new { phoneNr = "+4930123456" })["resultCode"]);
                 Assert.Equal("tel:+4930123456", Phone.Opened.Last());
 
-                Assert.Equal(0, (int)Call(web, "openUrl", new { url = Ui.WebPage(phone, "kontakt"), title = "Ansprechpartner" })["resultCode"]);
+                Assert.Equal(0, (int)Call(web, "openUrl", new { url = Screen.WebPage(phone, "kontakt"), title = "Ansprechpartner" })["resultCode"]);
                 Screen.WaitFor(() => Platform.ShownPage is HypridWebViewPage shown && shown != page, "neue Seite");
                 Page opened = Platform.ShownPage;
                 Assert.Equal("Ansprechpartner", opened.Title);
-                Assert.Equal(Ui.WebPage(phone, "kontakt"), Ui.WebViewOf(opened).Url);
-                Ui.Close(opened);
+                Assert.Equal(Screen.WebPage(phone, "kontakt"), Screen.WebViewOf(opened).Url);
+                Screen.Close(opened);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -297,13 +297,13 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                JObject answer = Call(Ui.WebViewOf(page), "writeError", new { errorText = "Seite konnte Liste nicht laden" });
+                JObject answer = Call(Screen.WebViewOf(page), "writeError", new { errorText = "Seite konnte Liste nicht laden" });
                 Assert.Equal(0, (int)answer["resultCode"]);
                 Assert.Contains("Seite konnte Liste nicht laden", File.ReadAllText(ZalnolixTemplate_Logger.webLogger.AbsoluteFilePath));
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -362,7 +362,7 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 const string callback = "netz";
                 Assert.Equal(0, (int)Call(web, "setConnectivityCallback", callback: callback)["resultCode"]);
 
@@ -384,7 +384,7 @@ namespace caltaVo.Tests
             finally
             {
                 Phone.Online = true;
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -394,7 +394,7 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 const string callback = "benutzerGewechselt";
                 Assert.Equal(0, (int)Call(web, "setAppUserChangedCallback", callback: callback)["resultCode"]);
 
@@ -403,7 +403,7 @@ namespace caltaVo.Tests
                 CaltaVo.Login("benutzer", "benutzer123", ref error);
                 Assert.Equal("benutzer", (string)NextAnswer(web, callback, before)["username"]);
                 before = Scripts(web).Length;
-                Ui.Close(page);
+                Screen.Close(page);
                 Screen.LogOutThroughMenu("benutzer");
                 Assert.Equal(JTokenType.Null, NextAnswer(web, callback, before)["username"].Type);
             }
@@ -415,7 +415,7 @@ namespace caltaVo.Tests
                 }
                 if (CaltaVo.RootPage.NavigationPage.Navigation.NavigationStack.Contains(page))
                 {
-                    Ui.Close(page);
+                    Screen.Close(page);
                 }
             }
         }
@@ -445,12 +445,12 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                JObject answer = Sign(Ui.WebViewOf(page), pad =>
+                JObject answer = Sign(Screen.WebViewOf(page), pad =>
                 {
                     Android.Views.View ok = Button(pad, "XAML_OKButton");
                     Assert.False(ok.Enabled);
                     var paint = pad.FindByName<FingerPaintView>("XAML_FingerPaintView");
-                    Ui.Stroke(Platform.GetNativeView((VisualElement)paint.Content), (100, 100), (300, 120), (500, 140));
+                    Screen.Stroke(Platform.GetNativeView((VisualElement)paint.Content), (100, 100), (300, 120), (500, 140));
                     Assert.True(ok.Enabled);
                     Assert.True(Phone.Tap(ok));
                 });
@@ -463,7 +463,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -475,7 +475,7 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                JObject answer = Sign(Ui.WebViewOf(page), pad => Assert.True(cancelButton ? Phone.Tap(Button(pad, "XAML_CancelButton")) : Phone.Back()));
+                JObject answer = Sign(Screen.WebViewOf(page), pad => Assert.True(cancelButton ? Phone.Tap(Button(pad, "XAML_CancelButton")) : Phone.Back()));
                 Assert.Equal(0, (int)answer["resultCode"]);
                 Assert.True((bool)answer["SigningPad"]["IsUserCanceld"]);
                 Assert.Equal(JTokenType.Null, answer["SigningPad"]["Image"].Type);
@@ -483,7 +483,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
     }

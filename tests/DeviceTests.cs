@@ -31,7 +31,7 @@ namespace caltaVo.Tests
             try
             {
                 SideMenuRootPage menu = Assert.IsType<SideMenuRootPage>(Platform.ShownMenu);
-                string[] rows = ShellUi.Texts(Platform.GetRenderer(menu).View);
+                string[] rows = Screen.Texts(Platform.GetRenderer(menu).View);
                 Assert.Contains("Home", rows);
                 Assert.Contains(Translator.Instance["Login"], rows);
                 Assert.Equal(Translator.Instance["Settings"], rows.Last());

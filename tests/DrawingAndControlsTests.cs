@@ -45,7 +45,7 @@ namespace caltaVo.Tests
             page.ZALNOLIX_IrregularSaveNames.Add("Zaun alt");
             int saves = 0;
             page.ZALNOLIX_Save += (sender, e) => saves++;
-            Ui.Show(page);
+            Screen.Show(page);
             try
             {
                 var paint = page.FindByName<FingerPaintView>("FingerPaintView");
@@ -54,12 +54,12 @@ namespace caltaVo.Tests
                 // A stroke, then the cropper: it starts on the picture without the stroke; its
                 // bottom right corner is dragged out to the picture's corner, and Done hands the
                 // part inside the frame back to the paint view.
-                SKPoint middle = CanvasPoint(Ui.Find<SKCanvasView>(paint), 200, 100, 100, 50);
-                Ui.Stroke(paintView, (middle.X - 300, middle.Y), (middle.X + 300, middle.Y), (middle.X + 300, middle.Y));
+                SKPoint middle = CanvasPoint(Screen.Find<SKCanvasView>(paint), 200, 100, 100, 50);
+                Screen.Stroke(paintView, (middle.X - 300, middle.Y), (middle.X + 300, middle.Y), (middle.X + 300, middle.Y));
                 Tap(page, "Zuschneiden");
-                var cropper = Ui.Find<PhotoCropperSKCanvas>(page);
+                var cropper = Screen.Find<PhotoCropperSKCanvas>(page);
                 SKPoint corner = CanvasPoint(cropper, 200, 100, 180, 90);
-                Ui.Stroke(Platform.GetNativeView((VisualElement)cropper.Parent), (corner.X, corner.Y), (corner.X + 300, corner.Y + 300), (corner.X + 300, corner.Y + 300));
+                Screen.Stroke(Platform.GetNativeView((VisualElement)cropper.Parent), (corner.X, corner.Y), (corner.X + 300, corner.Y + 300), (corner.X + 300, corner.Y + 300));
                 Screen.Tap("Done");
                 Assert.True(paint.IsVisible);
                 Assert.Equal((180, 90), (paint.Bitmap.Width, paint.Bitmap.Height));
@@ -71,8 +71,8 @@ namespace caltaVo.Tests
                 Assert.True(palette.IsVisible);
                 Assert.True(Phone.Tap(Platform.GetNativeView(palette.FindByName<Button>("XAML_ButtonTwo"))));
                 Assert.Equal(Color.Red.ToHex(), Preferences.Get(LineColorKey, null));
-                middle = CanvasPoint(Ui.Find<SKCanvasView>(paint), 180, 90, 90, 45);
-                Ui.Stroke(paintView, (middle.X - 200, middle.Y), (middle.X + 200, middle.Y), (middle.X + 200, middle.Y));
+                middle = CanvasPoint(Screen.Find<SKCanvasView>(paint), 180, 90, 90, 45);
+                Screen.Stroke(paintView, (middle.X - 200, middle.Y), (middle.X + 200, middle.Y), (middle.X + 200, middle.Y));
 
                 // Without a name the save asks for one; an empty or listed name is refused.
                 Assert.True(Phone.Tap(Platform.GetNativeView(page.ToolbarItems[0])));
@@ -101,7 +101,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
                 RestoreLineColor(storedColor);
                 Directory.Delete(ZalnolixTemplate_FileSystemManager.TotalPath("Fotos"), true);
             }
@@ -112,7 +112,7 @@ namespace caltaVo.Tests
         public void PhotoEdit_LinePopupSwitchesToArrowsOfAnotherWidth()
         {
             var page = new PhotoEditPage { ZALNOLIX_Photo = WritePhoto("Fotos", "linie.png") };
-            Ui.Show(page);
+            Screen.Show(page);
             try
             {
                 var settings = page.FindByName<FingerPaintView>("FingerPaintView").Settings;
@@ -124,8 +124,8 @@ namespace caltaVo.Tests
 
                 Assert.True(Phone.Tap(Platform.GetNativeView(arrow)));
                 Assert.Equal((true, false), (arrow.Checked, line.Checked));
-                Assert.Equal("arrow_right_off.png", ((FileImageSource)Ui.Find<Image>(arrow).Source).File);
-                Assert.Equal("Line_on.png", ((FileImageSource)Ui.Find<Image>(line).Source).File);
+                Assert.Equal("arrow_right_off.png", ((FileImageSource)Screen.Find<Image>(arrow).Source).File);
+                Assert.Equal("Line_on.png", ((FileImageSource)Screen.Find<Image>(line).Source).File);
                 // The finger moves the slider, as the native seek bar reports it.
                 ((IElementController)popup.FindByName<Slider>("SliderLineWidth")).SetValueFromRenderer(Slider.ValueProperty, 0.3);
                 Screen.Tap("OK");
@@ -135,7 +135,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
                 Directory.Delete(ZalnolixTemplate_FileSystemManager.TotalPath("Fotos"), true);
             }
         }
@@ -146,7 +146,7 @@ namespace caltaVo.Tests
         {
             string storedColor = Preferences.Get(LineColorKey, null);
             var page = new PhotoEditPage { ZALNOLIX_Photo = WritePhoto("Fotos", "mix.png") };
-            Ui.Show(page);
+            Screen.Show(page);
             try
             {
                 Tap(page, "ColorSetting");
@@ -161,7 +161,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
                 RestoreLineColor(storedColor);
                 Directory.Delete(ZalnolixTemplate_FileSystemManager.TotalPath("Fotos"), true);
             }
@@ -174,7 +174,7 @@ namespace caltaVo.Tests
             var popup = new PopUpSkiaSharpSettings { IsVisible = true };
             int oks = 0;
             popup.Ok += (sender, e) => oks++;
-            var page = Ui.Show(new ContentPage { Content = new Grid { Children = { popup } } });
+            var page = Screen.Show(new ContentPage { Content = new Grid { Children = { popup } } });
             try
             {
                 var names = popup.FindByName<Picker>("ColorPicker");
@@ -182,11 +182,11 @@ namespace caltaVo.Tests
                 Assert.Equal(Color.Red, popup.SelectedColor);
                 Assert.True(Screen.Shows("#FFFF0000"));
 
-                Assert.True(Phone.Tap(Platform.GetNativeView(Ui.Find<BoxView>(popup.FindByName<View>("ColorPicker_Entry")))));
+                Assert.True(Phone.Tap(Platform.GetNativeView(Screen.Find<BoxView>(popup.FindByName<View>("ColorPicker_Entry")))));
                 Assert.True(Screen.Shows("ColorPickerDialog"));
                 Complete(Screen.Find<EditText>("#FFFF0000"), "#8000FF00");
                 Screen.Tap("OK");
-                Assert.True(Ui.WaitFor(() => popup.SelectedColor == Color.FromHex("#8000FF00")));
+                Assert.True(Screen.WaitFor(() => popup.SelectedColor == Color.FromHex("#8000FF00")));
                 Assert.False(Screen.Shows("ColorPickerDialog"));
 
                 Screen.Tap("OK");
@@ -194,7 +194,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -206,7 +206,7 @@ namespace caltaVo.Tests
             page.ZALNOLIX_IrregularSaveNames.Add("Einkauf");
             int saves = 0;
             page.Save += (sender, e) => saves++;
-            Ui.Show(page);
+            Screen.Show(page);
             try
             {
                 Screen.Type(0, "Milch, Brot");
@@ -237,7 +237,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -247,7 +247,7 @@ namespace caltaVo.Tests
         {
             var popup = new PopUpMessage { Title = "Gesendet", Message = "Die Nachricht ist unterwegs.", MainColor = Color.DarkRed };
             popup.ButtonOKClicked += (sender, e) => popup.IsVisible = false;
-            var page = Ui.Show(new ContentPage { Content = new Grid { Children = { popup } } });
+            var page = Screen.Show(new ContentPage { Content = new Grid { Children = { popup } } });
             try
             {
                 Assert.False(Screen.Shows("Gesendet"));
@@ -258,7 +258,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -273,7 +273,7 @@ namespace caltaVo.Tests
                 HeaderOpenedBackgroundColor = Color.Navy,
                 BodyView = new Label { Text = "Bohrer 8 mm" }
             };
-            var page = Ui.Show(new ContentPage { Content = section });
+            var page = Screen.Show(new ContentPage { Content = section });
             try
             {
                 AView header = Platform.GetNativeView(section.FindByName<Grid>("HeaderView"));
@@ -288,7 +288,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -301,16 +301,16 @@ namespace caltaVo.Tests
             var tags = new List<int>();
             circle.Clicked += (sender, e) => tags.Add(((CustomCircleImageButton)sender).Tag);
             card.Clicked += (sender, e) => tags.Add(((CustomCardView)sender).Tag);
-            var page = Ui.Show(new ContentPage { Content = new StackLayout { Children = { circle, card } } });
+            var page = Screen.Show(new ContentPage { Content = new StackLayout { Children = { circle, card } } });
             try
             {
-                Assert.True(Phone.Tap(Platform.GetNativeView(Ui.Find<CustomButtonFrame>(circle))));
-                Assert.True(Phone.Tap(Platform.GetNativeView(Ui.Find<Frame>(card))));
+                Assert.True(Phone.Tap(Platform.GetNativeView(Screen.Find<CustomButtonFrame>(circle))));
+                Assert.True(Phone.Tap(Platform.GetNativeView(Screen.Find<Frame>(card))));
                 Assert.Equal(new[] { 4, 7 }, tags);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -318,15 +318,15 @@ namespace caltaVo.Tests
         [Fact]
         public void MachineOffOn_ShowsEachMachineOnOrOff()
         {
-            var page = Ui.Show(new ContentPage { Content = new MachineStatusTemplateOffOnView() });
+            var page = Screen.Show(new ContentPage { Content = new MachineStatusTemplateOffOnView() });
             try
             {
-                Assert.Equal(new[] { "Machine 1", "Aus", "Machine 2", "An", "Machine 3", "An", "Machine 1", "Aus" }, ShellUi.Texts(ShellUi.PageView));
-                Assert.Equal(new[] { Color.Red, Color.Green, Color.Green, Color.Red }, Ui.Descendants(page).OfType<BoxView>().Select(b => b.Color));
+                Assert.Equal(new[] { "Machine 1", "Aus", "Machine 2", "An", "Machine 3", "An", "Machine 1", "Aus" }, Screen.Texts(Screen.PageView));
+                Assert.Equal(new[] { Color.Red, Color.Green, Color.Green, Color.Red }, Screen.Descendants<BoxView>(page).Select(b => b.Color));
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using Android.Views;
 using Android.Widget;
 using caltaVo.API;
 using caltaVo.Connection.Cloud;
@@ -16,7 +14,6 @@ using seldeDor.Resources.layout.pages;
 using StandIn;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
-using Page = Xamarin.Forms.Page;
 using Preferences = Xamarin.Essentials.Preferences;
 
 namespace caltaVo.Tests
@@ -292,125 +289,6 @@ namespace caltaVo.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, text);
             return file;
-        }
-    }
-
-    /// <summary>What the user sees and touches on the phone (stand-in screen of the shared app).</summary>
-    static class Screen
-    {
-        public static void WaitFor(Func<bool> condition, string what, int milliseconds = 10000) => Assert.True(Ui.WaitFor(condition, milliseconds), "Gewartet auf: " + what);
-
-        /// <summary>The drawer while it is open, else the whole window.</summary>
-        static View Root => Platform.ShownMenu != null ? Platform.GetRenderer(Platform.ShownMenu).View : Phone.ForegroundActivity.Window.DecorView;
-
-        public static IEnumerable<T> Shown<T>() => Shown(Root).OfType<T>();
-
-        static IEnumerable<View> Shown(View view)
-        {
-            if (view == null || view.Visibility != ViewStates.Visible)
-            {
-                yield break;
-            }
-            yield return view;
-            if (view is ViewGroup group)
-            {
-                for (int i = 0; i < group.ChildCount; i++)
-                {
-                    foreach (View child in Shown(group.GetChildAt(i)))
-                    {
-                        yield return child;
-                    }
-                }
-            }
-        }
-
-        public static T Find<T>(string text) where T : TextView => Shown(Root).OfType<T>().LastOrDefault(x => x.Text == text);
-
-        public static bool Shows(string text) => Find<TextView>(text) != null;
-
-        public static void Tap<T>(string text) where T : TextView
-        {
-            T view = Find<T>(text);
-            Assert.True(view != null, "Nicht zu sehen: " + text);
-            Assert.True(Phone.Tap(view), "Nicht antippbar: " + text);
-        }
-
-        public static void Tap(string text) => Tap<TextView>(text);
-
-        /// <summary>Types into the nth text field shown (0-based): taps it, then the keys.</summary>
-        public static void Type(int index, string text)
-        {
-            EditText field = Shown(Root).OfType<EditText>().ElementAt(index);
-            Assert.True(Phone.Tap(field));
-            field.Text = text;
-        }
-
-        /// <summary>The web view of the page shown.</summary>
-        public static Android.Webkit.WebView WebView => Shown(Root).OfType<Android.Webkit.WebView>().Last();
-
-        public static void OpenMenu()
-        {
-            if (Platform.ShownMenu == null)
-            {
-                Assert.True(Phone.Tap(Platform.ShownToolbar.NavigationButton));
-            }
-            Assert.NotNull(Platform.ShownMenu);
-        }
-
-        /// <summary>The drawer's entry: a group header or a row.</summary>
-        public static void TapMenu(string title)
-        {
-            OpenMenu();
-            Tap(title);
-        }
-
-        /// <summary>Back until the start page shows again (after a test, also when it failed midway).</summary>
-        public static void Home()
-        {
-            if (Platform.ShownMenu != null)
-            {
-                Phone.Back();
-            }
-            while (CaltaVo.RootPage.NavigationPage.Navigation.NavigationStack.Count > 1)
-            {
-                Back();
-            }
-        }
-
-        public static void Back()
-        {
-            Page before = Platform.ShownPage;
-            Assert.True(Phone.Back());
-            WaitFor(() => Platform.ShownPage != before, "Zurück von " + before?.Title);
-        }
-
-        /// <summary>Side menu "Anmelden", user name and password typed in, the button tapped; stays on the login page.</summary>
-        public static void LogInThroughLoginPage(string user, string password, bool stayLoggedIn = true)
-        {
-            TapMenu("Anmelden");
-            WaitFor(() => Platform.ShownPage is LoginPage, "Anmeldeseite");
-            Android.Widget.Switch stay = Shown<Android.Widget.Switch>().Single();
-            if (stay.Checked != stayLoggedIn)
-            {
-                Assert.True(Phone.Tap(stay));
-            }
-            Type(0, user);
-            Type(1, password);
-            Tap<Button>("Anmelden");
-            WaitFor(() => Find<Button>("Anmelden") != null, "Ende der Anmeldung");
-        }
-
-        /// <summary>Side menu: the login group (titled with the user name) opened, then "Abmelden".</summary>
-        public static void LogOutThroughMenu(string user)
-        {
-            OpenMenu();
-            if (!Shows("Abmelden"))
-            {
-                Tap(user);
-            }
-            Tap("Abmelden");
-            WaitFor(() => CaltaVo.CurrentUser == null, "Abmeldung");
-            Assert.Null(Platform.ShownMenu);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace caltaVo.Tests
         {
             var welcome = (WelcomePage)CaltaVo.RootPage.NavigationPage.RootPage;
             var view = (WelcomeViewSix)((Grid)welcome.Content).Children[0];
-            CarouselViewControl carousel = Ui.Descendants(view).OfType<CarouselViewControl>().Single();
+            CarouselViewControl carousel = Screen.Descendants<CarouselViewControl>(view).Single();
             ObservableCollection<ZalnolixImage> images = view.HeaderImageList;
             Assert.True(images.Count > 1);
             int shown = images.IndexOf(((ObservableCollection<ZalnolixImage>)carousel.ItemsSource).Single());

@@ -19,7 +19,7 @@ namespace caltaVo.Tests
         }
 
         /// <summary>The chart the view handed to the page's inputData last.</summary>
-        static JObject Chart(AWebView web) => Ui.Answer(Ui.Script(web, "javascript: inputData('"));
+        static JObject Chart(AWebView web) => Screen.Answer(Screen.Script(web, "javascript: inputData('"));
 
         static void Limits(MachineStatusTemplate1View machine)
         {
@@ -34,10 +34,10 @@ namespace caltaVo.Tests
         public void J36_MachineStatus_ShowsItsLocalChartPage_AndSendsItTheValue()
         {
             var machine = new MachineStatusTemplate1View();
-            ContentPage page = Ui.Show(new ContentPage { Content = machine });
+            ContentPage page = Screen.Show(new ContentPage { Content = machine });
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 Assert.Equal("file:///android_asset/Content/index.html", web.LoadedUrls.Single().Url);
                 Limits(machine);
                 machine.MachineName = "Presse 2";
@@ -50,7 +50,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -64,16 +64,16 @@ namespace caltaVo.Tests
         public void J36_TheBarColourFollowsTheLimits(int value, string colour)
         {
             var machine = new MachineStatusTemplate1View();
-            ContentPage page = Ui.Show(new ContentPage { Content = machine });
+            ContentPage page = Screen.Show(new ContentPage { Content = machine });
             try
             {
                 Limits(machine);
                 machine.CurrentValue = value;
-                Assert.Equal(colour, (string)Chart(Ui.WebViewOf(page))["ColorValue"]);
+                Assert.Equal(colour, (string)Chart(Screen.WebViewOf(page))["ColorValue"]);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
