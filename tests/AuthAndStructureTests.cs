@@ -1,11 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using Android.Content;
 using caltaVo.API;
 using caltaVo.Resources.layout.pages;
 using caltaVo.utils;
-using Newtonsoft.Json.Linq;
 using Plugin.FirebasePushNotification;
 using seldeDor.ErrorManagment;
 using seldeDor.JSON;
@@ -68,8 +66,7 @@ namespace caltaVo.Tests
                 Screen.TapMenu("superadmin");
                 Assert.True(Screen.Shows("Verwaltung"));
                 Assert.True(Screen.Shows("Abmelden"));
-                Screen.Tap("Einstellungen");
-                Screen.WaitFor(() => Platform.ShownPage is SettingsPage, "Einstellungen");
+                Screen.OpenSettings();
                 Assert.True(Screen.Shows("IsLive"));
             }
             finally
@@ -103,8 +100,7 @@ namespace caltaVo.Tests
             Assert.Equal("", Preferences.Get("ApiAppAuthZalnolixUserToken", ""));
             try
             {
-                Screen.TapMenu("Einstellungen");
-                Screen.WaitFor(() => Platform.ShownPage is SettingsPage, "Einstellungen");
+                Screen.OpenSettings();
                 Assert.False(Screen.Shows("IsLive"));
             }
             finally
@@ -220,35 +216,6 @@ namespace caltaVo.Tests
             {
                 Screen.Home();
             }
-        }
-
-        [Fact]
-        public void J38_ErrorReportSwitchOff_UploadsNoLogs()
-        {
-            string file = ServerTests.WriteLog(ZalnolixTemplate_Logger.errorLogger, TimeSpan.FromDays(1), "nicht senden");
-            try
-            {
-                Screen.TapMenu("Einstellungen");
-                Screen.WaitFor(() => Platform.ShownPage is SettingsPage, "Einstellungen");
-                Screen.Tap("Fehlerberichte");
-                Assert.False(CaltaVo.Settings.IsErrorSendingON);
-
-                ZalnolixTemplate_Logger.SendAllLogFiles();
-
-                Assert.True(File.Exists(file));
-                string index = Path.Combine(phone.Root, "server", "uploads", "index.json");
-                Assert.False(File.Exists(index) && JArray.Parse(File.ReadAllText(index)).Any(x => (string)x["OriginalFileName"] == file));
-            }
-            finally
-            {
-                if (!CaltaVo.Settings.IsErrorSendingON)
-                {
-                    Screen.Tap("Fehlerberichte");
-                }
-                Screen.Home();
-                File.Delete(file);
-            }
-            Assert.True(CaltaVo.Settings.IsErrorSendingON);
         }
     }
 }

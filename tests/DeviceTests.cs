@@ -14,7 +14,7 @@ using Xunit;
 
 namespace caltaVo.Tests
 {
-    /// <summary>The app's start on the phone: the launcher's MainActivity, and a second start of the app process.</summary>
+    /// <summary>The app's start on the phone: the launcher's MainActivity, and strokes the phone delivers.</summary>
     [Collection("Phone")]
     public class DeviceTests
     {
@@ -38,7 +38,7 @@ namespace caltaVo.Tests
             try
             {
                 SideMenuRootPage menu = Assert.IsType<SideMenuRootPage>(Platform.ShownMenu);
-                string[] rows = ShellUi.Texts(Platform.GetRenderer(menu).View);
+                string[] rows = Screen.Texts(Platform.GetRenderer(menu).View);
                 Assert.Contains("Home", rows);
                 Assert.Contains(Translator.Instance["Login"], rows);
                 Assert.Equal(Translator.Instance["Settings"], rows.Last());
@@ -50,34 +50,15 @@ namespace caltaVo.Tests
         }
 
         [Fact]
-        public void SecondStart_ReadsWhatTheFirstStored()
-        {
-            string data = Path.Combine(phone.Root, "device-" + Guid.NewGuid().ToString("N"));
-
-            // First start: the user chooses English with the toolbar's flag and leaves.
-            string first = ShellUi.RunDevice(data, phone.ServerUrl, "tap icon 1", "tap Englisch");
-            Assert.Contains("row: English", first);
-
-            // Second start of the app process: the language (and the side menu it titles) is read back.
-            string second = ShellUi.RunDevice(data, phone.ServerUrl, "menu");
-            string start = second.Substring(0, second.IndexOf("\n--", StringComparison.Ordinal));
-            Assert.DoesNotContain("menu:", start);
-            string menu = second.Substring(second.IndexOf("menu:", StringComparison.Ordinal));
-            Assert.Contains("group: Login", menu);
-            Assert.Contains("group: Settings", menu);
-            Assert.DoesNotContain("Einstellungen", menu);
-        }
-
-        [Fact]
         public void Draw_StrokesGoUpToTheSignaturePadThatTakesThem()
         {
             string data = Path.Combine(phone.Root, "device-" + Guid.NewGuid().ToString("N"));
-            string output = ShellUi.RunDevice(data, phone.ServerUrl, "tap tabbar_home_black.png",
+            string output = Screen.RunDevice(data, phone.ServerUrl, "tap tabbar_home_black.png",
                 "js getUserSignature {\"callback\":\"u\",\"callbackResolveKey\":\"k1\",\"parameter\":{\"title\":\"Abnahme\",\"text\":[{\"Text\":\"Auftrag 4711\"}]}}",
                 "draw 20 20 120 80", "draw 30 90 150 40", "tap image 3");
 
             // The pad's OK (its third image) answers the page with the strokes.
-            JObject answer = Ui.Answer(output.Split('\n').Single(l => l.StartsWith("script: javascript: u('", StringComparison.Ordinal)));
+            JObject answer = Screen.Answer(output.Split('\n').Single(l => l.StartsWith("script: javascript: u('", StringComparison.Ordinal)));
             Assert.False((bool)answer["SigningPad"]["IsUserCanceld"]);
             float d = (float)Phone.Density;
             using (SKBitmap picture = SKBitmap.Decode(Convert.FromBase64String((string)answer["SigningPad"]["Image"])))

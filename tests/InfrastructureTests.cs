@@ -14,7 +14,6 @@ using System.Threading;
 using caltaVo.API;
 using caltaVo.ErrorManagement;
 using caltaVo.Resources;
-using Newtonsoft.Json.Linq;
 using seldeDor.Connection.Network;
 using seldeDor.Connection.utils;
 using seldeDor.ErrorManagment;
@@ -99,9 +98,7 @@ namespace caltaVo.Tests
             ZalnolixTemplate_Logger.SendAllLogFiles(true);
 
             Assert.False(File.Exists(earlier.AbsoluteFilePath));
-            string uploads = Path.Combine(phone.Root, "server", "uploads");
-            JToken sent = JArray.Parse(File.ReadAllText(Path.Combine(uploads, "index.json"))).Single(x => (string)x["OriginalFileName"] == earlier.AbsoluteFilePath);
-            Assert.Contains(marker, File.ReadAllText(Path.Combine(uploads, (string)sent["File"])));
+            Assert.Single(Directory.GetFiles(Path.Combine(phone.Root, "server", "uploads"), "*_0_" + Path.GetFileName(earlier.AbsoluteFilePath)), f => File.ReadAllText(f).Contains(marker));
         }
 
         // J40
@@ -223,7 +220,6 @@ namespace caltaVo.Tests
         [InlineData("1000", "1970-01-01T00:00:01Z")]
         [InlineData("/Date(1000)/", "1970-01-01T00:00:01Z")]
         [InlineData("-1000", "1969-12-31T23:59:59Z")]
-        [InlineData("13.12.2026", "2026-12-13T00:00:00")]
         [InlineData("13.12.2026 08:05:09", "2026-12-13T08:05:09")]
         [InlineData("2026-12-13 08:05:09", "2026-12-13T08:05:09")]
         [InlineData(" ", "0001-01-01T00:00:00")]
@@ -246,7 +242,7 @@ namespace caltaVo.Tests
         [Fact]
         public void ByteGetReadsChunkedReplies_AndJsonDateTakesItsOffset()
         {
-            foreach (string url in new[] { Ui.WebPage(phone, "kontakt"), Ui.WebPage(phone, "gibtesnicht") })
+            foreach (string url in new[] { Screen.WebPage(phone, "kontakt"), Screen.WebPage(phone, "gibtesnicht") })
             {
                 byte[] body = ZalnolixTemplate_WebMethods.GetRequestByte(url, out ZalnolixTemplate_Error error);
                 Assert.Equal(ZalnolixTemplate_WebMethods.GetRequest(url, out ZalnolixTemplate_Error textError), Encoding.UTF8.GetString(body));

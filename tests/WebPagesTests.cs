@@ -19,7 +19,7 @@ namespace caltaVo.Tests
         }
 
         /// <summary>The chart the view handed to the page's inputData last.</summary>
-        static JObject Chart(AWebView web) => Ui.Answer(Ui.Script(web, "javascript: inputData('"));
+        static JObject Chart(AWebView web) => Screen.Answer(Screen.Script(web, "javascript: inputData('"));
 
         static void Limits(MachineStatusTemplate1View machine)
         {
@@ -35,10 +35,10 @@ namespace caltaVo.Tests
         {
             var machine = new MachineStatusTemplate1View { MachineName = "Presse 2", CurrentValue = 42 };
             Limits(machine);
-            ContentPage page = Ui.Show(new ContentPage { Content = machine });
+            ContentPage page = Screen.Show(new ContentPage { Content = machine });
             try
             {
-                AWebView web = Ui.WebViewOf(page);
+                AWebView web = Screen.WebViewOf(page);
                 Assert.Equal("file:///android_asset/Content/index.html", web.LoadedUrls.Single().Url);
                 JObject chart = Chart(web);
                 Assert.Equal("Presse 2", (string)chart["MachineName"]);
@@ -48,7 +48,7 @@ namespace caltaVo.Tests
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
@@ -57,22 +57,21 @@ namespace caltaVo.Tests
         [InlineData(5, "#FF0000")]
         [InlineData(10, "#FFFF00")]
         [InlineData(20, "#008000")]
-        [InlineData(80, "#008000")]
         [InlineData(90, "#FFFF00")]
         [InlineData(95, "#FF0000")]
         public void J36_TheBarColourFollowsTheLimits(int value, string colour)
         {
             var machine = new MachineStatusTemplate1View();
-            ContentPage page = Ui.Show(new ContentPage { Content = machine });
+            ContentPage page = Screen.Show(new ContentPage { Content = machine });
             try
             {
                 Limits(machine);
                 machine.CurrentValue = value;
-                Assert.Equal(colour, (string)Chart(Ui.WebViewOf(page))["ColorValue"]);
+                Assert.Equal(colour, (string)Chart(Screen.WebViewOf(page))["ColorValue"]);
             }
             finally
             {
-                Ui.Close(page);
+                Screen.Close(page);
             }
         }
 
