@@ -280,7 +280,7 @@ namespace caltaVo.Tests
         }
 
         [Fact]
-        public void AnAppWithoutTermination_KeepsASentMessageInItsGroupsHistory()
+        public void AfterARestart_AnAdminSendsToAStructureGroup_WhichAnAppWithoutTerminationKeepsInItsHistory()
         {
             // A server whose valreTo structure hides the "Gültig bis" row; the form still sends the moment it was cleared.
             string folder = Directory.CreateDirectory(Path.Combine(phone.Root, "server-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -289,8 +289,9 @@ namespace caltaVo.Tests
             File.WriteAllText(Path.Combine(folder, "data.json"), data.ToString());
             using (WebApplication server = global::Server.ContentServer.Start("http://127.0.0.1:0", Path.Combine(folder, "data.json"), folder))
             {
-                string output = Screen.RunDevice(Path.Combine(folder, "phone"), server.Urls.First(),
-                    "menu", "tap Anmelden", "type 1 admin", "type 2 admin123", "tap Anmelden", "back", "menu", "tap admin", "tap Verwaltung",
+                // The admin stays logged in: the next start signs in before the structure brings its groups.
+                Screen.RunDevice(Path.Combine(folder, "phone"), server.Urls.First(), "menu", "tap Anmelden", "type 1 admin", "type 2 admin123", "tap Anmelden", "back");
+                string output = Screen.RunDevice(Path.Combine(folder, "phone"), server.Urls.First(), "menu", "tap admin", "tap Verwaltung",
                     "type 1 Sommerfest", "type 2 Am Samstag ab 15 Uhr", "tap Neuigkeiten", "tap Senden", "tap OK", "back",
                     "menu", "tap Einstellungen", "tap Benachrichtigungen", "tap Neuigkeiten");
                 Assert.DoesNotContain("picker", output);

@@ -234,6 +234,11 @@ namespace caltaVo
                                 {
                                     settingItem_pushPage.AddPushItem(item);
                                     ApiAppPush.SubscribeUnSubscribePush(Settings.IsPushServiceOn, item);
+                                    // A group the structure brings after an admin's login is offered on the sending page too.
+                                    if (item.IsVisible)
+                                    {
+                                        ApiAppAuth.NotificationSendingPage?.AddItem(item);
+                                    }
                                 }
                             }
                             if (args.OldItems != null)
