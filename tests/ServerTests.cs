@@ -40,8 +40,8 @@ namespace caltaVo.Tests
             try
             {
                 Assert.Equal("admin", CaltaVo.CurrentUser.UserName);
-                // The login page stores the "stay logged in" choice once the sign-in changed the user.
-                Assert.False(CaltaVo.Settings.RememberMe);
+                // The login page stores the "stay logged in" choice once the sign-in changed the user (as it shows the form again).
+                Assert.True(Screen.WaitFor(() => !CaltaVo.Settings.RememberMe));
                 Assert.True(CaltaVo.CurrentUser.IsAdmin);
                 Assert.False(CaltaVo.CurrentUser.IsSuperAdmin);
                 Assert.Equal(new[] { "verwaltung" }, CaltaVo.CurrentUser.PushGroups.Select(x => x.PushTopicName));
