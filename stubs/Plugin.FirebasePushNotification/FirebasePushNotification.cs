@@ -8,41 +8,21 @@ using Android.Content;
 
 namespace Plugin.FirebasePushNotification
 {
-    public enum NotificationCategoryType
-    {
-        Default,
-        Custom,
-        Dismiss
-    }
-
     public class FirebasePushNotificationResponseEventArgs : EventArgs
     {
-        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data, string identifier = "", NotificationCategoryType type = NotificationCategoryType.Default)
+        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data)
         {
             Data = data;
-            Identifier = identifier;
-            Type = type;
         }
 
         public IDictionary<string, object> Data { get; }
-        public string Identifier { get; }
-        public NotificationCategoryType Type { get; }
     }
 
     public delegate void FirebasePushNotificationResponseEventHandler(object source, FirebasePushNotificationResponseEventArgs e);
 
+    /// <summary>What a custom handler's OnOpened is given; the app's handler reads nothing of it.</summary>
     public class NotificationResponse
     {
-        public NotificationResponse(IDictionary<string, object> data, string identifier = "", NotificationCategoryType type = NotificationCategoryType.Default)
-        {
-            Data = data;
-            Identifier = identifier;
-            Type = type;
-        }
-
-        public IDictionary<string, object> Data { get; }
-        public string Identifier { get; }
-        public NotificationCategoryType Type { get; }
     }
 
     public interface IPushNotificationHandler
