@@ -76,7 +76,12 @@ namespace caltaVo.Tests
         public void WrongPassword_IsReportedWithTheServersCode()
         {
             ZalnolixTemplate_Error error = null;
+            int loggedIn = 0;
+            EventHandler handler = (sender, args) => loggedIn++;
+            CaltaVo.UserLoggedInEvent += handler;
             CaltaVo.Login("admin", "falsch", ref error);
+            CaltaVo.UserLoggedInEvent -= handler;
+            Assert.Equal(0, loggedIn);
             Assert.Equal(ErrorCode.Unauthorized, error.ErrorCode);
             Assert.Equal("Benutzername oder Passwort falsch", error.Message);
             Assert.Null(CaltaVo.CurrentUser);
@@ -155,6 +160,7 @@ namespace caltaVo.Tests
                 Assert.True(loggedIn);
                 Assert.Equal("admin", CaltaVo.CurrentUser.UserName);
                 Assert.Equal("admin", CaltaVo.RootPage.SideMenu.LoginItem.Title);
+                Assert.Equal(new[] { "verwaltung" }, CaltaVo.CurrentUser.PushGroups.Select(x => x.PushTopicName));
                 JSON_ResponseOAuth2Token renewed = JSON_ResponseOAuth2Token.DeSerializeJson(Preferences.Get(UserKey + "Token", ""), out _);
                 Assert.NotEqual(stored.Refresh_token, renewed.Refresh_token);
                 Assert.True(renewed.ExpireDate > DateTime.Now.AddMinutes(30));
@@ -166,6 +172,37 @@ namespace caltaVo.Tests
             {
                 Screen.LogOutThroughMenu("admin");
             }
+        }
+
+        [Fact]
+        public void StoredTokenThatCannotBeRenewed_LogsOutNoEarlierUser()
+        {
+            ZalnolixTemplate_Error error = null;
+            CaltaVo.Login("benutzer", "benutzer123", ref error);
+            JSON_ResponseOAuth2Token stored = JSON_ResponseOAuth2Token.DeSerializeJson(Preferences.Get(UserKey + "Token", ""), out _);
+            Screen.LogOutThroughMenu("benutzer");
+
+            // A later start with "stay logged in": the stored token ran out and its refresh token was used.
+            ZalnolixTemplate_Cloud.Login_GrantTypeRefreshToken(stored.Refresh_token, ref error);
+            stored.ExpireDate = DateTime.Now.AddMinutes(-1);
+            Preferences.Set(UserKey + "UserName", "benutzer");
+            Preferences.Set(UserKey + "Token", stored.JSONContent);
+            int loggedOut = 0;
+            EventHandler handler = (sender, args) => loggedOut++;
+            CaltaVo.UserLoggedOutEvent += handler;
+            try
+            {
+                CaltaVo.AutoLogin(ref error);
+            }
+            finally
+            {
+                CaltaVo.UserLoggedOutEvent -= handler;
+                CaltaVo.CurrentUser = null;
+                Preferences.Set(UserKey + "UserName", "");
+                Preferences.Set(UserKey + "Token", "");
+            }
+            Assert.Equal(ErrorCode.Unauthorized, error.ErrorCode);
+            Assert.Equal(0, loggedOut);
         }
 
         // J38

@@ -76,6 +76,8 @@ namespace caltaVo.Tests
             RootPage root = CaltaVo.RootPage;
             var extra = new ContentPage { Title = "Extra" };
             StringBuilder errors = null;
+            // The login group set again after the other groups, as a change of the auth setting does.
+            root.SideMenu.LoginItem = root.SideMenu.LoginItem;
             CaltaVo.AddRootPageItem(new ZalnolixSideMenuItem { Title = "Extra", Page = extra }, ref errors);
             CaltaVo.AddRootPageItem(new ZalnolixSideMenuItem { Title = "Extra", Page = new ContentPage() }, ref errors);
             ZalnolixSideMenuGroup group = root.SideMenu.MenuItems.Single(g => g.Title == "Extra");
@@ -133,6 +135,10 @@ namespace caltaVo.Tests
                 Screen.OpenSettings();
                 Label title = Screen.Elements<Label>(Screen.PageView).First(l => l.Text == T("ErrorReport"));
                 Assert.Equal(colors.MainColor, title.TextColor);
+
+                // The colour demo page opens with the chosen colours and keeps them.
+                new SettingsColorExamplePage();
+                Assert.Equal(Color.FromHex("#2E7D32"), colors.MainColor);
             }
             finally
             {
@@ -164,6 +170,13 @@ namespace caltaVo.Tests
             {
                 root.Detail = before;
             }
+        }
+
+        [Fact]
+        public void RootShellPage_EachSectionHoldsItsOwnContent()
+        {
+            var shell = new RootShellPage();
+            Assert.All(shell.Items.SelectMany(i => i.Items), section => Assert.All(section.Items, content => Assert.Same(section, content.Parent)));
         }
 
         [Fact]

@@ -528,12 +528,15 @@ namespace caltaVo
         }
 
         /// <summary>
-        /// UserLoggedInEvent is raised after every call, whatever user ApiAppAuth.Login returned.
+        /// UserLoggedInEvent is raised only when ApiAppAuth.Login returned a user.
         /// </summary>
         public static void Login(string username, string password, ref ZalnolixTemplate_Error error)
         {
             CurrentUser = ApiAppAuth.Login(username, password, rootPage, Settings, SettingsPage, ref error);
-            UserLoggedInEvent?.Invoke(null, null);
+            if (CurrentUser != null)
+            {
+                UserLoggedInEvent?.Invoke(null, null);
+            }
         }
 
         /// <summary>

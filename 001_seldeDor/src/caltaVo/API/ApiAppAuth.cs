@@ -33,6 +33,14 @@ namespace caltaVo.API
         public static event EventHandler UserLoggedOutEvent;
 
         /// <summary>
+        /// The handlers of the last login. Logout removes the logout and token handlers; the next
+        /// super-admin login replaces the IsLive switch handler.
+        /// </summary>
+        static EventHandler<ZalnolixSideMenuItem> logoutClicked;
+        static EventHandler logOutRequired;
+        static System.ComponentModel.PropertyChangedEventHandler isLiveToggled;
+
+        /// <summary>
         /// Login to ZalnolixUser Object
         /// </summary>
         public static ZalnolixUser Login(string username, string password, RootPage rootPage, CaltaVoSettings settings, SettingsPage settingsPage, ref ZalnolixTemplate_Error error)
@@ -130,7 +138,8 @@ namespace caltaVo.API
                         // repeated logins.
                         settingsPage.RemoveSettingsItem(button);
                         settingsPage.AddSettingsItem(button);
-                        button.PropertyChanged += (sender, args) =>
+                        button.PropertyChanged -= isLiveToggled;
+                        isLiveToggled = (sender, args) =>
                         {
                             // Only the toggle state is copied to settings.IsLive. Other property
                             // changes are ignored.
@@ -140,13 +149,14 @@ namespace caltaVo.API
                                 settings.IsLive = button.IsToggled;
                             }
                         };
+                        button.PropertyChanged += isLiveToggled;
                     }
                 }
 
                 ZalnolixSideMenuItem logoutItem = new ZalnolixSideMenuItem(nameof(AppResources.Login_Logout)) { Icon = EmbeddedResources.GetEmbeddedImage("sign-out-alt_100x100.png") };
                 rootPage.SideMenu.LoginItem.Icon = EmbeddedResources.GetEmbeddedImage("tabbar_chevron_right_black.png");
                 rootPage.SideMenu.LoginItem.Add(logoutItem);
-                rootPage.Clicked_SideMenuItem += (sender, args) =>
+                logoutClicked = (sender, args) =>
                 {
                     // This is a reference comparison with the logout item created by this login.
                     if (args == logoutItem)
@@ -155,14 +165,16 @@ namespace caltaVo.API
                         UserLoggedOutEvent?.Invoke(null, null);
                     }
                 };
+                rootPage.Clicked_SideMenuItem += logoutClicked;
 
                 // GetAuthToken raises this static event when the token is invalid, which logs out
                 // the same way as the menu entry.
-                ZalnolixUser.LogOutRequired += (sender, args) =>
+                logOutRequired = (sender, args) =>
                 {
                     Logout(rootPage, user, settings, settingsPage);
                     UserLoggedOutEvent?.Invoke(null, null);
                 };
+                ZalnolixUser.LogOutRequired += logOutRequired;
             }
         }
 
@@ -238,6 +250,8 @@ namespace caltaVo.API
 
             settingsPage.RemoveSettingsItem(CaltaVoSettings.IsLiveButton);
             rootPage.SideMenu.RemoveItem(AppResources.Managment);
+            rootPage.Clicked_SideMenuItem -= logoutClicked;
+            ZalnolixUser.LogOutRequired -= logOutRequired;
         }
     }
 }

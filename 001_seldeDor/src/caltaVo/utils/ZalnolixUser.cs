@@ -153,12 +153,12 @@ namespace caltaVo.utils
 
                     if (tokenstatus == ZalnolixTemplate_Cloud.TokenStatus.Abgelaufen)
                     {
-                        error.Message = error.Message = " Das Token ist abgelaufen und konnte nicht verifiziert werden";
+                        error.Message = error.Message + " Das Token ist abgelaufen und konnte nicht verifiziert werden";
                     }
 
                     if (tokenstatus == ZalnolixTemplate_Cloud.TokenStatus.Ungültig)
                     {
-                        error.Message = error.Message = " Der Benutzer muss miss sich neu Anmelden";
+                        error.Message = error.Message + " Der Benutzer muss miss sich neu Anmelden";
 
                         if (CaltaVo.Settings.AppID == "SYVELIN-Service")
                         {
@@ -262,7 +262,7 @@ namespace caltaVo.utils
 
             if (tmpPushGroups != null)
             {
-                foreach (JSON_PushGroups item in tmpPushGroups)
+                foreach (JSON_PushGroups item in tmpPushGroups.Where(x => !PushGroups.Any(y => y.PushTopicName == x.PushGroup)))
                 {
                     PushGroups.Add(new ZalnolixPushItem(item.PushGroup)
                     {

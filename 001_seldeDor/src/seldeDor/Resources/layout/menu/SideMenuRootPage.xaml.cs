@@ -235,11 +235,11 @@ namespace seldeDor.Resources.layout.menu
             {
                 MenuItems.Add(item);
 
-                // Items is rebuilt as fresh copies of every entry in MenuItems order, so the
-                // ListView gets a new collection and never holds the MenuItems instances. Any
-                // header ordering made by AddHeaderItem is replaced by plain insertion order here.
+                // Items is rebuilt as fresh copies of every entry, the header entries first and
+                // then the rest in MenuItems order, so the ListView gets a new collection and
+                // never holds the MenuItems instances.
                 Items = new ObservableCollection<ZalnolixSideMenuGroup>();
-                foreach (var x in MenuItems)
+                foreach (var x in headerItems.Concat(MenuItems.Except(headerItems)))
                     Items.Add(x.Copy());
             }
             public void AddItem(ZalnolixSideMenuGroup item)

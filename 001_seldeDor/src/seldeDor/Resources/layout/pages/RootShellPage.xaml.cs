@@ -36,7 +36,7 @@ namespace seldeDor.Resources.layout.pages
                 var WelcomePageContent = new ShellContent() { Content = new WelcomePage() };
                 var SettingsPageContent = new ShellContent() { Content = new SettingsPage() };
 
-                MapItem.Items.Add(WelcomePageContent);
+                MapItem.Items.Add(new ShellContent() { Content = new WelcomePage() });
                 rootitem.Items.Add(MapSection);
                 item.Items.Add(itemSection);
                 MapSection.Items.Add(WelcomePageContent);

@@ -45,9 +45,8 @@ namespace seldeDor.Resources.layout.pages
             // This must run before ChangeColor, because the named grids stay null until the XAML
             // is loaded and the bar assignments would throw.
             InitializeComponent();
-            // Opening the page applies green and also saves it as the app-wide colour setting, so
-            // any scheme chosen earlier is replaced each time the page is built.
-            ChangeColor(ColorTemplateGreen);
+            // Opening the page shows the app-wide colour scheme as it is.
+            ChangeColor(CaltaVo.Settings.Colors);
         }
 
         private void ChangeColor(ColorTemplate color)
