@@ -481,17 +481,21 @@ namespace caltaVo
         public ColorTemplate Colors
         {
             get { return colors; }
-            // Each assignment adds a handler to the new template and never removes one from the
-            // old template, so a replaced template still raises Colors changes.
+            // Each assignment moves the handler from the old template to the new one, so only the
+            // current template raises Colors changes.
             set
             {
+                if (colors != null)
+                    colors.PropertyChanged -= Colors_PropertyChanged;
                 colors = value;
                 // A null template is allowed; subscribers get the change but must handle null.
                 if (colors != null)
-                    colors.PropertyChanged += (sender, args) =>  { OnPropertyChanged(nameof(Colors)); };
+                    colors.PropertyChanged += Colors_PropertyChanged;
                 OnPropertyChanged(nameof(Colors));
             }
         }
+
+        private void Colors_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args) { OnPropertyChanged(nameof(Colors)); }
 
         #endregion
         /// <summary>

@@ -192,6 +192,7 @@ namespace caltaVo.API
                         // Starts at zero so the calling thread blocks until the main thread has
                         // run the add.
                         SemaphoreSlim slim = new SemaphoreSlim(0);
+                        Exception addException = null;
                         MainThread.BeginInvokeOnMainThread(new Action(() =>
                         {
                             try
@@ -206,26 +207,29 @@ namespace caltaVo.API
                                 }
                                 slim.Release();
                             }
-                            catch (Exception)
+                            catch (Exception e)
                             {
+                                addException = e;
                             }
                             finally
                             {
                                 // Released in finally so the caller is woken even when the add
-                                // throws and the exception is swallowed.
+                                // throws; the exception is then thrown on the caller's thread.
                                 slim.Release();
                             }
                         }));
                         // Blocks the caller until the UI update has run; calling this from the
                         // main thread itself would wait on work queued behind it.
                         slim.Wait();
+                        if (addException != null)
+                            throw addException;
                     }
                 }
             }
             catch (Exception ex)
             {
-                // Errors from the duplicate check or the wait are both reported into error and
-                // logged.
+                // Errors from the duplicate check, the add or the wait are all reported into error
+                // and logged.
                 if (error == null) error = new StringBuilder();
 
                 error.Append(ex.Message);

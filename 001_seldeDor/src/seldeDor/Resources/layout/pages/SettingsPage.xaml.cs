@@ -63,15 +63,10 @@ namespace seldeDor.Resources.layout.pages
 				if (item.IsPage && item.Page != null)
 				{
 					item.Page.Title = item.Title;
-					// Keeps the pushed page's title following later title changes of the entry. A
-					// new handler is attached on every selection of this row.
-					item.PropertyChanged += ((sender2, args) => 
-					{
-						if (args.PropertyName == "Title")
-						{
-							item.Page.Title = item.Title;
-						}
-					});
+					// Keeps the pushed page's title following later title changes of the entry. The
+					// handler is attached once, however often the row is selected.
+					item.PropertyChanged -= Item_TitleChanged;
+					item.PropertyChanged += Item_TitleChanged;
 					Navigation.PushAsync(item.Page);
 				} else if (item.IsSwitch)
 				{
@@ -85,6 +80,15 @@ namespace seldeDor.Resources.layout.pages
 				// Clearing the selection lets the same row be tapped again; this raises
 				// ItemSelected once more with null, which the check above ignores.
 				XAML_ListView.SelectedItem = null;
+			}
+		}
+
+		private void Item_TitleChanged(object sender, PropertyChangedEventArgs args)
+		{
+			if (args.PropertyName == "Title")
+			{
+				var item = (ZenmeDorSettingsItem)sender;
+				item.Page.Title = item.Title;
 			}
 		}
 

@@ -46,6 +46,8 @@ namespace seldeDor.Resources.layout.pages
 
     private bool dontToogleAllNext;
 
+    private System.ComponentModel.PropertyChangedEventHandler openedPageTitleHandler;
+
     private ObservableCollectionEx<PushItemCopy> Items { get; set; } = new ObservableCollectionEx<PushItemCopy>();
 
     public SettingsPushPage()
@@ -105,12 +107,15 @@ namespace seldeDor.Resources.layout.pages
           IsUsingDeviceAuth = true,
           IsLocalFile = false
         };
-        // This keeps the opened page's title in the current language after a language switch.
-        Translator.Instance.PropertyChanged += (senderpush, args) =>
+        // This keeps the last opened page's title in the current language after a language
+        // switch; the handler of the page opened before is removed.
+        Translator.Instance.PropertyChanged -= openedPageTitleHandler;
+        openedPageTitleHandler = (senderpush, args) =>
         {
           var translatedTitle = Translator.Instance[translationText];
           hybridWebviewPage.Title = translatedTitle;
         };
+        Translator.Instance.PropertyChanged += openedPageTitleHandler;
         Navigation.PushAsync(hybridWebviewPage);
       }
       // Clearing the selection lets the same row be tapped again. It raises ItemSelected once more
