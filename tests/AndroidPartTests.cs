@@ -148,6 +148,8 @@ namespace caltaVo.Tests
                 Assert.Equal(Screen.WebPage(phone, "neuigkeiten"), first.Url);
                 Assert.Equal(CaltaVo.CurrentDevice.GetAuthToken(ref error), first.Headers["Authorization"]);
                 Assert.StartsWith("Bearer ", first.Headers["Authorization"]);
+                // A secure page takes no script or image over plain http.
+                Assert.Equal(Android.Webkit.MixedContentHandling.NeverAllow, web.Settings.MixedContentMode);
                 Assert.Contains("Hier stehen die neuesten Beiträge.", web.PageText);
                 Assert.Contains("jsBridge", web.JavascriptInterfaces.Keys);
                 foreach (string function in element.JavaScriptFunctions.Keys)

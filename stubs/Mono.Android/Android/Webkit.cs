@@ -276,6 +276,11 @@ namespace Android.Webkit
 
         public void StopLoading() => IsLoading = false;
 
+        /// <summary>Frees the view's browser engine (the stand-in has none).</summary>
+        public void Destroy()
+        {
+        }
+
         /// <summary>
         /// A link on the shown page is followed: the client may take it over
         /// (ShouldOverrideUrlLoading); otherwise the view loads it. Stand-in for a user's tap.

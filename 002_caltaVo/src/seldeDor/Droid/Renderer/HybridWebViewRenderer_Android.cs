@@ -56,7 +56,7 @@ namespace seldeDor.Droid.Renderer
 
             //mixed content e.g https und http Content
             if ((int)Android.OS.Build.VERSION.SdkInt >= 21) {
-                webView.Settings.MixedContentMode = MixedContentHandling.AlwaysAllow;
+                webView.Settings.MixedContentMode = MixedContentHandling.NeverAllow;
             }
 
             if (!CaltaVo.Settings.IsLive && (int) Android.OS.Build.VERSION.SdkInt >= 19) {
@@ -67,6 +67,7 @@ namespace seldeDor.Droid.Renderer
                 webView.ClearCache(true);
             }
 
+            CaltaVo.UserLoggedOutEvent -= javascriptWebViewClient.CaltaVo_UserLoggedOutEvent;
             javascriptWebViewClient = new JavascriptWebViewClient();
 
             javascriptWebViewClient.LinkOpened += LinkOpenedEvent;
@@ -93,7 +94,9 @@ namespace seldeDor.Droid.Renderer
 
             var user_agent = webView.Settings.UserAgentString;
             webView.Settings.UserAgentString = webView.Settings.UserAgentString + "/ZalnolixBrowser_Android";
+            var oldWebView = Control;
             base.SetNativeControl(webView);
+            oldWebView?.Destroy();
         }
 
         protected override void OnElementChanged(ElementChangedEventArgs<HybridWebView> e)
@@ -256,7 +259,7 @@ namespace seldeDor.Droid.Renderer
                 {
                     string cookieStrippedOfSpaces = cookiesSet.Trim();
 
-                    var cookieValuesArray = cookieStrippedOfSpaces.Split('=');
+                    var cookieValuesArray = cookieStrippedOfSpaces.Split(new[] { '=' }, 2);
 
                     if (cookieValuesArray.Length == 2)
                     {
@@ -334,7 +337,7 @@ namespace seldeDor.Droid.Renderer
             }
             catch (Exception e)
             {
-                
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
             }
             
         }
@@ -518,7 +521,7 @@ namespace seldeDor.Droid.Renderer
             base.OnPageStarted(view, url, favicon);
         }
 
-        private void CaltaVo_UserLoggedOutEvent(object sender, System.EventArgs e)
+        internal void CaltaVo_UserLoggedOutEvent(object sender, System.EventArgs e)
         {
             try {
                 Android.Webkit.CookieManager.Instance.RemoveAllCookies(null);
