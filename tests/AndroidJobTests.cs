@@ -61,9 +61,17 @@ namespace caltaVo.Tests
             {
                 colors.ChangeColorAutoCalculate(Color.FromHex("#A03020"));
                 Assert.Equal(CaltaVo_Android.ToAndroidColor(Color.FromHex("#802619")), phone.Activity.Window.StatusBarColor);
+
+                // An activity created anew (e.g. after a rotation) takes the colours over from the one before.
+                var recreated = new Android.App.Activity();
+                CaltaVo_Android.Initilize(recreated, null, null);
+                colors.ChangeColorAutoCalculate(Color.FromHex("#2060A0"));
+                Assert.Equal(CaltaVo_Android.ToAndroidColor(Color.FromHex("#194C80")), recreated.Window.StatusBarColor);
+                Assert.Equal(CaltaVo_Android.ToAndroidColor(Color.FromHex("#802619")), phone.Activity.Window.StatusBarColor);
             }
             finally
             {
+                CaltaVo_Android.Initilize(phone.Activity, null, null);
                 colors.ChangeColor(saved);
             }
 
@@ -171,6 +179,12 @@ namespace caltaVo.Tests
             try
             {
                 Assert.Equal("zalnolixSession=benutzer", CookieManager.Instance.GetCookie(WebPage("neuigkeiten")));
+
+                // A link the page opens gets its cookies along, a value with "=" (base64) too.
+                CookieManager.Instance.SetCookie(WebPage("neuigkeiten"), "token=YWJjZA==");
+                var renderer = Platform.GetRenderer(Screen.Find<seldeDor.Resources.layout.views.custom.HybridWebView>(page));
+                var cookies = (List<System.Net.Cookie>)renderer.GetType().GetMethod("GetCookies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(renderer, null);
+                Assert.Equal(new[] { "zalnolixSession=benutzer", "token=YWJjZA==" }, cookies.Select(c => c.Name + "=" + c.Value));
                 CaltaVo.RootPage.ClickSideMenu(CaltaVo.RootPage.SideMenu.LoginItem.Last());
                 Assert.Null(CaltaVo.CurrentUser);
                 Assert.Null(CookieManager.Instance.GetCookie(WebPage("neuigkeiten")));

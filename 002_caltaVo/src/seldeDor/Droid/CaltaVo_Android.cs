@@ -24,6 +24,8 @@ namespace seldeDor.Droid
     {
         public static event System.EventHandler<Intent> NewIntent;
         public static Android.App.Activity CurrentActivity { get; private set; }
+        static System.ComponentModel.PropertyChangedEventHandler colorsChanged;
+        static FirebasePushNotificationResponseEventHandler notificationOpened;
 
         /// <summary>
         /// Die Methode sollte im OnCreate Method  von der Klasse MainActivity aufgerufn werden.
@@ -32,11 +34,14 @@ namespace seldeDor.Droid
         public static void Initilize_BeforeApp()
         {
             //Handle exceptions thrown on main/UI thread
+            AppDomain.CurrentDomain.UnhandledException -= UnhandledExceptionEventHandler;
             AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionEventHandler;
             //To handle exceptions thrown on Task
+            TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
             TaskScheduler.UnobservedTaskException += TaskSchedulerOnUnobservedTaskException;
 
             //To handle exceptions thrown on native android code
+            AndroidEnvironment.UnhandledExceptionRaiser -= HandleAndroidException;
             AndroidEnvironment.UnhandledExceptionRaiser += HandleAndroidException;
 
             Java.Lang.Thread.DefaultUncaughtExceptionHandler = new EventHandler();
@@ -70,7 +75,8 @@ namespace seldeDor.Droid
                 }
 
                 //Die Farben werden gesetzt wenn sie sich ändern
-                caltaVo.CaltaVo.Settings.Colors.PropertyChanged += (object sender, System.ComponentModel.PropertyChangedEventArgs args) => {
+                caltaVo.CaltaVo.Settings.Colors.PropertyChanged -= colorsChanged;
+                colorsChanged = (object sender, System.ComponentModel.PropertyChangedEventArgs args) => {
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
                     {
                         Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
@@ -80,6 +86,7 @@ namespace seldeDor.Droid
                         });
                     }
                 };
+                caltaVo.CaltaVo.Settings.Colors.PropertyChanged += colorsChanged;
 
                 ZXing.Net.Mobile.Forms.Android.Platform.Init();
 
@@ -110,10 +117,12 @@ namespace seldeDor.Droid
                  FirebasePushNotificationManager.ProcessIntent(activity, intent, true);
 
                 //Handle Notification Response
-                 CrossFirebasePushNotification.Current.OnNotificationOpened += (object sender, FirebasePushNotificationResponseEventArgs args) => {
+                 CrossFirebasePushNotification.Current.OnNotificationOpened -= notificationOpened;
+                 notificationOpened = (object sender, FirebasePushNotificationResponseEventArgs args) => {
                      //Notification angeklickt Event wird in der CaltaVo.cs ausgelöst
                      ApiAppPush.RegisterPushMessageOpened(args);
                  };
+                 CrossFirebasePushNotification.Current.OnNotificationOpened += notificationOpened;
             }
             catch (Exception e)
             {
@@ -181,7 +190,8 @@ namespace seldeDor.Droid
             //Handles any unhandled things happening on Android
             public void UncaughtException(Thread t, Throwable e)
             {
-                System.Console.WriteLine("Thread : " + t.Name + " - Threw : " + e.Message, e.StackTrace);
+                System.Console.WriteLine("Thread : " + t.Name + " - Threw : " + e.Message + " " + e.StackTrace);
+                ZalnolixTemplate_Logger.Log(LogLevel.ErrorLog, e);
             }
         }
     }
