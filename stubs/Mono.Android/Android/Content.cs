@@ -213,6 +213,11 @@ namespace Android.Content.Res
         public long StartOffset { get; }
 
         public long Length { get; }
+
+        /// <summary>Closes the descriptor (the stand-in holds no open file).</summary>
+        public void Close()
+        {
+        }
     }
 
     public sealed class ColorStateList : Java.Lang.Object

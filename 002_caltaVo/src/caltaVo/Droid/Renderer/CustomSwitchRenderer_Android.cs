@@ -23,10 +23,10 @@ namespace caltaVo.Droid.Renderer
         {
             base.OnElementChanged(e);
 
-            if (e == null || (e.OldElement == null && e.NewElement != null))
+            if (e == null || e.NewElement != null)
             {
                 // Keeps the element for later property changes. Those handlers rely on it being
-                // set on the first attach.
+                // set on each attach.
                 custom_switch = (CustomSwitch)this.Element;
 
                 Control.ThumbDrawable.SetColorFilter(custom_switch.SwitchThumbColor.ToAndroid(), PorterDuff.Mode.Multiply);
@@ -49,7 +49,7 @@ namespace caltaVo.Droid.Renderer
             {
                 if (e.PropertyName == "SwitchThumbColor")
                 {
-                    Control.ThumbDrawable.SetColorFilter(custom_switch.SwitchThumbColor.ToAndroid(), PorterDuff.Mode.Multiply);
+                    OnCheckedChange();
                 }
                 else if (e.PropertyName == "IsToggled")
                 {

@@ -121,7 +121,7 @@ namespace caltaVo.Droid.Utils
 
             try
             {
-                var stream = resolver.OpenOutputStream(uri);
+                using var stream = resolver.OpenOutputStream(uri);
                 stream.Write(contents, 0, contents.Length);
                 stream.Close();
                 stream.Dispose();

@@ -53,6 +53,7 @@ namespace seldeDor.Droid.DependencyServices
         this.mediaPlayer.Reset();
         this.mediaPlayer.SetVolume(1.0f, 1.0f);
         this.mediaPlayer.SetDataSource(assetFileDescriptor.FileDescriptor, assetFileDescriptor.StartOffset, assetFileDescriptor.Length);
+        assetFileDescriptor.Close();
         this.mediaPlayer.PrepareAsync();
       }
     }

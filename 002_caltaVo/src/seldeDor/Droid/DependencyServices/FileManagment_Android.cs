@@ -126,7 +126,7 @@ namespace seldeDor.Droid.DependencyServices
     public async void OpenPDF(byte[] bytes, string fileNameWithoutExtention)
     {
       #pragma warning disable CS0618 // Typ oder Element ist veraltet
-      CheckPermissions.StoragePermissionAsync().GetAwaiter();
+      await CheckPermissions.StoragePermissionAsync();
       #pragma warning restore CS0618 // Typ oder Element ist veraltet
 
       string filePath;
