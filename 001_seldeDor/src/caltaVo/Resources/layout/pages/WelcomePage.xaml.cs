@@ -51,9 +51,9 @@ namespace caltaVo.Resources.layout.pages
 			   typeof(WelcomePage),
 			   null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			   {
-				   // Only null or empty values are acted on. Offline, the media counts as ended
-				   // and all three social buttons are shown.
-				   if (string.IsNullOrEmpty((string)newVal))
+				   // Null or empty values are ignored. Offline, the media counts as ended and all
+				   // three social buttons are shown.
+				   if (!string.IsNullOrEmpty((string)newVal))
 				   {
 					   var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 					   if (networkManager.InternetAvailable)
@@ -393,10 +393,8 @@ namespace caltaVo.Resources.layout.pages
 			{
 				if (newViewMenuItem.Page != null)
 				{
-					// This uses & rather than &&, so every operand is evaluated and TabItem is
-					// read even when the auth service is off. TabItem must not be null for an item
-					// that has a page.
-					if (CaltaVo.Settings.IsUsingAuthService & newViewMenuItem.TabItem.IsForcingLogin & CaltaVo.CurrentUser == null)
+					// An item without a tab item does not force the login.
+					if (CaltaVo.Settings.IsUsingAuthService && newViewMenuItem.TabItem?.IsForcingLogin == true && CaltaVo.CurrentUser == null)
 					{
 						CaltaVo.ShowLoginPage();
 						// After showing the login page, the welcome view is shown and the rest is
@@ -410,7 +408,7 @@ namespace caltaVo.Resources.layout.pages
 					}
 					else
 					{
-						Title = newViewMenuItem.TabItem.Title;
+						Title = newViewMenuItem.TabItem?.Title;
 					}
 
 

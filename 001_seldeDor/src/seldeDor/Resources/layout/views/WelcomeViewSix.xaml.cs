@@ -89,7 +89,7 @@ namespace seldeDor.Resources.layout.views
         public static BindableProperty HeaderVideoProperty = BindableProperty.Create(nameof(HeaderVideo), typeof(string), typeof(WelcomeViewSix), "https://appserver.example//Images//Gallery//DemoVideo.mp4", BindingMode.TwoWay);
         public static BindableProperty FooterImageProperty = BindableProperty.Create(nameof(FooterImage), typeof(string), typeof(WelcomeViewSix), "", BindingMode.TwoWay);
 
-        public static BindableProperty ButtonPaddingProperty = BindableProperty.Create(nameof(ButtonPaddingProperty), typeof(Thickness), typeof(WelcomeViewSix), new Thickness(0, 0, 0, 0), BindingMode.TwoWay);
+        public static BindableProperty ButtonPaddingProperty = BindableProperty.Create(nameof(ButtonPadding), typeof(Thickness), typeof(WelcomeViewSix), new Thickness(0, 0, 0, 0), BindingMode.TwoWay);
         /// <summary>
         /// The default 35 is half of the default BorderLength of 70. The constructor keeps that
         /// half-length rule whenever it changes the length.
@@ -104,6 +104,8 @@ namespace seldeDor.Resources.layout.views
         public static BindableProperty HeaderImageListProperty = BindableProperty.Create(nameof(HeaderImageList), typeof(ObservableCollection<ZalnolixImage>), typeof(WelcomeViewSix), new ObservableCollection<ZalnolixImage>(), BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
         {
             var currentObject = (WelcomeViewSix)bindable;
+            // A new list starts again at its first image.
+            currentObject.currentCarouselPosition = 0;
 
             // As in WelcomeRectangleView: the carousel gets a one-item collection, whose item
             // SliderMoveNext swaps.

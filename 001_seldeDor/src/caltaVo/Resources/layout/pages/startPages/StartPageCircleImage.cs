@@ -93,13 +93,14 @@ namespace caltaVo.Resources.layout.pages.startPages
                 Constraint.RelativeToParent(parent => parent.Width*0.5),
                 Constraint.RelativeToParent(parent => parent.Width*0.5));
 
-            // Placed at 0.3 of the height, matching headerHight.
+            // Placed at 0.3 of the height, matching headerHight, and as high as the rest of the
+            // page.
             externalBlockLayout.Children.Add(
                 subview,
                 xConstraint: Constraint.Constant(0),
                 yConstraint: Constraint.RelativeToParent(parent => (parent.Height * 0.3)),
                 widthConstraint: Constraint.RelativeToParent(parent => (parent.Width)),
-                heightConstraint: Constraint.RelativeToParent(parent => (parent.Height))
+                heightConstraint: Constraint.RelativeToParent(parent => (parent.Height * 0.7))
             );
 
             // The face's x and y constraints read face.Width and face.Height, which are -1 until

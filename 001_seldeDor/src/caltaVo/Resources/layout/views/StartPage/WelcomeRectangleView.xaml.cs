@@ -84,6 +84,8 @@ namespace caltaVo.Resources.layout.views.StartPage
         public static BindableProperty HeaderImageListProperty = BindableProperty.Create(nameof(HeaderImageList), typeof(ObservableCollection<ZalnolixImage>), typeof(WelcomeRectangleView), new ObservableCollection<ZalnolixImage>(), BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
         {
             var currentObject = (WelcomeRectangleView)bindable;
+            // A new list starts again at its first image.
+            currentObject.currentCarouselPosition = 0;
 
             if (currentObject.HeaderImageList.Count > 0)
             {
@@ -447,9 +449,14 @@ namespace caltaVo.Resources.layout.views.StartPage
             {
                 ObservableCollection<ZalnolixImage> item = ((StartBild.ItemsSource as ObservableCollection<ZalnolixImage>));
 
+                // An empty list has no image to move to.
+                if (HeaderImageList.Count == 0)
+                {
+                    return;
+                }
+
                 // This steps through HeaderImageList and wraps at the end. With 3 images, position
-                // 2 becomes 3, which equals Count, so it resets to 0. An empty list leaves nothing
-                // valid to index.
+                // 2 becomes 3, which equals Count, so it resets to 0.
                 currentCarouselPosition++;
                 if (currentCarouselPosition == HeaderImageList.Count)
                 {
