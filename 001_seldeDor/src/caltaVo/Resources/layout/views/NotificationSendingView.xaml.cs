@@ -186,16 +186,15 @@ namespace caltaVo.Resources.layout.views
         private void Button_SendNotification_Clicked(object sender, EventArgs e)
         {
             IsSending = true;
-            // The request and the result handling run on a thread-pool thread so the UI can show
-            // the busy grid; the property setters below raise change notifications from that
-            // thread.
+            // The request runs on a thread-pool thread so the UI can show the busy grid; the
+            // error label and the result handling go back to the main thread.
             Task.Run(() =>
             {
                 // Only checked groups are sent, identified by their push topic name rather than
                 // their display name.
                 List<string> groupList = Items.Where(x => x.PushItem).Select(x => x.Item.PushTopicName).ToList();
 
-                XAML_ErrorLabel.IsVisible = false;
+                MainThread.BeginInvokeOnMainThread(() => XAML_ErrorLabel.IsVisible = false);
 
                 ZalnolixTemplate_Error error = null;
                 // The termination date is the picked calendar date plus the picked time of day,
@@ -209,35 +208,38 @@ namespace caltaVo.Resources.layout.views
                     Groups = groupList
                 }, out error);
 
-                // A non-null error means the call itself failed and the response is not inspected;
-                // otherwise the result code decides the message.
-                if (error == null)
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    if (response.ResultCode == RestServiceResultCode.OK)
+                    // A non-null error means the call itself failed and the response is not
+                    // inspected; otherwise the result code decides the message.
+                    if (error == null)
                     {
-                        ResultMessage = AppResources.Notification_Result;
-                        // Only a successful send resets the form; on failure the entered text and
-                        // selected groups stay for another attempt.
-                        ClearAll();
-                    }
-                    else if (response.ResultCode == RestServiceResultCode.AuthenticationFailed)
-                    {
-                        ResultMessage = AppResources.Notification_ErrorAuthentification;
+                        if (response.ResultCode == RestServiceResultCode.OK)
+                        {
+                            ResultMessage = AppResources.Notification_Result;
+                            // Only a successful send resets the form; on failure the entered text
+                            // and selected groups stay for another attempt.
+                            ClearAll();
+                        }
+                        else if (response.ResultCode == RestServiceResultCode.AuthenticationFailed)
+                        {
+                            ResultMessage = AppResources.Notification_ErrorAuthentification;
+                        }
+                        else
+                        {
+                            ResultMessage = AppResources.Notification_ErrorGeneral;
+                        }
                     }
                     else
                     {
-                        ResultMessage = AppResources.Notification_ErrorGeneral;
+                        ResultMessage = error.Message;
                     }
-                }
-                else
-                {
-                    ResultMessage = error.Message;
-                }
 
-                // The popup is shown before the busy flag drops, so the input grid reappears with
-                // the result already visible.
-                IsResultMessageVisible = true;
-                IsSending = false;
+                    // The popup is shown before the busy flag drops, so the input grid reappears
+                    // with the result already visible.
+                    IsResultMessageVisible = true;
+                    IsSending = false;
+                });
             });
         }
 
@@ -266,9 +268,7 @@ namespace caltaVo.Resources.layout.views
 
         public void ClearAll()
         {
-            // Title, message and checkbox resets are queued to the main thread because ClearAll is
-            // also called from the background send task. They run later than the date and time
-            // reset below.
+            // Title, message and checkbox resets run on the main thread.
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 NotificationTitle = string.Empty;
