@@ -140,6 +140,34 @@ namespace caltaVo.Tests
             }
         }
 
+        // J31: a page whose image quality was never set saves a PNG.
+        [Fact]
+        public void PhotoEdit_WithoutAQualitySavesAPng()
+        {
+            var page = new PhotoEditPage { ZALNOLIX_Photo = WritePhoto("Fotos", "ohne.png"), ZALNOLIX_Name = "Ohne" };
+            Screen.Show(page);
+            try
+            {
+                Assert.True(Phone.Tap(Platform.GetNativeView(page.ToolbarItems[0])));
+                Assert.Equal(SKEncodedImageFormat.Png, SKCodec.Create(new MemoryStream(page.ZALNOLIX_ImageBytes)).EncodedFormat);
+            }
+            finally
+            {
+                Screen.Close(page);
+                Directory.Delete(ZalnolixTemplate_FileSystemManager.TotalPath("Fotos"), true);
+            }
+        }
+
+        // The arrow head's angles: parallel, opposite and zero-length vectors.
+        [Fact]
+        public void VMath_AngleBetweenVectorsLiesIn0To180()
+        {
+            var v = new SKPoint(0.1f, 1.1f);
+            Assert.Equal(0f, VMath.AngekBetweenVectors(v, v));
+            Assert.Equal(180f, VMath.AngekBetweenVectors(v, new SKPoint(-0.1f, -1.1f)));
+            Assert.Equal(0f, VMath.AngekBetweenVectors(v, new SKPoint(0, 0)));
+        }
+
         // J33
         [Fact]
         public void PhotoEdit_MoreColoursMixesALineColour()

@@ -19,8 +19,8 @@ namespace seldeDor.Resources.layout.pages
     {
         public event EventHandler ZALNOLIX_Save;
         public event EventHandler ZALNOLIX_Delte;
-        ImageQuality imageQuality;
-        SKEncodedImageFormat imageFormat;
+        ImageQuality imageQuality = ImageQuality.Png;
+        SKEncodedImageFormat imageFormat = SKEncodedImageFormat.Png;
 
         private string zalnolix_Photo;
         public string ZALNOLIX_Photo
@@ -152,8 +152,7 @@ namespace seldeDor.Resources.layout.pages
 
             // Encodes the bitmap as currently held by FingerPaintView, so crops applied through
             // ZALNOLIX_Done are included; quality 100 matters for Jpeg and is ignored by lossless
-            // formats. If ZALNOLIX_imageQuality was never set, imageFormat keeps its default enum
-            // value.
+            // formats. If ZALNOLIX_imageQuality was never set, the image is encoded as Png.
             SKData data = SKImage.FromBitmap(FingerPaintView.Bitmap).Encode(imageFormat, 100);
 
             this.ZALNOLIX_ImageBytes = data.ToArray();

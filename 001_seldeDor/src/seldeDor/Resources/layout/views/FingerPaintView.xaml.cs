@@ -63,6 +63,7 @@ namespace seldeDor.Resources.layout.views
                 // When App has set a bitmap the start bitmap is initialized.
                 if (value != null)
                 {
+                    startBitmap?.Dispose();
                     startBitmap = value.Copy();
                 }
                 // Clear paint bitmap
@@ -244,9 +245,10 @@ namespace seldeDor.Resources.layout.views
             {
                 var b = new SKBitmap(info.Width, info.Height, false);
                 b.Erase(SKColors.White);
-                // Through the Bitmap setter this becomes the start image, so Clear later returns
-                // to a white canvas of the first surface size.
+                // Through the Bitmap setter a copy of this becomes the start image, so Clear later
+                // returns to a white canvas of the first surface size.
                 Bitmap = b;
+                b.Dispose();
             }
             else
             {

@@ -114,7 +114,12 @@ namespace caltaVo.Resources.layout.pages.skiaSharp
 
             // The bitmap is encoded at the moment of tapping; quality 100 is passed, and PNG is
             // lossless either way.
-            byte[] data = SKImage.FromBitmap(XAML_FingerPaintView.Bitmap).Encode(SKEncodedImageFormat.Png, 100).ToArray();
+            byte[] data;
+            using (SKImage image = SKImage.FromBitmap(XAML_FingerPaintView.Bitmap))
+            using (SKData encoded = image.Encode(SKEncodedImageFormat.Png, 100))
+            {
+                data = encoded.ToArray();
+            }
             ClickedOK?.Invoke(this, data);
 
             await XAML_OKButton.FadeTo(1, 300).ConfigureAwait(true);

@@ -30,9 +30,13 @@ namespace seldeDor.Resources.layout.util.SkiaSharp
         {
             float l_a = AbsoluteValue(a);
             float l_b = AbsoluteValue(b);
-            // A zero-length vector divides by zero and gives NaN. Rounding can push the ratio just
-            // past 1 or -1, which also gives NaN.
-            double y = Math.Acos(ScalarProduct(a, b) / (l_a * l_b));
+            // A zero-length vector has no direction and gives 0. Rounding can push the ratio just
+            // past 1 or -1, so it is clamped to that range.
+            if (l_a == 0 || l_b == 0)
+            {
+                return 0;
+            }
+            double y = Math.Acos(Math.Max(-1, Math.Min(1, ScalarProduct(a, b) / (l_a * l_b))));
 
             return (float)(180 / Math.PI * y);
         }
