@@ -34,15 +34,15 @@ namespace caltaVo.Tests
             if (Parent == null)
                 return;
 
-            // Clearing first keeps a re-parented page from leaving a second TouchEffect on the new
-            // parent.
-            Parent.Effects.Clear();
-            base.OnParentSet();
+            // Removing it first keeps a page added to the same parent again from leaving a second
+            // TouchEffect there.
+            Parent.Effects.Remove(touchEffect);
 
             // Add the TouchEffect to the parent's Effects collection
             Parent.Effects.Add(touchEffect);
 
             // Subscribe to the event in the TouchEffect class
+            touchEffect.TouchAction -= OnTouchEffectTouchAction;
             touchEffect.TouchAction += OnTouchEffectTouchAction;
 
         }

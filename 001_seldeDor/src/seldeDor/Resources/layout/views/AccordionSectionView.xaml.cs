@@ -51,7 +51,7 @@ namespace seldeDor.Resources.layout.views
                                           null, null);
 
         public static BindableProperty HeaderTextProperty
-                = BindableProperty.Create("HeaderTextProperty",
+                = BindableProperty.Create("HeaderText",
                                           typeof(string),
                                           typeof(AccordionSectionView),
                                           null,

@@ -338,7 +338,7 @@ namespace seldeDor.Resources.layout.views
             ButtonGrid.Children.Add(buttonRow1);
 
             // Horizontal social media bar
-            SocialMediaQuerGrid = new StackLayout { Spacing = 5, Padding = new Thickness(5) };
+            SocialMediaQuerGrid = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 5, Padding = new Thickness(5) };
             SocialMediaQuerGrid.SetBinding(VisualElement.IsVisibleProperty, "IsSocialMedia");
 
             SocialMediaQuer1 = new StackLayout { BackgroundColor = Color.FromHex("#55FFFFFF"), Spacing = 0, Padding = new Thickness(0), Margin = new Thickness(0) };

@@ -5,10 +5,9 @@ namespace caltaVo.Resources.layout.views.custom
     public class CostumeEditor : Editor
     {
         /// <summary>
-        /// Owner type is given as CostumeEntry, not CostumeEditor; default Transparent means no
-        /// visible underline.
+        /// Default Transparent means no visible underline.
         /// </summary>
-        public static readonly BindableProperty UnderlineColorProperty = BindableProperty.Create(nameof(UnderlineColor), typeof(Color), typeof(CostumeEntry), Color.Transparent);
+        public static readonly BindableProperty UnderlineColorProperty = BindableProperty.Create(nameof(UnderlineColor), typeof(Color), typeof(CostumeEditor), Color.Transparent);
 
         public Color UnderlineColor
         {
