@@ -106,8 +106,8 @@ namespace caltaVo.Tests
             {
                 Screen.LogInThroughLoginPage("neuling", "neuling123");
                 Assert.True(Screen.Shows("Sie müssen ihr Passwort ändern. Bitte geben sie ein neues Passwort ein"));
-                Screen.Type(2, "neuling456");
-                Screen.Type(3, "neuling456");
+                Screen.Type(2, "neuling&456");
+                Screen.Type(3, "neuling&456");
                 Screen.Tap<Button>("Bestätige");
                 Screen.WaitFor(() => Screen.Find<Button>("Anmelden") != null, "Ende der Anmeldung");
                 Assert.Equal("neuling", CaltaVo.CurrentUser?.UserName);
@@ -123,6 +123,8 @@ namespace caltaVo.Tests
             }
             CaltaVo.Login("neuling", "neuling123", ref error);
             Assert.Equal(ErrorCode.Unauthorized, error.ErrorCode);
+            CaltaVo.Login("neuling", "neuling", ref error);
+            Assert.Equal(ErrorCode.Unauthorized, error?.ErrorCode);
         }
 
         [Fact]

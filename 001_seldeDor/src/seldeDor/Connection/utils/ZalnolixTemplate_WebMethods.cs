@@ -131,7 +131,7 @@ namespace seldeDor.Connection.utils
                         request.Headers.Add(HttpRequestHeader.Authorization, authToken);
                     }
                     string data = json.JSONContent;
-                    StreamWriter writer = new StreamWriter(request.GetRequestStream());
+                    using StreamWriter writer = new StreamWriter(request.GetRequestStream());
                     writer.Write(data);
                     writer.Flush();
                     writer.Close();
@@ -270,7 +270,7 @@ namespace seldeDor.Connection.utils
                         wr.Headers.Add(HttpRequestHeader.Authorization, AuthorizationToken);
                     }
 
-                    Stream rs = wr.GetRequestStream();
+                    using Stream rs = wr.GetRequestStream();
 
                     string formdataTemplate = "Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}";
                     if (postVariables != null && postVariables.Count > 0)
@@ -291,7 +291,7 @@ namespace seldeDor.Connection.utils
                     rs.Write(headerbytes, 0, headerbytes.Length);
 
 
-                    FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
+                    using FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
                     byte[] buffer = new byte[BUFFER_LENGTH];
                     int bytesRead = 0;
                     while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
@@ -357,6 +357,10 @@ namespace seldeDor.Connection.utils
                         }
                         error.Message = error.Message + " | " + returnValue;
                     }
+                    else
+                    {
+                        error = new ZalnolixTemplate_Error() { ErrorCode = ErrorCode.WebExceptionError, Message = ex.Message };
+                    }
                 }
 
             }
@@ -416,7 +420,11 @@ namespace seldeDor.Connection.utils
                         {
                             error = new ZalnolixTemplate_Error() { ErrorCode = ErrorCode.WebExceptionError, Message = ex.Message };
                         }
-                        error.Message = error.Message + " | " + returnValue;
+                        error.Message = error.Message + " | " + (returnValue == null ? null : System.Text.Encoding.UTF8.GetString(returnValue));
+                    }
+                    else
+                    {
+                        error = new ZalnolixTemplate_Error() { ErrorCode = ErrorCode.WebExceptionError, Message = ex.Message };
                     }
                 }
 
@@ -448,11 +456,11 @@ namespace seldeDor.Connection.utils
             {
                 if (string.IsNullOrEmpty(BodyComplete))
                 {
-                    BodyComplete = string.Format(template, key, body[key]);
+                    BodyComplete = string.Format(template, Uri.EscapeDataString(key), Uri.EscapeDataString(body[key] ?? string.Empty));
                 }
                 else
                 {
-                    BodyComplete = BodyComplete + '&' + string.Format(template, key, body[key]);
+                    BodyComplete = BodyComplete + '&' + string.Format(template, Uri.EscapeDataString(key), Uri.EscapeDataString(body[key] ?? string.Empty));
                 }
 
             }
