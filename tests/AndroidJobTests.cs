@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -14,6 +15,7 @@ using caltaVo.Resources.layout.views.custom;
 using caltaVo.Tests.Database;
 using Newtonsoft.Json.Linq;
 using Plugin.FirebasePushNotification;
+using seldeDor.Connection.LocalSQLDatabase;
 using seldeDor.DependencyServices;
 using seldeDor.Droid;
 using seldeDor.ErrorManagment;
@@ -128,6 +130,8 @@ namespace caltaVo.Tests
 
                 Assert.False(web.FollowLink("mailto:info@valreto.example"));
                 Assert.Equal("mailto:info@valreto.example", Phone.Opened.Last());
+                Assert.False(web.FollowLink("https://market://details?id=de.valreto"));
+                Assert.True(Screen.WaitFor(() => Phone.Opened.Last() == "market://details?id=de.valreto"));
 
                 // The link opens a page of its own; the device token went with the first request only.
                 web.FollowLink(WebPage("kontakt"));
@@ -282,15 +286,21 @@ namespace caltaVo.Tests
         sealed class MachineDB : AbstractDatabase
         {
             public List<TestTable> Rows { get; } = new List<TestTable>();
+            public SQLiteConnection Connection { get; private set; }
 
             public MachineDB() : base("MaschinenDB")
             {
             }
 
-            internal override void CreateDatabseTables(SQLiteConnection database) => database.CreateTable<TestTable>();
+            internal override void CreateDatabseTables(SQLiteConnection database)
+            {
+                database.CreateTable<TestTable>();
+                database.CreateTable<Machine>();
+            }
 
             internal override void LoadDatabase(SQLiteConnection database)
             {
+                Connection = database;
                 Rows.Clear();
                 Rows.AddRange(database.Table<TestTable>());
             }
@@ -309,6 +319,18 @@ namespace caltaVo.Tests
             db.UsedDatabase = "MaschinenDB";
             Assert.Equal(8, db.Rows.Single(t => t.Id == row.Id).TNR);
             Assert.True(db.DbMbSize > 0);
+
+            // The framework's selects: a text value, named values, none at all.
+            db.SaveItem(new Machine { Name = "Presse 2" });
+            Assert.Single(db.Connection.Query<Machine>(ZalnolixTemplat_DBStatements.Select("Machine", "Name", "Presse 2"), "Presse 2"));
+            Assert.Single(db.Connection.Query<Machine>(ZalnolixTemplat_DBStatements.Select("Machine", new NameValueCollection { { "Name", "Presse 2" } }), "Presse 2"));
+            Assert.Single(db.Connection.Query<Machine>(ZalnolixTemplat_DBStatements.Select("Machine", new NameValueCollection())));
+        }
+
+        public sealed class Machine
+        {
+            [PrimaryKey]
+            public string Name { get; set; }
         }
 
         // J44

@@ -24,13 +24,13 @@ namespace seldeDor.Connection.LocalSQLDatabase
         /// </summary>
         /// <param name="tableName">Name of the table</param>
         /// <param name="tableRow">Name of the row</param>
-        /// <param name="value">The value to search for</param>
+        /// <param name="value">The value to search for; it is left as the statement's parameter (?) and passed with the query</param>
         /// <returns>SQL Select statement</returns>
         public static string Select(string tableName, string tableRow, Object value)
         {
             if(value != null)
             {
-                return "select * from " + tableName + " where " + tableRow + "=" + value.ToString();
+                return "select * from " + tableName + " where " + tableRow + "=?";
             }
             else
             {
@@ -43,11 +43,11 @@ namespace seldeDor.Connection.LocalSQLDatabase
         /// Create select with multiple conditions statement
         /// </summary>
         /// <param name="tableName">Name of the table</param>
-        /// <param name="entries">STring NamedValue pair to serialize into where statements</param>
-        /// <returns>SQL Select statement</returns>
+        /// <param name="entries">STring NamedValue pair to serialize into where statements; the values are left as parameters (?) and passed with the query in the order of the keys</param>
+        /// <returns>SQL Select statement, without where when there are no entries</returns>
         public static string Select(string tableName, NameValueCollection entries)
         {
-            string selectstate = "select * from " + tableName + " where ";
+            string selectstate = "select * from " + tableName;
             int i = 1;
             if (entries != null)
             {
@@ -57,7 +57,11 @@ namespace seldeDor.Connection.LocalSQLDatabase
                     {
                         selectstate = selectstate + " and ";
                     }
-                    selectstate = selectstate + key + "=" + entries[key];
+                    else
+                    {
+                        selectstate = selectstate + " where ";
+                    }
+                    selectstate = selectstate + key + "=?";
                     i++;
                 }
             }
