@@ -112,7 +112,7 @@ namespace caltaVo.Tests
 
         [Theory]
         [InlineData("getAppObj", "{kein json", "", 1, "Invalid JSON: ", false)]
-        [InlineData("gibtEsNicht", "{\"callback\":\"fehler\",\"callbackResolveKey\":\"k1\"}", "fehler", -1, "FunctionName not found", false)]
+        [InlineData("gibtEsNicht", "{\"callback\":\"fehler\",\"callbackResolveKey\":\"k1\"}", "fehler", -1, "FunctionName not found", true)]
         // A handler that throws (no parameter to read) and one that answers nothing (addPushGroup names no group).
         [InlineData("setPullToRefresh", "{\"callback\":\"fehler\",\"callbackResolveKey\":\"k1\"}", "fehler", -1, "Error in Called Function ", true)]
         [InlineData("addPushGroup", "{\"callback\":\"fehler\",\"callbackResolveKey\":\"k1\"}", "fehler", -1, "Error in Called Function ", true)]
@@ -398,11 +398,14 @@ namespace caltaVo.Tests
                 AWebView web = Screen.WebViewOf(page);
                 const string callback = "benutzerGewechselt";
                 Assert.Equal(0, (int)Call(web, "setAppUserChangedCallback", callback: callback)["resultCode"]);
+                // The page registers again when it is loaded again; it is still told once.
+                Assert.Equal(0, (int)Call(web, "setAppUserChangedCallback", callback: callback)["resultCode"]);
 
                 int before = Scripts(web).Length;
                 ZalnolixTemplate_Error error = null;
                 CaltaVo.Login("benutzer", "benutzer123", ref error);
                 Assert.Equal("benutzer", (string)NextAnswer(web, callback, before)["username"]);
+                Assert.Equal(1, Scripts(web).Skip(before).Count(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal)));
                 before = Scripts(web).Length;
                 Screen.Close(page);
                 Screen.LogOutThroughMenu("benutzer");
@@ -410,13 +413,13 @@ namespace caltaVo.Tests
             }
             finally
             {
-                if (CaltaVo.CurrentUser != null)
-                {
-                    Screen.LogOutThroughMenu("benutzer");
-                }
                 if (CaltaVo.RootPage.NavigationPage.Navigation.NavigationStack.Contains(page))
                 {
                     Screen.Close(page);
+                }
+                if (CaltaVo.CurrentUser != null)
+                {
+                    Screen.LogOutThroughMenu("benutzer");
                 }
             }
         }

@@ -561,6 +561,7 @@ namespace seldeDor.Resources.layout.util
             {
                 NfcCallback = request;
                 var nfc = DependencyService.Get<INFC>();
+                nfc.Scanned -= NFCCallback;
                 nfc.Scanned += NFCCallback;
                 nfc.StartListening(out var nfcError);
 
@@ -588,6 +589,7 @@ namespace seldeDor.Resources.layout.util
             }
 
             ConnectivityCallback = request;
+            Connectivity.ConnectivityChanged -= HandleConnectivityChanged;
             Connectivity.ConnectivityChanged += HandleConnectivityChanged;
 
             return GetAPPObj(request);
@@ -647,6 +649,7 @@ namespace seldeDor.Resources.layout.util
             }
 
             CaltaVo.Settings.IsListeningToBackButton = false;
+            CaltaVo.BackButtonPressed -= BackButtonPressed;
             CaltaVo.BackButtonPressed += BackButtonPressed;
             BackButtonPressedCallback = request;
 
@@ -667,7 +670,9 @@ namespace seldeDor.Resources.layout.util
                 return CreateErrorResponse(ErrorCode.InvalidRequest, $"Invalid JSON: {error}", $"Invalid JSON: {error}");
             }
 
+            CaltaVo.UserLoggedInEvent -= HandleAppUserChanged;
             CaltaVo.UserLoggedInEvent += HandleAppUserChanged;
+            CaltaVo.UserLoggedOutEvent -= HandleAppUserChanged;
             CaltaVo.UserLoggedOutEvent += HandleAppUserChanged;
             AppUserChangedCallback = request;
 

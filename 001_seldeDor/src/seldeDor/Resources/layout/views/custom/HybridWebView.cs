@@ -151,9 +151,8 @@ namespace seldeDor.Resources.layout.views.custom
                 }
                 else
                 {
-                    // No CallbackResolveKey is copied here, so the page cannot match this answer
-                    // to a pending call by that key.
                     response = new JSON_JavaScriptInjectionResponse() { ResultCode = ErrorCode.Undefined, Message = "FunctionName not found" };
+                    response.CallbackResolveKey = request.CallbackResolveKey;
                 }
             }
             return response.JSONContent;
@@ -209,8 +208,8 @@ namespace seldeDor.Resources.layout.views.custom
             // for this download only.
             using (var hnd = handler)
             using (var httpClient = new HttpClient(hnd))
+            using (var pdfDownloadedStream = Task.Run(() => httpClient.GetStreamAsync(url)).Result)
             {
-                var pdfDownloadedStream = Task.Run(() => httpClient.GetStreamAsync(url)).Result;
                 ZalnolixTemplate_FileSystemManager.OpenPDF(pdfDownloadedStream.ToByteArray(),pdfName);
             }
 
@@ -399,7 +398,7 @@ namespace seldeDor.Resources.layout.views.custom
                     }
                     else if (url.StartsWith("https://market:"))
                     {
-                        url = url.Substring(7);
+                        url = url.Substring(8);
                         uri = new Uri(url);
                         Device.OpenUri(uri);
                     }
@@ -428,7 +427,7 @@ namespace seldeDor.Resources.layout.views.custom
                             else
                             {
                                 opentab = false;
-                                url = "https://drive.google.com/viewerng/viewer?embedded=true&url=" + url;
+                                url = "https://drive.google.com/viewerng/viewer?embedded=true&url=" + System.Uri.EscapeDataString(url);
                                 OpenURL(url, pullToReload: opentab);
                             }
 
