@@ -30,6 +30,10 @@ namespace caltaVo.Tests
             var wrapped = JSON_BaseResponse<JSON_AppStructure>.DeSerializeJson("{\"ResultCode\":7,\"Message\":\"fehlt\"}", out error);
             Assert.Equal(RestServiceResultCode.DataNotFound, wrapped.ResultCode);
             Assert.Equal("fehlt", wrapped.Message);
+
+            // A notification without an end is read back without one.
+            var notification = new caltaVo.JSON.JSON_NotificationRequest { Title = "Hallo" };
+            Assert.Null(caltaVo.JSON.JSON_NotificationRequest.DeSerializeJson(notification.JSONContent, out error).TerminationDate);
         }
 
         [Theory]

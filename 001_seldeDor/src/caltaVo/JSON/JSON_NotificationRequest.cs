@@ -26,7 +26,7 @@ namespace caltaVo.JSON
             // A null TerminationDate is written through the nullable converter rather than
             // failing.
             get => JSONDateTime.NullableToJsonDate(TerminationDate);
-            set => TerminationDate = JSONDateTime.FromJsonDate(value);
+            set => TerminationDate = JSONDateTime.FromJsonDateToNullable(value);
         }
 
         [DataMember]

@@ -5,7 +5,7 @@ namespace seldeDor.JSON
 {
     public static class JSONDateTime
     {
-        private static CultureInfo cultureDeutsch {get; set;}
+        private static CultureInfo cultureDeutsch {get; set;} = new CultureInfo("de-DE");
         public static readonly DateTime JSON_START_DATE_19070101 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         private static readonly string[] _formats = new string[]
         {

@@ -328,9 +328,12 @@ namespace caltaVo.Connection.Cloud
                     { "OS", DeviceInfo.Platform.ToString()},
                     { "ErrorFileType", ((int)fileType).ToString()}
                 };
-                // The token call and the upload write to the same error variable, so the upload
-                // result replaces any error from the token.
-                string resp = ZalnolixTemplate_WebMethods.PostRequestUpload(CaltaVo.Settings.OAuthServerResourcesDevice + "UploadErrorFile", file, "", "application/x-www-form-urlencoded", nvc, CaltaVo.CurrentDevice.GetAuthToken(ref error), new ProgressWatcher(0), out error);
+                string token = CaltaVo.CurrentDevice.GetAuthToken(ref error);
+                if (error != null)
+                {
+                    return;
+                }
+                string resp = ZalnolixTemplate_WebMethods.PostRequestUpload(CaltaVo.Settings.OAuthServerResourcesDevice + "UploadErrorFile", file, "", "application/x-www-form-urlencoded", nvc, token, new ProgressWatcher(0), out error);
                 JSON_ErrorFileResponse response= AbstractJSONSerializable<JSON_ErrorFileResponse>.DeSerializeJson(resp, out string errorString);
                 if (errorString != null)
                 {
