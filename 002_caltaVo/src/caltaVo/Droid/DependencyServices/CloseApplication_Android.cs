@@ -10,8 +10,8 @@ namespace caltaVo.Droid.DependencyServices
     {
         public void CloseApplication()
         {
-            // Throws if CurrentActivity is null or is not an Activity.
-            var activity = (Activity)CaltaVo_Android.CurrentActivity;
+            // Throws if CurrentActivity is null.
+            var activity = CaltaVo_Android.CurrentActivity;
             // Finishes this activity and every activity below it in the same task.
             activity.FinishAffinity();
         }

@@ -81,7 +81,7 @@ namespace caltaVo.Droid.Renderer
                 // The bounds are stored in parent coordinates so that Move events can be tested
                 // against the same space.
                 rect = new Rectangle(view.GetX(), view.GetY(), view.Width, view.Height);
-                oldColor = ((VisualElement)this.Element).BackgroundColor;
+                oldColor = this.Element.BackgroundColor;
                 double ACipha = oldColor.A;
                 // The pressed colour darkens each channel by 0.5 on the 0–1 scale. For example,
                 // R=0.8 becomes 0.3. Channels below 0.5 go negative and are left to Color.FromRgba
@@ -91,14 +91,14 @@ namespace caltaVo.Droid.Renderer
                 double green = oldColor.G - 0.5;
                 newColor = Xamarin.Forms.Color.FromRgba(red, green, blue, ACipha);
 
-                ((VisualElement)this.Element).BackgroundColor = newColor;
+                this.Element.BackgroundColor = newColor;
                 inside = true;
                 return;
 
             }
             else if (e.Event.Action == MotionEventActions.Cancel)
             {
-                ((VisualElement)this.Element).BackgroundColor = oldColor;
+                this.Element.BackgroundColor = oldColor;
                 return;
             }
             else if (e.Event.Action == MotionEventActions.Move)
@@ -114,7 +114,7 @@ namespace caltaVo.Droid.Renderer
                 {
                     if (inside)
                     {
-                        ((VisualElement)this.Element).BackgroundColor = oldColor;
+                        this.Element.BackgroundColor = oldColor;
                     }
                     inside = false;
                     return;
@@ -124,7 +124,7 @@ namespace caltaVo.Droid.Renderer
                     //check if we are not already in the inside
                     if (!inside)
                     {
-                        ((VisualElement)this.Element).BackgroundColor = newColor;
+                        this.Element.BackgroundColor = newColor;
                     }
                     inside = true;
                     return;
@@ -134,7 +134,7 @@ namespace caltaVo.Droid.Renderer
 
             else if (e.Event.Action == MotionEventActions.Up)
             {
-                ((VisualElement)this.Element).BackgroundColor = oldColor;
+                this.Element.BackgroundColor = oldColor;
                 // The original colour is always restored on Up, but Touched fires only when the
                 // release happens inside the frame.
                 if (inside)

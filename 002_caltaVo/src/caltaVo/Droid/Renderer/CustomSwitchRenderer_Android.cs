@@ -69,7 +69,7 @@ namespace caltaVo.Droid.Renderer
         /// </summary>
         private void OnCheckedChange()
         {
-            if (this.Element as CustomSwitch is CustomSwitch switchView)
+            if (this.Element is CustomSwitch switchView)
             {
                 // The thumb uses Multiply and the track uses SrcAtop, so the track shows the flat
                 // colour while the thumb keeps its shading.
