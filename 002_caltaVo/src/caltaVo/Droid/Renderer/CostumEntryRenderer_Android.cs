@@ -55,8 +55,7 @@ namespace caltaVo.Droid.Renderer
                 if (element != null && element.IsFocused)
                 {
 
-                    CostumeEntry test = (CostumeEntry)this.Element;
-                    UnderlineColor primaryColor = CaltaVo_Android.ToAndroidColor(test.UnderlineColor);
+                    UnderlineColor primaryColor = CaltaVo_Android.ToAndroidColor(renderer.UnderlineColor);
                     // API 21 and above take a tint list. Older versions get a SrcAtop colour
                     // filter on the background drawable.
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 21)

@@ -139,8 +139,7 @@ namespace caltaVo.Droid.Renderer
                 // release happens inside the frame.
                 if (inside)
                 {
-                    CustomButtonFrame ele_current = ((CustomButtonFrame)this.Element);
-                    ele_current.Touched();
+                    ((CustomButtonFrame)this.Element).Touched();
                 }
 
             }

@@ -22,12 +22,11 @@ namespace seldeDor.Droid.DependencyServices
         mediaPlayer.Stop();
       }
 
-      string assetPath = pathToAudioFile;
       global::Android.Content.Res.AssetFileDescriptor assetFileDescriptor = null;
 
       try
       {
-        assetFileDescriptor = global::Android.App.Application.Context.Assets.OpenFd(assetPath);
+        assetFileDescriptor = global::Android.App.Application.Context.Assets.OpenFd(pathToAudioFile);
       }
       catch (Exception e)
       {

@@ -19,10 +19,9 @@ namespace seldeDor.Droid.DependencyServices
       get
       {
         var DbFileName = DbName + "."+ DbExtensionName;
-        var path = System.IO.Path.Combine(
+        return System.IO.Path.Combine(
                       System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments),
                       DbFileName);
-        return path;
       }
     }
 
