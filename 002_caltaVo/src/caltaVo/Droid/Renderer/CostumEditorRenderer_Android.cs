@@ -9,7 +9,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AContent = Android.Content;
-using UnderlineColor = Android.Graphics.Color;
+using AColor = Android.Graphics.Color;
 
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CostumeEditor), typeof(caltaVo.Droid.Renderer.CostumEditorRenderer_Android))]
@@ -41,13 +41,13 @@ namespace caltaVo.Droid.Renderer
             // Both casts throw if the element is not a CostumeEditor, so this renderer must only
             // be registered for that type.
             Editor element = (Editor)sender;
-            CostumeEditor renderer = (CostumeEditor)this.Element;
+            CostumeEditor costumeEditor = (CostumeEditor)this.Element;
 
             // Property names are compared as plain strings and must match the element's bindable
             // property names exactly.
             if (e != null && e.PropertyName == "UnderlineColor")
             {
-                this.Control.SetHighlightColor(renderer.UnderlineColor.ToAndroid());
+                this.Control.SetHighlightColor(costumeEditor.UnderlineColor.ToAndroid());
                 TextView textView = new TextView(Control.Context);
 
                 // field in TextView, which allows to take its reference.
@@ -56,12 +56,12 @@ namespace caltaVo.Droid.Renderer
                 // not used further here.
                 Java.Lang.Reflect.Field field = klass.GetDeclaredField("mEditor");
                 field.Accessible = true;
-                Java.Lang.Object obj2 = field.Get(this.Control);
+                Java.Lang.Object editor = field.Get(this.Control);
             }
 
             if (e != null && e.PropertyName == "IsFocused")
             {
-                UnderlineColor primaryColor = CaltaVo_Android.ToAndroidColor(renderer.UnderlineColor);
+                AColor primaryColor = CaltaVo_Android.ToAndroidColor(costumeEditor.UnderlineColor);
                 if (element != null && element.IsFocused)
                 {
                     // From API 21 the underline is tinted through BackgroundTintList. Older
@@ -77,7 +77,7 @@ namespace caltaVo.Droid.Renderer
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
                         Control.BackgroundTintList = Control.ForegroundTintList;
                     else
-                        Control.Background.SetColorFilter(renderer.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop);
+                        Control.Background.SetColorFilter(costumeEditor.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop);
                 }
             }
         }

@@ -9,7 +9,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AContent = Android.Content;
-using UnderlineColor = Android.Graphics.Color;
+using AColor = Android.Graphics.Color;
 using static Android.Graphics.ColorFilter;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CostumeEntry), typeof(caltaVo.Droid.Renderer.CostumEntryRenderer_Android))]
@@ -41,13 +41,13 @@ namespace caltaVo.Droid.Renderer
             Entry element = (Entry)sender;
             // The cast throws unless the element is a CostumeEntry, so the renderer must be
             // registered for that type only.
-            CostumeEntry renderer = (CostumeEntry)this.Element;
+            CostumeEntry costumeEntry = (CostumeEntry)this.Element;
 
             // Only the text highlight colour follows UnderlineColor here. The underline tint
             // changes only on focus.
             if (e != null && e.PropertyName == "UnderlineColor")
             {
-                this.Control.SetHighlightColor(renderer.UnderlineColor.ToAndroid());
+                this.Control.SetHighlightColor(costumeEntry.UnderlineColor.ToAndroid());
             }
 
             if (e != null && e.PropertyName == "IsFocused")
@@ -55,7 +55,7 @@ namespace caltaVo.Droid.Renderer
                 if (element != null && element.IsFocused)
                 {
 
-                    UnderlineColor primaryColor = CaltaVo_Android.ToAndroidColor(renderer.UnderlineColor);
+                    AColor primaryColor = CaltaVo_Android.ToAndroidColor(costumeEntry.UnderlineColor);
                     // API 21 and above take a tint list. Older versions get a SrcAtop colour
                     // filter on the background drawable.
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
@@ -70,7 +70,7 @@ namespace caltaVo.Droid.Renderer
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
                         Control.BackgroundTintList = Control.ForegroundTintList;
                     else
-                        Control.Background.SetColorFilter(new PorterDuffColorFilter(renderer.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop));
+                        Control.Background.SetColorFilter(new PorterDuffColorFilter(costumeEntry.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop));
                 }
             }
         }
