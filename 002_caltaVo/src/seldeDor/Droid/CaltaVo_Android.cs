@@ -44,7 +44,7 @@ namespace seldeDor.Droid
             AndroidEnvironment.UnhandledExceptionRaiser -= HandleAndroidException;
             AndroidEnvironment.UnhandledExceptionRaiser += HandleAndroidException;
 
-            Java.Lang.Thread.DefaultUncaughtExceptionHandler = new EventHandler();
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler = new UncaughtExceptionHandler();
             if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
             {
                 ServicePointManager.ServerCertificateValidationCallback += (o, cert, chain, errors) => errors == SslPolicyErrors.None;
@@ -185,7 +185,7 @@ namespace seldeDor.Droid
             return global::Android.Graphics.Color.Rgb((int)(255.0 * R), (int)(255.0 * G), (int)(255.0 * B));
         }
 
-        private class EventHandler : Java.Lang.Object, Thread.IUncaughtExceptionHandler
+        private class UncaughtExceptionHandler : Java.Lang.Object, Thread.IUncaughtExceptionHandler
         {
             //Handles any unhandled things happening on Android
             public void UncaughtException(Thread t, Throwable e)

@@ -82,14 +82,14 @@ namespace caltaVo.Droid.Renderer
                 // against the same space.
                 rect = new Rectangle(view.GetX(), view.GetY(), view.Width, view.Height);
                 oldColor = this.Element.BackgroundColor;
-                double ACipha = oldColor.A;
+                double alpha = oldColor.A;
                 // The pressed colour darkens each channel by 0.5 on the 0–1 scale. For example,
                 // R=0.8 becomes 0.3. Channels below 0.5 go negative and are left to Color.FromRgba
                 // to handle.
                 double red = oldColor.R - 0.5;
                 double blue = oldColor.B - 0.5;
                 double green = oldColor.G - 0.5;
-                newColor = Xamarin.Forms.Color.FromRgba(red, green, blue, ACipha);
+                newColor = Xamarin.Forms.Color.FromRgba(red, green, blue, alpha);
 
                 this.Element.BackgroundColor = newColor;
                 inside = true;

@@ -130,8 +130,8 @@ namespace seldeDor.Droid.DependencyServices
       #pragma warning restore CS0618 // Typ oder Element ist veraltet
 
       string filePath;
-      bool DownloadPath = caltaVo.Droid.Utils.FileManagment.ExportFile(bytes, fileNameWithoutExtention + ".pdf", out filePath);
-      if( DownloadPath ==true)
+      bool exported = caltaVo.Droid.Utils.FileManagment.ExportFile(bytes, fileNameWithoutExtention + ".pdf", out filePath);
+      if( exported ==true)
       {
         var success = await caltaVo.Droid.Utils.FileManagment.OpenFile(filePath);
         if(success == false)
