@@ -45,7 +45,7 @@ namespace seldeDor.Droid
             AndroidEnvironment.UnhandledExceptionRaiser += HandleAndroidException;
 
             Java.Lang.Thread.DefaultUncaughtExceptionHandler = new UncaughtExceptionHandler();
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
             {
                 ServicePointManager.ServerCertificateValidationCallback += (o, cert, chain, errors) => errors == SslPolicyErrors.None;
             }
@@ -69,7 +69,7 @@ namespace seldeDor.Droid
                 CurrentActivity = activity;
 
                 //for Build 21 und höher
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 21 && activity != null)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop && activity != null)
                 {
                     activity.Window.SetStatusBarColor(ToAndroidColor(caltaVo.CaltaVo.Settings.Colors.AndroidStatusBarColor));
                 }
@@ -77,7 +77,7 @@ namespace seldeDor.Droid
                 //Die Farben werden gesetzt wenn sie sich ändern
                 caltaVo.CaltaVo.Settings.Colors.PropertyChanged -= colorsChanged;
                 colorsChanged = (object sender, System.ComponentModel.PropertyChangedEventArgs args) => {
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                         {
@@ -96,7 +96,7 @@ namespace seldeDor.Droid
                 }
 
                 //Bei Android Version 26 oder höher wird der Kanal benötigt über den der Notification Service kommuniziert. Mehrere Kanäle jeder hat andere Einstellungen z.B Ton oder Banner füreine Oberste Notification. General ist der Standart Kanal
-                if((int)Android.OS.Build.VERSION.SdkInt >= 26)
+                if(Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     FirebasePushNotificationManager.DefaultNotificationChannelId = "FirebasePushNotificationChannel";
                     FirebasePushNotificationManager.DefaultNotificationChannelName = "General";
@@ -105,7 +105,7 @@ namespace seldeDor.Droid
                 if (PushIcon != -1) {
                     //Setting Up Default Accent Colors und Drawables for Push Notifications
                      FirebasePushNotificationManager.IconResource = PushIcon;
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         FirebasePushNotificationManager.Color = ToAndroidColor(caltaVo.CaltaVo.Settings.Colors.MainColor);
                     }

@@ -66,7 +66,7 @@ namespace caltaVo.Droid.Renderer
                 {
                     // From API 21 the underline is tinted through BackgroundTintList. Older
                     // versions apply a colour filter to the background drawable instead.
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                         Control.BackgroundTintList = ColorStateList.ValueOf(primaryColor);
                     else
                         Control.Background.SetColorFilter(primaryColor, PorterDuff.Mode.SrcAtop);
@@ -74,7 +74,7 @@ namespace caltaVo.Droid.Renderer
                 else
                 {
                     // When focus is lost, the tint is reset to the control's foreground tint list.
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                         Control.BackgroundTintList = Control.ForegroundTintList;
                     else
                         Control.Background.SetColorFilter(costumeEditor.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop);

@@ -58,7 +58,7 @@ namespace caltaVo.Droid.Renderer
                     AColor primaryColor = CaltaVo_Android.ToAndroidColor(costumeEntry.UnderlineColor);
                     // API 21 and above take a tint list. Older versions get a SrcAtop colour
                     // filter on the background drawable.
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                         Control.BackgroundTintList = ColorStateList.ValueOf(primaryColor);
                     else
                         Control.Background.SetColorFilter(primaryColor, PorterDuff.Mode.SrcAtop);
@@ -67,7 +67,7 @@ namespace caltaVo.Droid.Renderer
                 {
                     // When unfocused, the tint falls back to the foreground tint list. Below API
                     // 21 the underline colour is still applied.
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                         Control.BackgroundTintList = Control.ForegroundTintList;
                     else
                         Control.Background.SetColorFilter(new PorterDuffColorFilter(costumeEntry.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop));

@@ -55,11 +55,11 @@ namespace seldeDor.Droid.Renderer
             webView = new Android.Webkit.WebView(context);
 
             //mixed content e.g https und http Content
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21) {
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop) {
                 webView.Settings.MixedContentMode = MixedContentHandling.NeverAllow;
             }
 
-            if (!CaltaVo.Settings.IsLive && (int) Android.OS.Build.VERSION.SdkInt >= 19) {
+            if (!CaltaVo.Settings.IsLive && Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat) {
                 global::Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
             }
 
