@@ -44,8 +44,8 @@ namespace seldeDor.Droid
             AndroidEnvironment.UnhandledExceptionRaiser -= HandleAndroidException;
             AndroidEnvironment.UnhandledExceptionRaiser += HandleAndroidException;
 
-            Java.Lang.Thread.DefaultUncaughtExceptionHandler = new EventHandler();
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 19)
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler = new UncaughtExceptionHandler();
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
             {
                 ServicePointManager.ServerCertificateValidationCallback += (o, cert, chain, errors) => errors == SslPolicyErrors.None;
             }
@@ -69,7 +69,7 @@ namespace seldeDor.Droid
                 CurrentActivity = activity;
 
                 //for Build 21 und höher
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 21 && activity != null)
+                if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop && activity != null)
                 {
                     activity.Window.SetStatusBarColor(ToAndroidColor(caltaVo.CaltaVo.Settings.Colors.AndroidStatusBarColor));
                 }
@@ -77,7 +77,7 @@ namespace seldeDor.Droid
                 //Die Farben werden gesetzt wenn sie sich ändern
                 caltaVo.CaltaVo.Settings.Colors.PropertyChanged -= colorsChanged;
                 colorsChanged = (object sender, System.ComponentModel.PropertyChangedEventArgs args) => {
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                         {
@@ -96,7 +96,7 @@ namespace seldeDor.Droid
                 }
 
                 //Bei Android Version 26 oder höher wird der Kanal benötigt über den der Notification Service kommuniziert. Mehrere Kanäle jeder hat andere Einstellungen z.B Ton oder Banner füreine Oberste Notification. General ist der Standart Kanal
-                if((int)Android.OS.Build.VERSION.SdkInt >= 26)
+                if(Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     FirebasePushNotificationManager.DefaultNotificationChannelId = "FirebasePushNotificationChannel";
                     FirebasePushNotificationManager.DefaultNotificationChannelName = "General";
@@ -105,7 +105,7 @@ namespace seldeDor.Droid
                 if (PushIcon != -1) {
                     //Setting Up Default Accent Colors und Drawables for Push Notifications
                      FirebasePushNotificationManager.IconResource = PushIcon;
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         FirebasePushNotificationManager.Color = ToAndroidColor(caltaVo.CaltaVo.Settings.Colors.MainColor);
                     }
@@ -185,7 +185,7 @@ namespace seldeDor.Droid
             return global::Android.Graphics.Color.Rgb((int)(255.0 * R), (int)(255.0 * G), (int)(255.0 * B));
         }
 
-        private class EventHandler : Java.Lang.Object, Thread.IUncaughtExceptionHandler
+        private class UncaughtExceptionHandler : Java.Lang.Object, Thread.IUncaughtExceptionHandler
         {
             //Handles any unhandled things happening on Android
             public void UncaughtException(Thread t, Throwable e)

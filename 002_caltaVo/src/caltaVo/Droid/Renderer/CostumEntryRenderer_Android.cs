@@ -9,7 +9,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AContent = Android.Content;
-using UnderlineColor = Android.Graphics.Color;
+using AColor = Android.Graphics.Color;
 using static Android.Graphics.ColorFilter;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(caltaVo.Resources.layout.views.custom.CostumeEntry), typeof(caltaVo.Droid.Renderer.CostumEntryRenderer_Android))]
@@ -41,13 +41,13 @@ namespace caltaVo.Droid.Renderer
             Entry element = (Entry)sender;
             // The cast throws unless the element is a CostumeEntry, so the renderer must be
             // registered for that type only.
-            CostumeEntry renderer = (CostumeEntry)this.Element;
+            CostumeEntry costumeEntry = (CostumeEntry)this.Element;
 
             // Only the text highlight colour follows UnderlineColor here. The underline tint
             // changes only on focus.
             if (e != null && e.PropertyName == "UnderlineColor")
             {
-                this.Control.SetHighlightColor(renderer.UnderlineColor.ToAndroid());
+                this.Control.SetHighlightColor(costumeEntry.UnderlineColor.ToAndroid());
             }
 
             if (e != null && e.PropertyName == "IsFocused")
@@ -55,11 +55,10 @@ namespace caltaVo.Droid.Renderer
                 if (element != null && element.IsFocused)
                 {
 
-                    CostumeEntry test = (CostumeEntry)this.Element;
-                    UnderlineColor primaryColor = CaltaVo_Android.ToAndroidColor(test.UnderlineColor);
+                    AColor primaryColor = CaltaVo_Android.ToAndroidColor(costumeEntry.UnderlineColor);
                     // API 21 and above take a tint list. Older versions get a SrcAtop colour
                     // filter on the background drawable.
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                         Control.BackgroundTintList = ColorStateList.ValueOf(primaryColor);
                     else
                         Control.Background.SetColorFilter(primaryColor, PorterDuff.Mode.SrcAtop);
@@ -68,10 +67,10 @@ namespace caltaVo.Droid.Renderer
                 {
                     // When unfocused, the tint falls back to the foreground tint list. Below API
                     // 21 the underline colour is still applied.
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+                    if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
                         Control.BackgroundTintList = Control.ForegroundTintList;
                     else
-                        Control.Background.SetColorFilter(new PorterDuffColorFilter(renderer.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop));
+                        Control.Background.SetColorFilter(new PorterDuffColorFilter(costumeEntry.UnderlineColor.ToAndroid(), PorterDuff.Mode.SrcAtop));
                 }
             }
         }
