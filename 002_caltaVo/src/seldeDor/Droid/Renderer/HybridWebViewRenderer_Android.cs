@@ -414,7 +414,7 @@ namespace seldeDor.Droid.Renderer
         public HybridWebView HybridWebView { get; set; }
 
         public Dictionary<string, HybridWebViewDelegate> JavaScriptFunctions { get; internal set; }
-        public Dictionary<string, HybridWebViewDelegate2> JavaScriptFunctions2 { get; internal set; }
+        public Dictionary<string, HybridWebViewRequestDelegate> JavaScriptFunctions2 { get; internal set; }
 
         List<WebViewErrors> errors = new List<WebViewErrors>();
 

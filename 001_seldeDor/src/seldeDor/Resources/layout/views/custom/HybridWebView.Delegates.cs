@@ -11,6 +11,6 @@ namespace seldeDor.Resources.layout.views.custom
     /// <summary>
     /// Typed variant taking an injection request and returning an injection response.
     /// </summary>
-    public delegate JSON_JavaScriptInjectionResponse HybridWebViewDelegate2(JSON_JavaScriptInjectionRequest value);
+    public delegate JSON_JavaScriptInjectionResponse HybridWebViewRequestDelegate(JSON_JavaScriptInjectionRequest value);
 
 }

@@ -41,7 +41,7 @@ namespace seldeDor.Resources.layout.views.custom
 
         public Dictionary<string, HybridWebViewDelegate> JavaScriptFunctions { get; private set; } = new Dictionary<string, HybridWebViewDelegate>();
 
-        public Dictionary<string, HybridWebViewDelegate2> JavaScriptFunctions2 { get; private set; } = new Dictionary<string, HybridWebViewDelegate2>();
+        public Dictionary<string, HybridWebViewRequestDelegate> JavaScriptFunctions2 { get; private set; } = new Dictionary<string, HybridWebViewRequestDelegate>();
 
         public string Uri
         {
@@ -121,7 +121,7 @@ namespace seldeDor.Resources.layout.views.custom
                 // always goes to the delegate that receives the parsed request. The other
                 // dictionary's delegate gets the raw JSON string, and its result must be a
                 // JSON_JavaScriptInjectionResponse for the cast to succeed.
-                if (JavaScriptFunctions2.TryGetValue(functionName, out HybridWebViewDelegate2 funkction))
+                if (JavaScriptFunctions2.TryGetValue(functionName, out HybridWebViewRequestDelegate funkction))
                 {
                     try
                     {
@@ -251,7 +251,7 @@ namespace seldeDor.Resources.layout.views.custom
         /// Same replace-on-duplicate rule as the other overload, applied to the parsed-request
         /// dictionary.
         /// </summary>
-        public void AddFunction(string name, HybridWebViewDelegate2 action)
+        public void AddFunction(string name, HybridWebViewRequestDelegate action)
         {
             if (JavaScriptFunctions2.Keys.Contains(name))
             {
