@@ -36,44 +36,44 @@ namespace seldeDor.Resources.layout.views
             Xamarin.Forms.Internals.NameScope.SetNameScope(grid, nameScope);
             ((Xamarin.Forms.Internals.INameScope)(nameScope)).RegisterName("XAML_HeaderImage", headerImage);
             // An existing StyleId is kept; the registered name is only a fallback.
-            if ((((Xamarin.Forms.Element)(headerImage)).StyleId == null)) {
-                ((Xamarin.Forms.Element)(headerImage)).StyleId = "XAML_HeaderImage";
+            if (headerImage.StyleId == null) {
+                headerImage.StyleId = "XAML_HeaderImage";
             }
             ((Xamarin.Forms.Internals.INameScope)(nameScope)).RegisterName("XAML_OverlayImage", overlayImage);
-            if ((((Xamarin.Forms.Element)(overlayImage)).StyleId == null)) {
-                ((Xamarin.Forms.Element)(overlayImage)).StyleId = "XAML_OverlayImage";
+            if (overlayImage.StyleId == null) {
+                overlayImage.StyleId = "XAML_OverlayImage";
             }
             // The recognizer sits on the grid rather than on either image, so one tap anywhere on
             // the item, over the header or the overlay, raises OnImageNameTapped.
             tapGesture.Tapped += this.OnImageNameTapped;
-            ((Xamarin.Forms.BindableObject)(tapGesture)).SetValue(Xamarin.Forms.TapGestureRecognizer.NumberOfTapsRequiredProperty, 1);
-            ((Xamarin.Forms.View)(grid)).GestureRecognizers.Add(tapGesture);
-            ((Xamarin.Forms.BindableObject)(headerImage)).SetValue(Xamarin.Forms.Grid.RowProperty, 0);
-            ((Xamarin.Forms.BindableObject)(headerImage)).SetValue(Xamarin.Forms.Grid.ColumnProperty, 0);
+            tapGesture.SetValue(Xamarin.Forms.TapGestureRecognizer.NumberOfTapsRequiredProperty, 1);
+            grid.GestureRecognizers.Add(tapGesture);
+            headerImage.SetValue(Xamarin.Forms.Grid.RowProperty, 0);
+            headerImage.SetValue(Xamarin.Forms.Grid.ColumnProperty, 0);
             // The path resolves against the carousel item bound to this view. The header fills the
             // cell with AspectFill, so it may be cropped. Its cache lasts 25920000000000 ticks: at
             // 10,000,000 ticks per second that is 2,592,000 seconds, or 30 days. The error
             // placeholder shows when the source fails to load.
             imageBinding.Path = "Image";
             Xamarin.Forms.BindingBase imageBindingBase = ((Xamarin.Forms.Xaml.IMarkupExtension<Xamarin.Forms.BindingBase>)(imageBinding)).ProvideValue(null);
-            ((Xamarin.Forms.BindableObject)(headerImage)).SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, imageBindingBase);
-            ((Xamarin.Forms.BindableObject)(headerImage)).SetValue(FFImageLoading.Forms.CachedImage.AspectProperty, Xamarin.Forms.Aspect.AspectFill);
-            ((Xamarin.Forms.BindableObject)(headerImage)).SetValue(Xamarin.Forms.VisualElement.BackgroundColorProperty, Xamarin.Forms.Color.Transparent);
-            ((Xamarin.Forms.BindableObject)(headerImage)).SetValue(FFImageLoading.Forms.CachedImage.CacheDurationProperty, new System.Nullable<System.TimeSpan>(new System.TimeSpan(25920000000000)));
-            ((Xamarin.Forms.BindableObject)(headerImage)).SetValue(FFImageLoading.Forms.CachedImage.ErrorPlaceholderProperty, new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("resource://caltaVo.Resources.Images.tabbar_exclamationsolid_red.png?assembly=caltaVo"));
-            ((System.Collections.Generic.ICollection<Xamarin.Forms.View>)(grid.Children)).Add(headerImage);
-            ((Xamarin.Forms.BindableObject)(overlayImage)).SetValue(Xamarin.Forms.Grid.RowProperty, 0);
-            ((Xamarin.Forms.BindableObject)(overlayImage)).SetValue(Xamarin.Forms.Grid.ColumnProperty, 0);
+            headerImage.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, imageBindingBase);
+            headerImage.SetValue(FFImageLoading.Forms.CachedImage.AspectProperty, Xamarin.Forms.Aspect.AspectFill);
+            headerImage.SetValue(Xamarin.Forms.VisualElement.BackgroundColorProperty, Xamarin.Forms.Color.Transparent);
+            headerImage.SetValue(FFImageLoading.Forms.CachedImage.CacheDurationProperty, new System.TimeSpan(25920000000000));
+            headerImage.SetValue(FFImageLoading.Forms.CachedImage.ErrorPlaceholderProperty, new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("resource://caltaVo.Resources.Images.tabbar_exclamationsolid_red.png?assembly=caltaVo"));
+            grid.Children.Add(headerImage);
+            overlayImage.SetValue(Xamarin.Forms.Grid.RowProperty, 0);
+            overlayImage.SetValue(Xamarin.Forms.Grid.ColumnProperty, 0);
             // The overlay is added to the grid after the header, so in the same cell it is drawn
             // above it. AspectFit keeps the whole overlay visible. It uses the same 30-day cache
             // as the header.
             overlayBinding.Path = "ImageOverlay";
             Xamarin.Forms.BindingBase overlayBindingBase = ((Xamarin.Forms.Xaml.IMarkupExtension<Xamarin.Forms.BindingBase>)(overlayBinding)).ProvideValue(null);
-            ((Xamarin.Forms.BindableObject)(overlayImage)).SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, overlayBindingBase);
-            ((Xamarin.Forms.BindableObject)(overlayImage)).SetValue(FFImageLoading.Forms.CachedImage.AspectProperty, Xamarin.Forms.Aspect.AspectFit);
-            ((Xamarin.Forms.BindableObject)(overlayImage)).SetValue(Xamarin.Forms.VisualElement.BackgroundColorProperty, Xamarin.Forms.Color.Transparent);
-            ((Xamarin.Forms.BindableObject)(overlayImage)).SetValue(FFImageLoading.Forms.CachedImage.CacheDurationProperty, new System.Nullable<System.TimeSpan>(new System.TimeSpan(25920000000000)));
-            ((System.Collections.Generic.ICollection<Xamarin.Forms.View>)(grid.Children)).Add(overlayImage);
+            overlayImage.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, overlayBindingBase);
+            overlayImage.SetValue(FFImageLoading.Forms.CachedImage.AspectProperty, Xamarin.Forms.Aspect.AspectFit);
+            overlayImage.SetValue(Xamarin.Forms.VisualElement.BackgroundColorProperty, Xamarin.Forms.Color.Transparent);
+            overlayImage.SetValue(FFImageLoading.Forms.CachedImage.CacheDurationProperty, new System.TimeSpan(25920000000000));
+            grid.Children.Add(overlayImage);
             // The grid is the root of the item, and the gesture and name scope are attached to it.
             return grid;
         }
