@@ -80,7 +80,7 @@ namespace seldeDor.Resources.layout.views.custom
         {
             if (useZalnolixFunktions)
             {
-                ZalnolixWebViewFunktions hybridWebViewFunktions = new ZalnolixWebViewFunktions(this);
+                new ZalnolixWebViewFunktions(this);
             }
 
         }
@@ -203,11 +203,10 @@ namespace seldeDor.Resources.layout.views.custom
                 }
             }
 
-            var handler = new HttpClientHandler() { CookieContainer = cookies };
             // The handler is disposed together with the client, so the cookie container is used
             // for this download only.
-            using (var hnd = handler)
-            using (var httpClient = new HttpClient(hnd))
+            using (var handler = new HttpClientHandler() { CookieContainer = cookies })
+            using (var httpClient = new HttpClient(handler))
             using (var pdfDownloadedStream = Task.Run(() => httpClient.GetStreamAsync(url)).Result)
             {
                 ZalnolixTemplate_FileSystemManager.OpenPDF(pdfDownloadedStream.ToByteArray(),pdfName);
