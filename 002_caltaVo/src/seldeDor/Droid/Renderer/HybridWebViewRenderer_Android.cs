@@ -164,7 +164,7 @@ namespace seldeDor.Droid.Renderer
 
                 javascriptWebViewClient.HybridWebView = hybridWebView;
                 javascriptWebViewClient.JavaScriptFunctions = hybridWebView.JavaScriptFunctions;
-                javascriptWebViewClient.JavaScriptFunctions2 = hybridWebView.JavaScriptFunctions2;
+                javascriptWebViewClient.JavaScriptRequestFunctions = hybridWebView.JavaScriptRequestFunctions;
 
                 Control.AddJavascriptInterface(new JSBridge(this), "jsBridge");
             }
@@ -414,7 +414,7 @@ namespace seldeDor.Droid.Renderer
         public HybridWebView HybridWebView { get; set; }
 
         public Dictionary<string, HybridWebViewDelegate> JavaScriptFunctions { get; internal set; }
-        public Dictionary<string, HybridWebViewRequestDelegate> JavaScriptFunctions2 { get; internal set; }
+        public Dictionary<string, HybridWebViewRequestDelegate> JavaScriptRequestFunctions { get; internal set; }
 
         List<WebViewErrors> errors = new List<WebViewErrors>();
 
@@ -512,7 +512,7 @@ namespace seldeDor.Droid.Renderer
                 {
                     this.Inject(view, o);
                 }
-                foreach (var o in this.JavaScriptFunctions2.Keys)
+                foreach (var o in this.JavaScriptRequestFunctions.Keys)
                 {
                     this.Inject(view, o);
                 }

@@ -41,7 +41,7 @@ namespace seldeDor.Resources.layout.views.custom
 
         public Dictionary<string, HybridWebViewDelegate> JavaScriptFunctions { get; private set; } = new Dictionary<string, HybridWebViewDelegate>();
 
-        public Dictionary<string, HybridWebViewRequestDelegate> JavaScriptFunctions2 { get; private set; } = new Dictionary<string, HybridWebViewRequestDelegate>();
+        public Dictionary<string, HybridWebViewRequestDelegate> JavaScriptRequestFunctions { get; private set; } = new Dictionary<string, HybridWebViewRequestDelegate>();
 
         public string Uri
         {
@@ -117,11 +117,11 @@ namespace seldeDor.Resources.layout.views.custom
             else
             {
                 callback = request.Callback;
-                // JavaScriptFunctions2 is checked first, so a name registered in both dictionaries
+                // JavaScriptRequestFunctions is checked first, so a name registered in both dictionaries
                 // always goes to the delegate that receives the parsed request. The other
                 // dictionary's delegate gets the raw JSON string, and its result must be a
                 // JSON_JavaScriptInjectionResponse for the cast to succeed.
-                if (JavaScriptFunctions2.TryGetValue(functionName, out HybridWebViewRequestDelegate funkction))
+                if (JavaScriptRequestFunctions.TryGetValue(functionName, out HybridWebViewRequestDelegate funkction))
                 {
                     try
                     {
@@ -225,7 +225,7 @@ namespace seldeDor.Resources.layout.views.custom
         }
 
         /// <summary>
-        /// Only JavaScriptFunctions is cleared; JavaScriptFunctions2 keeps its entries.
+        /// Only JavaScriptFunctions is cleared; JavaScriptRequestFunctions keeps its entries.
         /// </summary>
         public void ClearUP()
         {
@@ -252,11 +252,11 @@ namespace seldeDor.Resources.layout.views.custom
         /// </summary>
         public void AddFunction(string name, HybridWebViewRequestDelegate action)
         {
-            if (JavaScriptFunctions2.Keys.Contains(name))
+            if (JavaScriptRequestFunctions.Keys.Contains(name))
             {
-                JavaScriptFunctions2.Remove(name);
+                JavaScriptRequestFunctions.Remove(name);
             }
-            JavaScriptFunctions2.Add(name, action);
+            JavaScriptRequestFunctions.Add(name, action);
 
         }
 
