@@ -59,7 +59,7 @@ namespace caltaVo.API
                     SaveName = SAVENAME
                 };
 
-                retUser.SetTokeN(token);
+                retUser.SetToken(token);
                 retUser.SaveUser();
                 Login(rootPage, retUser, settings, settingsPage);
             }

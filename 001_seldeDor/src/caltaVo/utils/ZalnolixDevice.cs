@@ -68,11 +68,11 @@ namespace caltaVo.utils
                         jsonSettings = Preferences.Get("ZalnolixDevice", string.Empty);
                     }
 
-                    JSON_ResponseOAuth2Token tmp_token = JSON_ResponseOAuth2Token.DeSerializeJson(jsonSettings, out string error);
+                    JSON_ResponseOAuth2Token storedToken = JSON_ResponseOAuth2Token.DeSerializeJson(jsonSettings, out string error);
                     // A stored value that fails to deserialize gives null, not an exception.
                     if (error == null)
                     {
-                        ret = tmp_token;
+                        ret = storedToken;
                     }
                 }
                 else

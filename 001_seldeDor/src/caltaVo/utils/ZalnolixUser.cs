@@ -80,7 +80,7 @@ namespace caltaVo.utils
         /// <summary>
         /// Setter für den Token.
         /// </summary>
-        internal void SetTokeN(JSON_ResponseOAuth2Token token)
+        internal void SetToken(JSON_ResponseOAuth2Token token)
         {
             this.Token = token;
         }
@@ -224,8 +224,8 @@ namespace caltaVo.utils
             IEnumerable<Claim> claims = (new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler().ReadToken(token.Access_token) as System.IdentityModel.Tokens.Jwt.JwtSecurityToken).Claims;
             List<Claim> scopeClaims = claims.Where(x => x.Type == "scopes").ToList();
 
-            Scope tmpScoped = null;
-            List<JSON_PushGroups> tmpPushGroups = null;
+            Scope scope = null;
+            List<JSON_PushGroups> scopePushGroups = null;
 
             foreach (var item in scopeClaims)
             {
@@ -234,12 +234,12 @@ namespace caltaVo.utils
                 {
                     if (scopetoken.Token != null)
                     {
-                        tmpScoped = scopetoken.Token;
+                        scope = scopetoken.Token;
                     }
 
                     if (scopetoken.PushGroups != null)
                     {
-                        tmpPushGroups = scopetoken.PushGroups;
+                        scopePushGroups = scopetoken.PushGroups;
                     }
 
                     if (scopetoken.CookieList != null)
@@ -250,19 +250,19 @@ namespace caltaVo.utils
             }
 
             //Wenn das Scoped nicht gefunden , werfe exception
-            if (tmpScoped == null)
+            if (scope == null)
             {
                 throw new Exception("Der Scope darf nicht null sein");
             }
 
-            if (Enum.IsDefined(typeof(UserRole), tmpScoped.RoleID))
+            if (Enum.IsDefined(typeof(UserRole), scope.RoleID))
             {
-                this.role = (UserRole)tmpScoped.RoleID;
+                this.role = (UserRole)scope.RoleID;
             }
 
-            if (tmpPushGroups != null)
+            if (scopePushGroups != null)
             {
-                foreach (JSON_PushGroups item in tmpPushGroups.Where(x => !PushGroups.Any(y => y.PushTopicName == x.PushGroup)))
+                foreach (JSON_PushGroups item in scopePushGroups.Where(x => !PushGroups.Any(y => y.PushTopicName == x.PushGroup)))
                 {
                     PushGroups.Add(new ZalnolixPushItem(item.PushGroup)
                     {
