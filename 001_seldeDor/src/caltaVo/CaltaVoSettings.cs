@@ -205,14 +205,14 @@ namespace caltaVo
         {
             get
             {
-                var date20 = new DateTime(2000, 1, 1);
-                return (Preferences.Get(nameof(NetworkTimeout), date20 + TimeSpan.FromSeconds(20)) - date20);
+                var baseDate = new DateTime(2000, 1, 1);
+                return (Preferences.Get(nameof(NetworkTimeout), baseDate + TimeSpan.FromSeconds(20)) - baseDate);
             }
             set
             {
                 // A negative or very large span can go out of the DateTime range and throw here.
-                var date20 = new DateTime(2000, 1, 1) + value;
-                Preferences.Set(nameof(NetworkTimeout), date20);
+                var storedDate = new DateTime(2000, 1, 1) + value;
+                Preferences.Set(nameof(NetworkTimeout), storedDate);
             }
         }
 
@@ -430,30 +430,30 @@ namespace caltaVo
 
         #region SideMenu
 
-        private string sideMenuImage1 = "";
+        private string sideMenuImage_Background = "";
         public string SideMenuImage_Background
         {
             get
             {
-                return sideMenuImage1;
+                return sideMenuImage_Background;
             }
             set
             {
-                sideMenuImage1 = value;
+                sideMenuImage_Background = value;
                 OnPropertyChanged(nameof(SideMenuImage_Background));
             }
         }
 
-        private string sideMenuImage2 = "";
+        private string sideMenuOverlayImage_Background = "";
         public string SideMenuOverlayImage_Background
         {
             get
             {
-                return sideMenuImage2;
+                return sideMenuOverlayImage_Background;
             }
             set
             {
-                sideMenuImage2 = value;
+                sideMenuOverlayImage_Background = value;
                 OnPropertyChanged(nameof(SideMenuOverlayImage_Background));
             }
         }

@@ -384,13 +384,13 @@ namespace caltaVo.API
                 }
 
                 // The info page uses the footer image, or an empty string when there is none.
-                string interiorPageImage = string.Empty;
+                string infoPageImage = string.Empty;
                 if (savedStruct.Images != null && savedStruct.Images.FooterImage != null)
                 {
-                    interiorPageImage = ApiAppUtil.GetImageSourceString(savedStruct.Images.FooterImage.Image);
+                    infoPageImage = ApiAppUtil.GetImageSourceString(savedStruct.Images.FooterImage.Image);
                 }
 
-                CaltaVo.SetInfoPage(savedStruct.InfoPrivacyURI, savedStruct.InfoImpressumURI, interiorPageImage, savedStruct.InfoContactLink);
+                CaltaVo.SetInfoPage(savedStruct.InfoPrivacyURI, savedStruct.InfoImpressumURI, infoPageImage, savedStruct.InfoContactLink);
             }
         }
     }

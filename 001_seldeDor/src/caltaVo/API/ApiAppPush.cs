@@ -135,13 +135,13 @@ namespace caltaVo.API
             // can be replayed later.
             if (PushNotificationOpened != null)
             {
-                FireBaseDataObject fito = new FireBaseDataObject(args, out ZalnolixTemplate_Error error);
+                FireBaseDataObject pushData = new FireBaseDataObject(args, out ZalnolixTemplate_Error error);
 
                 if (error == null)
                 {
-                    if (fito.Groups != null)
+                    if (pushData.Groups != null)
                     {
-                        PushNotificationOpened?.Invoke(null, fito);
+                        PushNotificationOpened?.Invoke(null, pushData);
                     }
 
                     // Cleared once a message parses, even if it has no groups.
