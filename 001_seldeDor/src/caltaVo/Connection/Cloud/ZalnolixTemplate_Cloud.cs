@@ -33,7 +33,6 @@ namespace caltaVo.Connection.Cloud
         internal static JSON_ResponseOAuth2Token Login_GrantTypeRefreshToken(string server, string refreshToken, string appID, string AppSecret, ref ZalnolixTemplate_Error error)
         {
             
-            JSON_ResponseOAuth2Token requestOauth2Token = null;
             // With no refresh token a sign in is impossible, so it is reported as unauthorized
             // without making a request.
             if (string.IsNullOrEmpty(refreshToken))
@@ -48,10 +47,7 @@ namespace caltaVo.Connection.Cloud
                     { "client_id", appID},
                     { "client_secret",  AppSecret}
                 };
-            requestOauth2Token = Login_Request(server, nvc, ref error);
-          
-
-            return requestOauth2Token;
+            return Login_Request(server, nvc, ref error);
         }
         internal static JSON_ResponseOAuth2Token Login_GrantTypePassword(string username, string password, ref ZalnolixTemplate_Error error)
         {
