@@ -21,7 +21,7 @@ namespace caltaVo.Tests
         /// <summary>The chart the view handed to the page's inputData last.</summary>
         static JObject Chart(AWebView web) => Screen.Answer(Screen.Script(web, "javascript: inputData('"));
 
-        static void Limits(MachineStatusTemplate1View machine)
+        static void Limits(MachineStatusTemplateBarChartView machine)
         {
             machine.CriticalBottomBorder = 10;
             machine.WarningBottomBorder = 20;
@@ -33,7 +33,7 @@ namespace caltaVo.Tests
         [Fact]
         public void J36_MachineStatus_ShowsItsLocalChartPage_AndSendsItTheValuesGivenBefore()
         {
-            var machine = new MachineStatusTemplate1View { MachineName = "Presse 2", CurrentValue = 42 };
+            var machine = new MachineStatusTemplateBarChartView { MachineName = "Presse 2", CurrentValue = 42 };
             Limits(machine);
             ContentPage page = Screen.Show(new ContentPage { Content = machine });
             try
@@ -61,7 +61,7 @@ namespace caltaVo.Tests
         [InlineData(95, "#FF0000")]
         public void J36_TheBarColourFollowsTheLimits(int value, string colour)
         {
-            var machine = new MachineStatusTemplate1View();
+            var machine = new MachineStatusTemplateBarChartView();
             ContentPage page = Screen.Show(new ContentPage { Content = machine });
             try
             {

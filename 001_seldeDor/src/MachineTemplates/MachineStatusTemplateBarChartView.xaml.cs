@@ -10,13 +10,13 @@ using Xamarin.Forms.Xaml;
 namespace MachineTemplates
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class MachineStatusTemplate1View : ContentView
+    public partial class MachineStatusTemplateBarChartView : ContentView
     {
         /// <summary>
         /// Changing CurrentValue first moves the slider and label, then redraws the chart. TwoWay
         /// lets a binding receive values set by the slider.
         /// </summary>
-        public static BindableProperty CurrentValueProperty = BindableProperty.Create("CurrentValue", typeof(int), typeof(MachineStatusTemplate1View), 0, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).UpdateCurrentValue((int)newVal); ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty CurrentValueProperty = BindableProperty.Create("CurrentValue", typeof(int), typeof(MachineStatusTemplateBarChartView), 0, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).UpdateCurrentValue((int)newVal); ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public int CurrentValue { 
             get
             {
@@ -32,7 +32,7 @@ namespace MachineTemplates
         /// A new minimum is applied to the slider, then the slider value is set again from
         /// CurrentValue so it follows the new range.
         /// </summary>
-        public static BindableProperty MinValueProperty = BindableProperty.Create("MinValue", typeof(int), typeof(MachineStatusTemplate1View), 0, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).UpdateMinimumValue((int)newVal); ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty MinValueProperty = BindableProperty.Create("MinValue", typeof(int), typeof(MachineStatusTemplateBarChartView), 0, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).UpdateMinimumValue((int)newVal); ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public int MinValue
         {
             get
@@ -48,7 +48,7 @@ namespace MachineTemplates
         /// <summary>
         /// Defaults to 100, matching the slider Maximum in the XAML.
         /// </summary>
-        public static BindableProperty MaxValueProperty = BindableProperty.Create("MaxValue", typeof(int), typeof(MachineStatusTemplate1View), 100, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).UpdateMaximumValue((int)newVal); ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty MaxValueProperty = BindableProperty.Create("MaxValue", typeof(int), typeof(MachineStatusTemplateBarChartView), 100, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).UpdateMaximumValue((int)newVal); ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public int MaxValue
         {
             get
@@ -64,7 +64,7 @@ namespace MachineTemplates
         /// <summary>
         /// Null means no lower critical limit: no tick and no critical colour from below.
         /// </summary>
-        public static BindableProperty CriticalBottomBorderProperty = BindableProperty.Create("CriticalBottomBorder", typeof(int?), typeof(MachineStatusTemplate1View), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => {  ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty CriticalBottomBorderProperty = BindableProperty.Create("CriticalBottomBorder", typeof(int?), typeof(MachineStatusTemplateBarChartView), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => {  ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public int? CriticalBottomBorder
         {
             get
@@ -77,7 +77,7 @@ namespace MachineTemplates
             }
         }
 
-        public static BindableProperty CriticalTopBorderProperty = BindableProperty.Create("CriticalTopBorder", typeof(int?), typeof(MachineStatusTemplate1View), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty CriticalTopBorderProperty = BindableProperty.Create("CriticalTopBorder", typeof(int?), typeof(MachineStatusTemplateBarChartView), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public int? CriticalTopBorder
         {
             get
@@ -90,7 +90,7 @@ namespace MachineTemplates
             }
         }
 
-        public static BindableProperty WarningBottomBorderProperty = BindableProperty.Create("WarningBottomBorder", typeof(int?), typeof(MachineStatusTemplate1View), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty WarningBottomBorderProperty = BindableProperty.Create("WarningBottomBorder", typeof(int?), typeof(MachineStatusTemplateBarChartView), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public int? WarningBottomBorder
         {
             get
@@ -103,7 +103,7 @@ namespace MachineTemplates
             }
         }
 
-        public static BindableProperty WarningTopBorderProperty = BindableProperty.Create("WarningTopBorder", typeof(int?), typeof(MachineStatusTemplate1View), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty WarningTopBorderProperty = BindableProperty.Create("WarningTopBorder", typeof(int?), typeof(MachineStatusTemplateBarChartView), null, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public int? WarningTopBorder
         {
             get
@@ -119,7 +119,7 @@ namespace MachineTemplates
         /// <summary>
         /// The default "Ist: " is the label passed to the chart when no name is bound.
         /// </summary>
-        public static BindableProperty MachineNameProperty = BindableProperty.Create("MachineName", typeof(string), typeof(MachineStatusTemplate1View), "Ist: ", BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty MachineNameProperty = BindableProperty.Create("MachineName", typeof(string), typeof(MachineStatusTemplateBarChartView), "Ist: ", BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public string MachineName
         {
             get
@@ -132,7 +132,7 @@ namespace MachineTemplates
             }
         }
 
-        public static BindableProperty NormalColorProperty = BindableProperty.Create("NormalColor", typeof(Color), typeof(MachineStatusTemplate1View), Color.Green, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty NormalColorProperty = BindableProperty.Create("NormalColor", typeof(Color), typeof(MachineStatusTemplateBarChartView), Color.Green, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public Color NormalColor
         {
             get
@@ -145,7 +145,7 @@ namespace MachineTemplates
             }
         }
 
-        public static BindableProperty WarningColorProperty = BindableProperty.Create("WarningColor", typeof(Color), typeof(MachineStatusTemplate1View), Color.Yellow, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty WarningColorProperty = BindableProperty.Create("WarningColor", typeof(Color), typeof(MachineStatusTemplateBarChartView), Color.Yellow, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public Color WarningColor
         {
             get
@@ -158,7 +158,7 @@ namespace MachineTemplates
             }
         }
 
-        public static BindableProperty CriticalColorProperty = BindableProperty.Create("CriticalColor", typeof(Color), typeof(MachineStatusTemplate1View), Color.Red, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplate1View)bindable).Load(); });
+        public static BindableProperty CriticalColorProperty = BindableProperty.Create("CriticalColor", typeof(Color), typeof(MachineStatusTemplateBarChartView), Color.Red, BindingMode.TwoWay, propertyChanged: (bindable, oldVal, newVal) => { ((MachineStatusTemplateBarChartView)bindable).Load(); });
         public Color CriticalColor
         {
             get
@@ -171,7 +171,7 @@ namespace MachineTemplates
             }
         }
 
-        public MachineStatusTemplate1View()
+        public MachineStatusTemplateBarChartView()
         {
             InitializeComponent();
             XAML_WebView.PageFinished += (sender, url) => Load();
