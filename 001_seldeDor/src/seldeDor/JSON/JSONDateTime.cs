@@ -6,7 +6,7 @@ namespace seldeDor.JSON
     public static class JSONDateTime
     {
         private static CultureInfo cultureDeutsch {get; set;} = new CultureInfo("de-DE");
-        public static readonly DateTime JSON_START_DATE_19070101 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        public static readonly DateTime JSON_START_DATE_19700101 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         private static readonly string[] _formats = new string[]
         {
             @"dd.MM.yyyy",
@@ -24,7 +24,7 @@ namespace seldeDor.JSON
         /// </summary>
         public static string ToJsonDate(this DateTime date)
         {
-            return Math.Round(new TimeSpan(date.ToUniversalTime().Ticks - JSONDateTime.JSON_START_DATE_19070101.Ticks).TotalMilliseconds, 0).ToString();
+            return Math.Round(new TimeSpan(date.ToUniversalTime().Ticks - JSONDateTime.JSON_START_DATE_19700101.Ticks).TotalMilliseconds, 0).ToString();
         }
 
         public static string NullableToJsonDate(this DateTime? date)
@@ -86,7 +86,7 @@ namespace seldeDor.JSON
                 }
             }
 
-            DateTime resultUTC = JSONDateTime.JSON_START_DATE_19070101;
+            DateTime resultUTC = JSONDateTime.JSON_START_DATE_19700101;
             resultUTC = resultUTC.AddMilliseconds(Convert.ToDouble(dateAsJsonString));
             // Millisecond counts come back as local time, while the exact formats above are
             // returned as parsed.
