@@ -40,7 +40,7 @@ namespace seldeDor.Resources.layout.util.SkiaSharp
 
         public int LineStrokeWidth
         {
-            get => lineStroke / 2;
+            get => lineStroke / LINE_MULTIPLIKATOR;
             set { lineStroke = value * LINE_MULTIPLIKATOR; SetPaint(lineColor, lineStroke); }
         }
 
