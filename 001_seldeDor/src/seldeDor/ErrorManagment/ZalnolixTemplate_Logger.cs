@@ -59,7 +59,7 @@ namespace seldeDor.ErrorManagment
             timeLogging.Add(DateTime.Now);
             // An empty message keeps both lists the same length so index count stays valid below.
             timeLoggingMessage.Add("");
-            DateTime temptime = DateTime.Now;
+            DateTime startTime = DateTime.Now;
             int count = 0;
             int MaxCount = timeLogging.Count - 1;
             foreach (var item in timeLogging)
@@ -67,18 +67,18 @@ namespace seldeDor.ErrorManagment
                 // Durations are measured from the first entry, not from the previous one.
                 if (count == 0)
                 {
-                    temptime = item;
+                    startTime = item;
 
                     timeLogger.Log(LogLevel.ErrorLog, "Zeitmessung Start " + item.ToLongTimeString() + " " + timeLoggingMessage[count]);
                 }
                 else if (count == MaxCount)
                 {
-                    timeLogger.Log(LogLevel.ErrorLog, "Zeitmessung Ende " + item.ToLongTimeString() + " Dauer: " + (item - temptime).TotalSeconds.ToString() + "s, " + timeLoggingMessage[count]);
+                    timeLogger.Log(LogLevel.ErrorLog, "Zeitmessung Ende " + item.ToLongTimeString() + " Dauer: " + (item - startTime).TotalSeconds.ToString() + "s, " + timeLoggingMessage[count]);
                     timeLogger.Log(LogLevel.ErrorLog, "--------------------------------------------------------------------------------------");
                 }
                 else
                 {
-                    timeLogger.Log(LogLevel.ErrorLog, "Zeitmessung " + item.ToLongTimeString() + " Dauer: " + (item - temptime).TotalSeconds.ToString() + "s, " + timeLoggingMessage[count]);
+                    timeLogger.Log(LogLevel.ErrorLog, "Zeitmessung " + item.ToLongTimeString() + " Dauer: " + (item - startTime).TotalSeconds.ToString() + "s, " + timeLoggingMessage[count]);
                 }
                 count++;
             }

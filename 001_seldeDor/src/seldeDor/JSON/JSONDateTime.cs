@@ -13,7 +13,7 @@ namespace seldeDor.JSON
             @"dd.MM.yyyy HH:mm:ss"
         };
 
-        private static readonly string[] _formats2 = new string[]
+        private static readonly string[] _isoFormats = new string[]
         {
             @"yyyy-MM-dd HH:mm:ss"
         };
@@ -46,7 +46,7 @@ namespace seldeDor.JSON
                 return result;
             }
 
-            if (DateTime.TryParseExact(dateAsJsonString, _formats2, cultureDeutsch, DateTimeStyles.None, out result))
+            if (DateTime.TryParseExact(dateAsJsonString, _isoFormats, cultureDeutsch, DateTimeStyles.None, out result))
             {
                 return result;
             }

@@ -92,12 +92,12 @@ namespace seldeDor.Connection.Other
         {
 
             GeoLocation ret = null;
-            var t1 = GetCurrentPositionAsync();
-            if (t1 == await Task.WhenAny(t1, Task.Delay(timmeoutms)))
+            var lookup = GetCurrentPositionAsync();
+            if (lookup == await Task.WhenAny(lookup, Task.Delay(timmeoutms)))
             {
-                // Result does not block here because t1 has already completed, and exceptions are
+                // Result does not block here because lookup has already completed, and exceptions are
                 // caught inside the inner method.
-                ret = t1.Result;
+                ret = lookup.Result;
             }
             else
             {

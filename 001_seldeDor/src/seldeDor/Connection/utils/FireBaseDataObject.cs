@@ -49,8 +49,8 @@ namespace seldeDor.Connection.utils
                     object value_oriPriority;
                     args.Data.TryGetValue("google.original_priority", out value_oriPriority);
 
-                    object value_OvePriority;
-                    args.Data.TryGetValue("google.delivered_priority", out value_OvePriority);
+                    object value_deliveredPriority;
+                    args.Data.TryGetValue("google.delivered_priority", out value_deliveredPriority);
 
                     object value_groups;
                     args.Data.TryGetValue("groups", out value_groups);
@@ -61,7 +61,7 @@ namespace seldeDor.Connection.utils
                     GooglesentTime = (string)value_sentTime;
                     GoogleMessageID = (string)value_messageID;
                     GoogleOrginalPrority = (string)value_oriPriority;
-                    GoogleDeliveredProproty = (string)value_OvePriority;
+                    GoogleDeliveredProproty = (string)value_deliveredPriority;
                     if (value_groups != null)
                     {
                         Groups = JsonConvert.DeserializeObject<List<string>>((string)value_groups);

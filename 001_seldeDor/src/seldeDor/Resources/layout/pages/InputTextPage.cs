@@ -19,15 +19,15 @@ namespace seldeDor.Resources.layout.pages {
             InitializeComponent();
             this.BindingContext = this;
 
-            ToolbarItem item2 = new ToolbarItem();
-            item2.IconImageSource = ImageSource.FromResource("caltaVo.Resources.Images.toolbar_save_white.png");
+            ToolbarItem saveItem = new ToolbarItem();
+            saveItem.IconImageSource = ImageSource.FromResource("caltaVo.Resources.Images.toolbar_save_white.png");
             // Toolbar commands pass null sender and args; the handlers never read them.
-            item2.Command = new Command(() => { this.SaveItem_Clicked(null, null); });
-            ToolbarItem item3 = new ToolbarItem();
-            item3.IconImageSource = ImageSource.FromResource("caltaVo.Resources.Images.toolbar_trash_white.png");
-            item3.Command = new Command(() => { this.DelteItem_Clicked(null, null); });
-            this.ToolbarItems.Add(item2);
-            this.ToolbarItems.Add(item3);
+            saveItem.Command = new Command(() => { this.SaveItem_Clicked(null, null); });
+            ToolbarItem deleteItem = new ToolbarItem();
+            deleteItem.IconImageSource = ImageSource.FromResource("caltaVo.Resources.Images.toolbar_trash_white.png");
+            deleteItem.Command = new Command(() => { this.DelteItem_Clicked(null, null); });
+            this.ToolbarItems.Add(saveItem);
+            this.ToolbarItems.Add(deleteItem);
 
             popupLoginView.Clicked_Chancel += Break_Clicked;
             popupLoginView.Clicked_OK += Save_Clicked;

@@ -65,14 +65,14 @@ namespace seldeDor.Resources.layout.pages
         ChangeItemColor();
 
         var translationText = "Notification";
-        var translationText2 = "Notification_BaseGroupDescription";
+        var descriptionTranslationText = "Notification_BaseGroupDescription";
         generalPushItem.Name = Translator.Instance[translationText];
-        generalPushItem.Description = Translator.Instance[translationText2];
+        generalPushItem.Description = Translator.Instance[descriptionTranslationText];
         // The general item's name and description follow each language change.
         Translator.Instance.PropertyChanged += (sender, args) =>
         {
           generalPushItem.Name = Translator.Instance[translationText];
-          generalPushItem.Description = Translator.Instance[translationText2];
+          generalPushItem.Description = Translator.Instance[descriptionTranslationText];
         };
         generalPushItem.PropertyChanged += (sender, args) =>
         {

@@ -721,8 +721,8 @@ namespace seldeDor.Resources.layout.util
         {
             if (ConnectivityCallback == null) { return; }
 
-            string abc = "";
-            args.ConnectionProfiles.ForEach(x => { abc += " " + x.ToString(); });
+            string profiles = "";
+            args.ConnectionProfiles.ForEach(x => { profiles += " " + x.ToString(); });
 
             JSON_JavaScriptInjectionResponse data = new JSON_JavaScriptInjectionResponse()
             {
@@ -730,7 +730,7 @@ namespace seldeDor.Resources.layout.util
                 CallbackResolveKey = ConnectivityCallback.CallbackResolveKey,
                 Connectivity = new JSON_JavaScriptInjectionConnectivity()
                 {
-                    Connectivity = abc
+                    Connectivity = profiles
                 }
             };
 
