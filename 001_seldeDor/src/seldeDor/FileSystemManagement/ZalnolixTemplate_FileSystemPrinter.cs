@@ -74,8 +74,7 @@ namespace seldeDor.FileSystemManagement
         {
             // Pads the label with dashes so the header line stays as long as the separator; a
             // label longer than the separator throws ArgumentOutOfRangeException from Substring.
-            string temp = seperator.Substring(0, seperator.Length - Comment.Length);
-            ZalnolixTemplate_Logger.Log(LogLevel.DebugInfo, Comment + temp);
+            ZalnolixTemplate_Logger.Log(LogLevel.DebugInfo, Comment + seperator.Substring(0, seperator.Length - Comment.Length));
             ZalnolixTemplate_Logger.Log(LogLevel.DebugInfo, file);
             PrintFolder(file);
             ZalnolixTemplate_Logger.Log(LogLevel.DebugInfo, seperator);

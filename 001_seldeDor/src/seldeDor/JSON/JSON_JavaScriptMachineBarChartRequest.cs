@@ -23,9 +23,7 @@ namespace seldeDor.JSON
                 int r = (int)(c.R * 255);
                 int g = (int)(c.G * 255);
                 int b = (int)(c.B * 255);
-                int alpha = (int)(c.A * 255);
-                string hex = string.Format("#{0:X2}{1:X2}{2:X2}", r, g, b);
-                return hex;
+                return string.Format("#{0:X2}{1:X2}{2:X2}", r, g, b);
             }
             set
             {

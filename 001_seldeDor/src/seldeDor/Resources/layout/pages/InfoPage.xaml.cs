@@ -280,8 +280,7 @@ namespace seldeDor.Resources.layout.pages
         
         private void VersionInfoSave()
         {
-            string str = JsonConvert.SerializeObject(VersionInfo, Formatting.Indented);
-            Preferences.Set("InfoPageVersionInfo", str);
+            Preferences.Set("InfoPageVersionInfo", JsonConvert.SerializeObject(VersionInfo, Formatting.Indented));
         }
 
         private Label GetVersionLabel(string text)

@@ -50,8 +50,7 @@ namespace seldeDor.Resources.layout.pages
         /// that time.
         /// </summary>
         private void LoadingView_Loading(object sender, bool e){
-            bool isVisible = !e;
-            NavigationPage.SetHasNavigationBar(this,isVisible);
+            NavigationPage.SetHasNavigationBar(this, !e);
             if (e) { // loading starting -> show WaitingView and remove LoginView
                 oldUser = CaltaVo.CurrentUser;
                 XAML_LoginView.IsVisible = false;

@@ -100,8 +100,7 @@ namespace seldeDor.Resources.layout.pages
                     // the previous stack.
                     if (typeof(NavigationPage).IsAssignableFrom(Detail.GetType()))
                     {
-                        var go = (NavigationPage)Detail;
-                        navPage = go;
+                        navPage = (NavigationPage)Detail;
                         OnPropertyChanged(nameof(NavigationPage));
                     }
                 }

@@ -112,8 +112,7 @@ namespace seldeDor.Resources.layout.pages
         Translator.Instance.PropertyChanged -= openedPageTitleHandler;
         openedPageTitleHandler = (senderpush, args) =>
         {
-          var translatedTitle = Translator.Instance[translationText];
-          hybridWebviewPage.Title = translatedTitle;
+          hybridWebviewPage.Title = Translator.Instance[translationText];
         };
         Translator.Instance.PropertyChanged += openedPageTitleHandler;
         Navigation.PushAsync(hybridWebviewPage);

@@ -61,7 +61,7 @@ namespace seldeDor.Resources.layout.util.SkiaSharp
         /// </summary>
         private void SetPaint(SKColor color, float lineStrokeWidth)
         {
-            SKPaint paint = new SKPaint()
+            Paint = new SKPaint()
             {
                 Style = SKPaintStyle.Stroke,
                 Color = color,
@@ -70,8 +70,6 @@ namespace seldeDor.Resources.layout.util.SkiaSharp
                 StrokeCap = SKStrokeCap.Round, //Batzen
                 StrokeJoin = SKStrokeJoin.Round, //Ecken
             };
-
-            Paint = paint;
         }
     }
 }
