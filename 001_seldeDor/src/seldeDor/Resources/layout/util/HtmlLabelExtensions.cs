@@ -1,6 +1,0 @@
-using seldeDor.ErrorManagment;
-using Xamarin.Forms;
-
-namespace seldeDor.Resources.layout.util
-{
-}
