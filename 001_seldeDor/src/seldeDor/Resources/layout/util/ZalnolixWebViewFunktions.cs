@@ -52,15 +52,15 @@ namespace seldeDor.Resources.layout.util
 
             public List<ZalnolixPushItem> GetZalnolixPushItemList()
             {
-                List<ZalnolixPushItem> temp = new List<ZalnolixPushItem>();
+                List<ZalnolixPushItem> items = new List<ZalnolixPushItem>();
                 foreach (ZalnolixPushItemSave x in SaveList)
                 {
-                    temp.Add(new ZalnolixPushItem(x.Name)
+                    items.Add(new ZalnolixPushItem(x.Name)
                     {
                         Description = x.Description
                     });
                 }
-                return temp;
+                return items;
             }
         }
 
