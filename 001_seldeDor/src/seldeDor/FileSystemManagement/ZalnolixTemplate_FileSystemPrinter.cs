@@ -50,7 +50,7 @@ namespace seldeDor.FileSystemManagement
                     PrintFiles(item);
                     // Recurses depth first: each folder's files are printed before its own
                     // subfolders.
-                    PrintFolder(item.ToString());
+                    PrintFolder(item);
                 }
             }
             catch (Exception)
