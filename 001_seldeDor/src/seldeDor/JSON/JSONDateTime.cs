@@ -6,14 +6,14 @@ namespace seldeDor.JSON
     public static class JSONDateTime
     {
         private static CultureInfo cultureDeutsch {get; set;} = new CultureInfo("de-DE");
-        public static readonly DateTime JSON_START_DATE_19070101 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        public static readonly DateTime JSON_START_DATE_19700101 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         private static readonly string[] _formats = new string[]
         {
             @"dd.MM.yyyy",
             @"dd.MM.yyyy HH:mm:ss"
         };
 
-        private static readonly string[] _formats2 = new string[]
+        private static readonly string[] _isoFormats = new string[]
         {
             @"yyyy-MM-dd HH:mm:ss"
         };
@@ -24,7 +24,7 @@ namespace seldeDor.JSON
         /// </summary>
         public static string ToJsonDate(this DateTime date)
         {
-            return Math.Round(new TimeSpan(date.ToUniversalTime().Ticks - JSONDateTime.JSON_START_DATE_19070101.Ticks).TotalMilliseconds, 0).ToString();
+            return Math.Round(new TimeSpan(date.ToUniversalTime().Ticks - JSONDateTime.JSON_START_DATE_19700101.Ticks).TotalMilliseconds, 0).ToString();
         }
 
         public static string NullableToJsonDate(this DateTime? date)
@@ -46,7 +46,7 @@ namespace seldeDor.JSON
                 return result;
             }
 
-            if (DateTime.TryParseExact(dateAsJsonString, _formats2, cultureDeutsch, DateTimeStyles.None, out result))
+            if (DateTime.TryParseExact(dateAsJsonString, _isoFormats, cultureDeutsch, DateTimeStyles.None, out result))
             {
                 return result;
             }
@@ -86,7 +86,7 @@ namespace seldeDor.JSON
                 }
             }
 
-            DateTime resultUTC = JSONDateTime.JSON_START_DATE_19070101;
+            DateTime resultUTC = JSONDateTime.JSON_START_DATE_19700101;
             resultUTC = resultUTC.AddMilliseconds(Convert.ToDouble(dateAsJsonString));
             // Millisecond counts come back as local time, while the exact formats above are
             // returned as parsed.

@@ -65,14 +65,14 @@ namespace seldeDor.Resources.layout.pages
         ChangeItemColor();
 
         var translationText = "Notification";
-        var translationText2 = "Notification_BaseGroupDescription";
+        var descriptionTranslationText = "Notification_BaseGroupDescription";
         generalPushItem.Name = Translator.Instance[translationText];
-        generalPushItem.Description = Translator.Instance[translationText2];
+        generalPushItem.Description = Translator.Instance[descriptionTranslationText];
         // The general item's name and description follow each language change.
         Translator.Instance.PropertyChanged += (sender, args) =>
         {
           generalPushItem.Name = Translator.Instance[translationText];
-          generalPushItem.Description = Translator.Instance[translationText2];
+          generalPushItem.Description = Translator.Instance[descriptionTranslationText];
         };
         generalPushItem.PropertyChanged += (sender, args) =>
         {
@@ -112,8 +112,7 @@ namespace seldeDor.Resources.layout.pages
         Translator.Instance.PropertyChanged -= openedPageTitleHandler;
         openedPageTitleHandler = (senderpush, args) =>
         {
-          var translatedTitle = Translator.Instance[translationText];
-          hybridWebviewPage.Title = translatedTitle;
+          hybridWebviewPage.Title = Translator.Instance[translationText];
         };
         Translator.Instance.PropertyChanged += openedPageTitleHandler;
         Navigation.PushAsync(hybridWebviewPage);

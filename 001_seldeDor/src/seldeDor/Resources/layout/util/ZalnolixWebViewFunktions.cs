@@ -52,15 +52,15 @@ namespace seldeDor.Resources.layout.util
 
             public List<ZalnolixPushItem> GetZalnolixPushItemList()
             {
-                List<ZalnolixPushItem> temp = new List<ZalnolixPushItem>();
+                List<ZalnolixPushItem> items = new List<ZalnolixPushItem>();
                 foreach (ZalnolixPushItemSave x in SaveList)
                 {
-                    temp.Add(new ZalnolixPushItem(x.Name)
+                    items.Add(new ZalnolixPushItem(x.Name)
                     {
                         Description = x.Description
                     });
                 }
-                return temp;
+                return items;
             }
         }
 
@@ -721,8 +721,8 @@ namespace seldeDor.Resources.layout.util
         {
             if (ConnectivityCallback == null) { return; }
 
-            string abc = "";
-            args.ConnectionProfiles.ForEach(x => { abc += " " + x.ToString(); });
+            string profiles = "";
+            args.ConnectionProfiles.ForEach(x => { profiles += " " + x.ToString(); });
 
             JSON_JavaScriptInjectionResponse data = new JSON_JavaScriptInjectionResponse()
             {
@@ -730,7 +730,7 @@ namespace seldeDor.Resources.layout.util
                 CallbackResolveKey = ConnectivityCallback.CallbackResolveKey,
                 Connectivity = new JSON_JavaScriptInjectionConnectivity()
                 {
-                    Connectivity = abc
+                    Connectivity = profiles
                 }
             };
 

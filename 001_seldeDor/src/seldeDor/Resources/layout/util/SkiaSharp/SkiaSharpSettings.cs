@@ -40,7 +40,7 @@ namespace seldeDor.Resources.layout.util.SkiaSharp
 
         public int LineStrokeWidth
         {
-            get => lineStroke / 2;
+            get => lineStroke / LINE_MULTIPLIKATOR;
             set { lineStroke = value * LINE_MULTIPLIKATOR; SetPaint(lineColor, lineStroke); }
         }
 
@@ -61,7 +61,7 @@ namespace seldeDor.Resources.layout.util.SkiaSharp
         /// </summary>
         private void SetPaint(SKColor color, float lineStrokeWidth)
         {
-            SKPaint paint = new SKPaint()
+            Paint = new SKPaint()
             {
                 Style = SKPaintStyle.Stroke,
                 Color = color,
@@ -70,8 +70,6 @@ namespace seldeDor.Resources.layout.util.SkiaSharp
                 StrokeCap = SKStrokeCap.Round, //Batzen
                 StrokeJoin = SKStrokeJoin.Round, //Ecken
             };
-
-            Paint = paint;
         }
     }
 }
