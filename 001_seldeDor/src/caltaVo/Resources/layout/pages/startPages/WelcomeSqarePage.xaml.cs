@@ -25,8 +25,8 @@ namespace caltaVo.Resources.layout.pages.startPages
 				{
 					// Each tile reports the page type to open; it is instantiated through its
 					// parameterless constructor.
-					var page1 = Activator.CreateInstance(e) as Page;
-					this.Navigation.PushAsync(page1);
+					var page = Activator.CreateInstance(e) as Page;
+					this.Navigation.PushAsync(page);
 				};
 
 				XAML_MainGrid.Children.Add(widget,x.Column,x.Row);
