@@ -87,7 +87,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem1;
 				((WelcomePage)bindable).SetViewItem(thisItem, 1);
 			});
@@ -98,7 +97,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem2;
 				((WelcomePage)bindable).SetViewItem(thisItem, 2);
 			});
@@ -109,7 +107,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem3;
 				((WelcomePage)bindable).SetViewItem(thisItem, 3);
 			});
@@ -120,7 +117,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem4;
 				((WelcomePage)bindable).SetViewItem(thisItem, 4);
 			});
@@ -131,7 +127,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem5;
 				((WelcomePage)bindable).SetViewItem(thisItem, 5);
 			});
@@ -142,7 +137,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem6;
 				((WelcomePage)bindable).SetViewItem(thisItem, 6);
 			});

@@ -530,7 +530,6 @@ namespace caltaVo.Resources.layout.pages
             BindableProperty.Create("MenuItem1", typeof(ZenmeDorMenuItem), typeof(WelcomePageRectangle), default, BindingMode.TwoWay,
                 propertyChanged: (bindable, oldVal, newVal) =>
                 {
-                    var view = ((WelcomePageRectangle)bindable).XAML_WelcomeViewSix;
                     var item = ((WelcomePageRectangle)bindable).MenuItem1;
                     ((WelcomePageRectangle)bindable).SetViewItem(item, 1);
                 });
@@ -550,7 +549,6 @@ namespace caltaVo.Resources.layout.pages
             BindableProperty.Create("MenuItem2", typeof(ZenmeDorMenuItem), typeof(WelcomePageRectangle), default, BindingMode.TwoWay,
                 propertyChanged: (bindable, oldVal, newVal) =>
                 {
-                    var view = ((WelcomePageRectangle)bindable).XAML_WelcomeViewSix;
                     var item = ((WelcomePageRectangle)bindable).MenuItem2;
                     ((WelcomePageRectangle)bindable).SetViewItem(item, 2);
                 });
@@ -570,7 +568,6 @@ namespace caltaVo.Resources.layout.pages
        BindableProperty.Create("MenuItem3", typeof(ZenmeDorMenuItem), typeof(WelcomePageRectangle), default, BindingMode.TwoWay,
            propertyChanged: (bindable, oldVal, newVal) =>
            {
-               var view = ((WelcomePageRectangle)bindable).XAML_WelcomeViewSix;
                var item = ((WelcomePageRectangle)bindable).MenuItem3;
                ((WelcomePageRectangle)bindable).SetViewItem(item, 3);
            });
@@ -590,7 +587,6 @@ namespace caltaVo.Resources.layout.pages
     BindableProperty.Create("MenuItem4", typeof(ZenmeDorMenuItem), typeof(WelcomePageRectangle), default, BindingMode.TwoWay,
         propertyChanged: (bindable, oldVal, newVal) =>
         {
-            var view = ((WelcomePageRectangle)bindable).XAML_WelcomeViewSix;
             var item = ((WelcomePageRectangle)bindable).MenuItem4;
             ((WelcomePageRectangle)bindable).SetViewItem(item, 4);
         });
@@ -610,7 +606,6 @@ namespace caltaVo.Resources.layout.pages
 BindableProperty.Create("MenuItem5", typeof(ZenmeDorMenuItem), typeof(WelcomePageRectangle), default, BindingMode.TwoWay,
     propertyChanged: (bindable, oldVal, newVal) =>
     {
-        var view = ((WelcomePageRectangle)bindable).XAML_WelcomeViewSix;
         var item = ((WelcomePageRectangle)bindable).MenuItem5;
         ((WelcomePageRectangle)bindable).SetViewItem(item, 5);
     });
@@ -630,7 +625,6 @@ BindableProperty.Create("MenuItem5", typeof(ZenmeDorMenuItem), typeof(WelcomePag
 BindableProperty.Create("MenuItem6", typeof(ZenmeDorMenuItem), typeof(WelcomePageRectangle), default, BindingMode.TwoWay,
     propertyChanged: (bindable, oldVal, newVal) =>
     {
-        var view = ((WelcomePageRectangle)bindable).XAML_WelcomeViewSix;
         var item = ((WelcomePageRectangle)bindable).MenuItem6;
         ((WelcomePageRectangle)bindable).SetViewItem(item, 6);
     });
