@@ -61,21 +61,21 @@ namespace caltaVo.Resources.layout.views
         /// <summary>
         /// Changing the colour restyles every existing item; items added later copy it in AddItem.
         /// </summary>
-        public static BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(NotificationSendingView), Color.White, BindingMode.TwoWay, null, new BindableProperty.BindingPropertyChangedDelegate((bindable, oldVal, newVal) =>
+        public static BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(NotificationSendingView), Color.White, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
         {
             NotificationSendingView view = (NotificationSendingView)bindable;
             view.ChangeItemColor();
-        }));
+        });
 
         /// <summary>
         /// This callback also recolours the items, although only visibility of the time row depends
         /// on this value.
         /// </summary>
-        public static BindableProperty IsTerminationVisibleProperty = BindableProperty.Create("IsTerminationVisible", typeof(bool), typeof(NotificationSendingView), false, BindingMode.TwoWay, null, new BindableProperty.BindingPropertyChangedDelegate((bindable, oldVal, newVal) =>
+        public static BindableProperty IsTerminationVisibleProperty = BindableProperty.Create("IsTerminationVisible", typeof(bool), typeof(NotificationSendingView), false, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
         {
             NotificationSendingView view = (NotificationSendingView)bindable;
             view.ChangeItemColor();
-        }));
+        });
         public bool IsTerminationVisible
         {
             get { return (bool)GetValue(IsTerminationVisibleProperty); }
