@@ -137,9 +137,9 @@ namespace caltaVo.Resources.layout.menu
         {
             if (e != null)
             {
-                var XAML_Item = (e as ZalnolixSideMenuGroup);
+                var group = (e as ZalnolixSideMenuGroup);
 
-                if (XAML_Item == null)
+                if (group == null)
                 {
                     return;
                 }
@@ -147,15 +147,15 @@ namespace caltaVo.Resources.layout.menu
                 // A group with no child entries but a single item acts as a plain link and raises
                 // ClickedButton with that item. Any other group toggles its own Expanded state
                 // instead. This assumes OrginalItem is not null.
-                if (XAML_Item.OrginalItem.Count == 0 && XAML_Item.OrginalItem.Item != null)
+                if (group.OrginalItem.Count == 0 && group.OrginalItem.Item != null)
                 {
-                    ClickedButton?.Invoke(this, XAML_Item.OrginalItem.Item);
+                    ClickedButton?.Invoke(this, group.OrginalItem.Item);
                 }
                 else
                 {
                     // Toggling the group's Expanded is expected to reach this header's Expanded
                     // through a binding, which then runs ExpandChanged.
-                    XAML_Item.Expanded = !XAML_Item.Expanded;
+                    group.Expanded = !group.Expanded;
                 }
             }
 
