@@ -256,13 +256,12 @@ namespace caltaVo.Resources.layout.views.StartPage
 
         private async void XAML_Button_Clicked(object sender, EventArgs e)
         {
-            // This is shared by all four card tiles. Tag holds 1 to 4 in the XAML and is cast
-            // directly to int.
+            // This is shared by all four card tiles. Tag holds 1 to 4 in the XAML.
             var button = (CustomCardView)sender;
             await button.FadeTo(0, 300);
             // Subscribers receive the tile number 1 to 4. The tile fades out before the event and
             // fades back in after the handlers return.
-            Button_Clicked?.Invoke(sender, (int)button.Tag);
+            Button_Clicked?.Invoke(sender, button.Tag);
             await button.FadeTo(1, 300);
         }
 
