@@ -98,7 +98,7 @@ namespace caltaVo.Resources.layout.pages.startPages
             externalBlockLayout.Children.Add(
                 subview,
                 xConstraint: Constraint.Constant(0),
-                yConstraint: Constraint.RelativeToParent(parent => (parent.Height * 0.3)),
+                yConstraint: Constraint.RelativeToParent(parent => (parent.Height * headerHight)),
                 widthConstraint: Constraint.RelativeToParent(parent => (parent.Width)),
                 heightConstraint: Constraint.RelativeToParent(parent => (parent.Height * 0.7))
             );
