@@ -336,7 +336,7 @@ namespace caltaVo.Resources.layout.pages
 				newViewMenuItem = MenuItem6;              //set menuitem 
 				hybridWebViewPullToReload = HybridWebView6;              //set HybridWebview
 			}
-			else if (i == 101) //101. ---Facebook---
+			else if (i == (int)WelcomevModelButton.Social1) //101. ---Facebook---
 			{
 				try
 				{
@@ -351,7 +351,7 @@ namespace caltaVo.Resources.layout.pages
 				Title = CaltaVo.Settings.AppID;
 			}
 
-			else if (i == 102) //102. ---Twitter ---
+			else if (i == (int)WelcomevModelButton.Social2) //102. ---Twitter ---
 			{
 				try
 				{
@@ -364,7 +364,7 @@ namespace caltaVo.Resources.layout.pages
 				XAML_WelcomeViewSix.IsVisible = true;
 				Title = CaltaVo.Settings.AppID;
 			}
-			else if (i == 103) //103. ---Instagram ---
+			else if (i == (int)WelcomevModelButton.Social3) //103. ---Instagram ---
 			{
 				try
 				{
