@@ -17,7 +17,7 @@ namespace caltaVo.Resources.layout.pages {
         public void CallPropertyChanged () {
             foreach (ZalnolixLanguage item in Items) {
                 item.CallNotifyChangedForname();
-                string tmp = item.Name;
+                _ = item.Name;
             }
         }
     }
