@@ -87,7 +87,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem1;
 				((WelcomePage)bindable).SetViewItem(thisItem, 1);
 			});
@@ -98,7 +97,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem2;
 				((WelcomePage)bindable).SetViewItem(thisItem, 2);
 			});
@@ -109,7 +107,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem3;
 				((WelcomePage)bindable).SetViewItem(thisItem, 3);
 			});
@@ -120,7 +117,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem4;
 				((WelcomePage)bindable).SetViewItem(thisItem, 4);
 			});
@@ -131,7 +127,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem5;
 				((WelcomePage)bindable).SetViewItem(thisItem, 5);
 			});
@@ -142,7 +137,6 @@ namespace caltaVo.Resources.layout.pages
 			typeof(WelcomePage),
 			null, BindingMode.TwoWay, null, (bindable, oldVal, newVal) =>
 			{
-				var thisView = ((WelcomePage)bindable).XAML_WelcomeViewSix;
 				ZenmeDorMenuItem thisItem = ((WelcomePage)bindable).MenuItem6;
 				((WelcomePage)bindable).SetViewItem(thisItem, 6);
 			});
@@ -342,7 +336,7 @@ namespace caltaVo.Resources.layout.pages
 				newViewMenuItem = MenuItem6;              //set menuitem 
 				hybridWebViewPullToReload = HybridWebView6;              //set HybridWebview
 			}
-			else if (i == 101) //101. ---Facebook---
+			else if (i == (int)WelcomevModelButton.Social1) //101. ---Facebook---
 			{
 				try
 				{
@@ -357,7 +351,7 @@ namespace caltaVo.Resources.layout.pages
 				Title = CaltaVo.Settings.AppID;
 			}
 
-			else if (i == 102) //102. ---Twitter ---
+			else if (i == (int)WelcomevModelButton.Social2) //102. ---Twitter ---
 			{
 				try
 				{
@@ -370,7 +364,7 @@ namespace caltaVo.Resources.layout.pages
 				XAML_WelcomeViewSix.IsVisible = true;
 				Title = CaltaVo.Settings.AppID;
 			}
-			else if (i == 103) //103. ---Instagram ---
+			else if (i == (int)WelcomevModelButton.Social3) //103. ---Instagram ---
 			{
 				try
 				{
