@@ -329,7 +329,7 @@ namespace caltaVo.Tests
             using (WebApplication server = global::Server.ContentServer.Start("http://127.0.0.1:0", Path.Combine(folder, "data.json"), folder))
             {
                 // The admin stays logged in: the next start signs in before the structure brings its groups.
-                Screen.RunDevice(Path.Combine(folder, "phone"), server.Urls.First(), "menu", "tap Anmelden", "type 1 admin", "type 2 admin123", "tap Anmelden", "back");
+                Screen.RunDevice(Path.Combine(folder, "phone"), server.Urls.First(), "menu", "tap Anmelden", "type 1 admin", "type 2 admin123", "tap Anmelden", "wait 3000", "back");
                 string output = Screen.RunDevice(Path.Combine(folder, "phone"), server.Urls.First(), "menu", "tap admin", "tap Verwaltung",
                     "type 1 Sommerfest", "type 2 Am Samstag ab 15 Uhr", "tap Neuigkeiten", "tap Senden", "tap OK", "back",
                     "menu", "tap Einstellungen", "tap Benachrichtigungen", "tap Neuigkeiten");

@@ -272,7 +272,7 @@ namespace caltaVo.Tests
         public void J10_IsLiveSwitch_OfTheSuperAdmin_IsKeptOverARestart()
         {
             string data = Path.Combine(phone.Root, "device-" + Guid.NewGuid().ToString("N"));
-            string first = Screen.RunDevice(data, phone.ServerUrl, "menu", "tap Anmelden", "type 1 superadmin", "type 2 super123", "tap Anmelden",
+            string first = Screen.RunDevice(data, phone.ServerUrl, "menu", "tap Anmelden", "type 1 superadmin", "type 2 super123", "tap Anmelden", "wait 3000",
                 "back", "menu", "tap Einstellungen", "tap switch IsLive");
             Assert.Contains("row: IsLive | ", first.Substring(first.LastIndexOf("> tap switch IsLive", StringComparison.Ordinal)));
             Assert.DoesNotContain("row: Test | ", first);
