@@ -136,11 +136,11 @@ namespace seldeDor.Resources.layout.views.custom
                         response.CallbackResolveKey = request.CallbackResolveKey;
                     }
                 }
-                else if (JavaScriptFunctions.TryGetValue(functionName, out HybridWebViewDelegate funkction2))
+                else if (JavaScriptFunctions.TryGetValue(functionName, out HybridWebViewDelegate stringFunkction))
                 {
                     try
                     {
-                        response = (JSON_JavaScriptInjectionResponse)funkction2.Invoke(data);
+                        response = (JSON_JavaScriptInjectionResponse)stringFunkction.Invoke(data);
                         response.CallbackResolveKey = request.CallbackResolveKey;
                     }
                     catch (Exception ex)
