@@ -50,33 +50,10 @@ namespace caltaVo.Tests
             {
                 request["parameter"] = JObject.FromObject(parameter);
             }
-            return Send(web, function, request.ToString(), callback);
+            return Screen.SendJs(web, function, request.ToString(), callback);
         }
 
-        static JObject Send(AWebView web, string function, string request, string callback)
-        {
-            int before = Scripts(web).Length;
-            web.CallJavascriptInterface("jsBridge", "invokeAction", function, request);
-            return NextAnswer(web, callback, before);
-        }
-
-        static string[] Scripts(AWebView web)
-        {
-            lock (web.EvaluatedScripts)
-            {
-                return web.EvaluatedScripts.ToArray();
-            }
-        }
-
-        /// <summary>The first answer to the callback among the scripts evaluated after the first ones.</summary>
-        static JObject NextAnswer(AWebView web, string callback, int before)
-        {
-            string script = null;
-            Screen.WaitFor(() => (script = Scripts(web).Skip(before).FirstOrDefault(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal))) != null, "Antwort an " + callback);
-            return Screen.Answer(script);
-        }
-
-        static int Answers(AWebView web, string callback) => Scripts(web).Count(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal));
+        static int Answers(AWebView web, string callback) => Screen.Scripts(web).Count(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal));
 
         [Fact]
         public void J29_GetAppObj_AnswersWithTheAppsFacts_AndTheInfoPageListsThePageVersion()
@@ -121,7 +98,7 @@ namespace caltaVo.Tests
             HypridWebViewPage page = ShowPage();
             try
             {
-                JObject answer = Send(Screen.WebViewOf(page), function, request, callback);
+                JObject answer = Screen.SendJs(Screen.WebViewOf(page), function, request, callback);
                 Assert.Equal(code, (int)answer["resultCode"]);
                 Assert.StartsWith(message, (string)answer["message"]);
                 Assert.Equal(keyCopied ? "k1" : null, (string)answer["callbackResolveKey"]);
@@ -338,9 +315,9 @@ namespace caltaVo.Tests
                 Assert.Equal(0, (int)Call(web, "setBackBtnCallback", callback: callback)["resultCode"]);
                 Assert.False(CaltaVo.Settings.IsListeningToBackButton);
 
-                int before = Scripts(web).Length;
+                int before = Screen.Scripts(web).Length;
                 Assert.True(Phone.Back());
-                Assert.Equal("schluessel-zurueck", (string)NextAnswer(web, callback, before)["callbackResolveKey"]);
+                Assert.Equal("schluessel-zurueck", (string)Screen.NextAnswer(web, callback, before)["callbackResolveKey"]);
                 Assert.Equal("Termine", Welcome.Title);
 
                 Assert.Equal(0, (int)Call(web, "removeBackBtnCallback")["resultCode"]);
@@ -367,14 +344,14 @@ namespace caltaVo.Tests
                 const string callback = "netz";
                 Assert.Equal(0, (int)Call(web, "setConnectivityCallback", callback: callback)["resultCode"]);
 
-                int before = Scripts(web).Length;
+                int before = Screen.Scripts(web).Length;
                 Phone.Online = false;
-                JObject offline = NextAnswer(web, callback, before);
+                JObject offline = Screen.NextAnswer(web, callback, before);
                 Assert.Equal("", (string)offline["Connectivity"]["connectivity"]);
                 Assert.Equal("schluessel-netz", (string)offline["callbackResolveKey"]);
-                before = Scripts(web).Length;
+                before = Screen.Scripts(web).Length;
                 Phone.Online = true;
-                Assert.Equal(" WiFi", (string)NextAnswer(web, callback, before)["Connectivity"]["connectivity"]);
+                Assert.Equal(" WiFi", (string)Screen.NextAnswer(web, callback, before)["Connectivity"]["connectivity"]);
 
                 Assert.Equal(0, (int)Call(web, "removeConnectivityCallback")["resultCode"]);
                 int answered = Answers(web, callback);
@@ -401,15 +378,15 @@ namespace caltaVo.Tests
                 // The page registers again when it is loaded again; it is still told once.
                 Assert.Equal(0, (int)Call(web, "setAppUserChangedCallback", callback: callback)["resultCode"]);
 
-                int before = Scripts(web).Length;
+                int before = Screen.Scripts(web).Length;
                 ZalnolixTemplate_Error error = null;
                 CaltaVo.Login("benutzer", "benutzer123", ref error);
-                Assert.Equal("benutzer", (string)NextAnswer(web, callback, before)["username"]);
-                Assert.Equal(1, Scripts(web).Skip(before).Count(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal)));
-                before = Scripts(web).Length;
+                Assert.Equal("benutzer", (string)Screen.NextAnswer(web, callback, before)["username"]);
+                Assert.Equal(1, Screen.Scripts(web).Skip(before).Count(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal)));
+                before = Screen.Scripts(web).Length;
                 Screen.Close(page);
                 Screen.LogOutThroughMenu("benutzer");
-                Assert.Equal(JTokenType.Null, NextAnswer(web, callback, before)["username"].Type);
+                Assert.Equal(JTokenType.Null, Screen.NextAnswer(web, callback, before)["username"].Type);
             }
             finally
             {
@@ -427,7 +404,7 @@ namespace caltaVo.Tests
         /// <summary>The page asks for a signature: the pad opens with the page's title and text; the answer once the user left it.</summary>
         static JObject Sign(AWebView web, Action<SignaturPage> user)
         {
-            int before = Scripts(web).Length;
+            int before = Screen.Scripts(web).Length;
             web.CallJavascriptInterface("jsBridge", "invokeAction", "getUserSignature",
                 "{\"callback\":\"unterschrift\",\"callbackResolveKey\":\"s1\",\"parameter\":{\"title\":\"Abnahme\",\"text\":[{\"Text\":\"Bitte unterschreiben\",\"FontSize\":14,\"Color\":\"#FF0000\",\"FontAttributes\":1}]}}");
             Screen.WaitFor(() => Platform.ShownPage is SignaturPage, "Unterschriftsseite");
@@ -435,7 +412,7 @@ namespace caltaVo.Tests
             Assert.Equal("Abnahme", pad.Title);
             Assert.True(Screen.Shows("Bitte unterschreiben" + Environment.NewLine));
             user(pad);
-            JObject answer = NextAnswer(web, "unterschrift", before);
+            JObject answer = Screen.NextAnswer(web, "unterschrift", before);
             Screen.WaitFor(() => !(Platform.ShownPage is SignaturPage), "Seite geschlossen");
             return answer;
         }

@@ -135,24 +135,39 @@ namespace caltaVo.Tests
         static int calls;
 
         /// <summary>The page calls the app's JS function; returns the answer the app hands to the callback.</summary>
-        public static JObject CallJs(AWebView web, string function, string parameter = null, Action whileWaiting = null)
+        public static JObject CallJs(AWebView web, string function, Action whileWaiting = null)
         {
             string callback = "antwort" + Interlocked.Increment(ref calls);
-            string request = "{\"callback\":\"" + callback + "\",\"callbackResolveKey\":\"" + callback + "\"" + (parameter == null ? "" : ",\"parameter\":" + parameter) + "}";
+            string request = "{\"callback\":\"" + callback + "\",\"callbackResolveKey\":\"" + callback + "\"}";
+            return SendJs(web, function, request, callback, whileWaiting, 15000);
+        }
+
+        /// <summary>The page hands the request to the app's JS function; returns the first answer to the callback after it.</summary>
+        public static JObject SendJs(AWebView web, string function, string request, string callback, Action whileWaiting = null, int milliseconds = 10000)
+        {
+            int before = Scripts(web).Length;
             web.CallJavascriptInterface("jsBridge", "invokeAction", function, request);
             whileWaiting?.Invoke();
+            return NextAnswer(web, callback, before, milliseconds);
+        }
+
+        /// <summary>The first answer to the callback among the scripts evaluated after the first ones.</summary>
+        public static JObject NextAnswer(AWebView web, string callback, int before, int milliseconds = 10000)
+        {
             string script = null;
-            Assert.True(WaitFor(() => (script = Script(web, "javascript: " + callback + "('")) != null, 15000), function + " gave no answer");
+            WaitFor(() => (script = Scripts(web).Skip(before).FirstOrDefault(s => s.StartsWith("javascript: " + callback + "('", StringComparison.Ordinal))) != null, "Antwort an " + callback, milliseconds);
             return Answer(script);
         }
 
-        public static string Script(AWebView web, string start)
+        public static string[] Scripts(AWebView web)
         {
             lock (web.EvaluatedScripts)
             {
-                return web.EvaluatedScripts.LastOrDefault(s => s.StartsWith(start, StringComparison.Ordinal));
+                return web.EvaluatedScripts.ToArray();
             }
         }
+
+        public static string Script(AWebView web, string start) => Scripts(web).LastOrDefault(s => s.StartsWith(start, StringComparison.Ordinal));
 
         /// <summary>The JSON an evaluated "javascript: fn('...')" hands to the page.</summary>
         public static JObject Answer(string script)
